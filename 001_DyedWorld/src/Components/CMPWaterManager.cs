@@ -1,0 +1,251 @@
+using System;
+using System.Collections.Generic;
+using System.Timers;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Xen;
+using Xen.Camera;
+using Xen.Graphics;
+using Xen.Input;
+using Xen.Graphics.State;
+using Xen.Graphics.ShaderSystem;
+using Xen.Ex;
+using Xen.Ex.Graphics;
+using Xen.Ex.Graphics.Content;
+using Xen.Ex.Camera;
+using Xen.Ex.Geometric;
+using Xen.Ex.Graphics.Lighting;
+using Xen.Ex.Material;
+using Xen.Ex.Input;
+using Xen.Ex.Logic.Data;
+using Xen.Ex.Logic;
+using Xen.Ex.Particles;
+using Atom;
+using FarseerGames.FarseerPhysics;
+using FarseerGames.FarseerPhysics.Dynamics;
+using FarseerGames.FarseerPhysics.Factories;
+using FarseerGames.FarseerPhysics.Collisions;
+using DyedWorld.Systems;
+
+
+namespace DyedWorld.Components
+{
+    /// <summary>
+    /// Pool of water particles created up front and switched on and off instead of being allocated
+    /// per drop.
+    /// </summary>
+    public class CMPWaterManager : CMPFluidManager
+    {
+        Xen.Ex.Graphics.Content.ParticleSystemTrigger splashTrigger;
+
+        public CMPWaterManager(int c_id, int p_id, EasyConfig.SettingsGroup cfg)
+            : base(c_id, p_id, cfg)
+        {
+            m_ComponentType = ComponentType.CMPWaterManager;
+            loadOrder = 4;
+        }
+        #region IEntities Implementation
+        override public void Init()
+        {
+            systemType = FluidType.Water;
+            m_Position = new Vector2(0);
+            // The capacity uses MaxFluidParticles as it stands before the settings loop runs. The
+            // loop below then uses the configured count.
+            m_Particles = new List<FluidParticle>(MaxFluidParticles);
+            drawParticles = new List<FluidParticle>();
+            MakeGeom();
+            m_ParticleTimer = new Timer();
+            m_ParticleTimer.Elapsed += new ElapsedEventHandler(TimeUp);
+            // m_timerlimit is read from settings. The particle timer itself always ticks every
+            // 1000 ms.
+            m_timerlimit = 10;
+            m_ParticleTimer.Interval = 1000;
+            m_ParticleTimer.Start();
+            m_counter = 0;
+
+            if (Sets != null)
+            {
+                foreach (EasyConfig.Setting s in Sets.Settings.Values)
+                {
+                    switch (s.Name)
+                    {
+                        case "ParticleModel":
+                            // The value is read but not stored, so modelName is left unchanged
+                            // here.
+                            s.GetValueAsString();
+                            break;
+                        case "ParticleLimit":
+                            MaxFluidParticles = s.GetValueAsInt();
+                            break;
+                        case "TimeLimit":
+                            m_timerlimit = s.GetValueAsInt();
+                            break;
+                        case "ForceModifier":
+                            m_ForceModifier = s.GetValueAsFloat();
+                            break;
+                    }
+                }
+            }
+            for (int i = 0; i < MaxFluidParticles; ++i)
+            {
+                CreateParticle();
+                // The geom's Tag points back to its particle so collision handlers, here and in
+                // CMPEventLog, can find it from the Geom alone.
+                m_Particles[i].m_Geom.Tag = m_Particles[i];
+            }
+
+            splashTrigger = EffectsSys.Instance().GetTrigger(EffectType.WaterSplash);
+            GraphicsSys.Instance().AddToDTarget(this, DrawOrders.Hue);
+            EntityManager.Instance().SubscribeEntity(m_ParentID, m_ComponentType);
+        }
+
+        public override void CleanUp()
+        {
+
+            m_ParticleTimer.Stop();
+            m_ParticleTimer.Close();
+            DestroyAllParticles();
+            EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
+        }
+
+        /// <summary>
+        /// New particles start inactive with the body disabled. The mass scales with ForceModifier,
+        /// for example 0.1 * 2 = 0.2.
+        /// </summary>
+        public override void CreateParticle()
+        {
+           FluidParticle attr = new FluidParticle();
+            attr.m_Active = false;
+            attr.m_Timer = 0;
+            attr.m_Body = BodyFactory.Instance.CreateCircleBody(0.4f, 0.1f * m_ForceModifier);
+            attr.m_Body.Enabled = false;
+            attr.m_Geom = GeomFactory.Instance.CreateCircleGeom(attr.m_Body, 0.4f, 4, m_Position, 0, 0.1f);
+            attr.defaultCCat = CollisionCategory.Cat1 | CollisionCategory.Cat3 | CollisionCategory.Cat4 | CollisionCategory.Cat5 | CollisionCategory.Cat8 | CollisionCategory.Cat9 | CollisionCategory.Cat10;
+            attr.m_Geom.CollidesWith = attr.defaultCCat;
+            // Particles are in Cat9, the category other components check to recognise water.
+            attr.m_Geom.CollisionCategories = CollisionCategory.Cat9;
+            attr.m_Geom.FrictionCoefficient = 0.0f;
+            attr.m_Geom.OnCollision += OnCollision;
+            attr.lastGeom = 0;
+            attr.m_Geom.RestitutionCoefficient = 0.3f;
+            attr.color = Color.SkyBlue.ToVector3();
+            PhysicsSys.Instance().GetPhysicsSim().Add(attr.m_Body);
+            PhysicsSys.Instance().GetPhysicsSim().Add(attr.m_Geom);
+            m_Particles.Add(attr);
+        }
+
+        public override string ParticleModel
+        {
+            get
+            {
+                return modelName;
+            }
+            set
+            {
+                modelName = value;
+            }
+        }
+
+        public override int ParticleLimit
+        {
+            get
+            {
+                return MaxFluidParticles;
+            }
+            set
+            {
+                MaxFluidParticles = value;
+            }
+        }
+
+        public override int TimeLimit
+        {
+            get
+            {
+                return m_timerlimit;
+            }
+            set
+            {
+                m_timerlimit = value;
+            }
+        }
+
+        public override float ForceModifier
+        {
+            get
+            {
+                return m_ForceModifier;
+            }
+            set
+            {
+                m_ForceModifier = value;
+            }
+        }
+
+        /// <summary>
+        /// Any contact retires the particle, except a geom whose physics component is the "bucket
+        /// lift main" shape. Water passes through that shape and stays live.
+        /// </summary>
+        public bool OnCollision(Geom geom1, Geom geom2, ContactList list)
+        {
+            FluidParticle p = (FluidParticle)geom1.Tag;
+            bool _collidedWith = true;
+            if (geom2.Body.Tag != null)
+            {
+                int i_comp = -1;
+                // geom2.Tag may not be an int component ID. A failed cast or lookup is ignored and
+                // the particle is treated as collided.
+                try
+                {
+                    i_comp = (int)geom2.Tag;
+
+                    CMPPhys _compPhys = ComponentManager.Instance().GetComponentByID(i_comp) as CMPPhys;
+                    if (_compPhys.shapeName == "bucket lift main")
+                    {
+                        _collidedWith = false;
+                    }
+                }
+                catch
+                { }
+            }
+            if (_collidedWith)
+            {
+                p.m_Active = false;
+                p.m_Body.Enabled = false;
+            }
+
+            DateTime now = System.DateTime.UtcNow;
+            // Each particle sprays at most once every 5 seconds, measured in UTC time.
+            if (now.Subtract(p.lastSpray).TotalMilliseconds < 5000)
+                return true;
+
+            // Water touching water (Cat9) or Cat8 never makes a splash.
+            if (geom2.CollisionCategories == CollisionCategory.Cat9 || geom2.CollisionCategories == CollisionCategory.Cat8)
+                return true;
+
+            // Another hit on the same geom as the last splash does not fire a new splash.
+            if ((int)geom2.Tag != p.lastGeom)
+            {
+
+            	Vector3 spos = new Vector3(list[0].Position.X, list[0].Position.Y, 0);
+            	Vector3 spos2 = new Vector3(1, 1, 0);
+                splashTrigger.FireTrigger(ref spos, 1, ref spos2, 0);
+            	p.lastGeom = (int)geom2.Tag;
+            	p.lastSpray = now;
+            }
+            return true;
+        }
+
+        public override void Serialize(EasyConfig.SettingsGroup sets)
+        {
+            sets.AddSetting("ForceModifier", m_ForceModifier);
+            sets.AddSetting("ParticleLimit", MaxFluidParticles);
+            if (modelName != null)
+                sets.AddSetting("ParticleModel", modelName);
+            sets.AddSetting("TimeLimit", m_timerlimit);
+        }
+
+        
+        #endregion
+    }
+}

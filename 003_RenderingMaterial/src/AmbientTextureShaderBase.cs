@@ -1,0 +1,170 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Xen.Graphics;
+using Xen.Graphics.State;
+using Xen.Graphics.ShaderSystem;
+using Xen.Graphics.ShaderSystem.Constants;
+namespace Rendering.Material {
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.CodeDom.Compiler.GeneratedCode("Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
+    internal class AmbientTextureShaderBase : BaseShader {
+        public AmbientTextureShaderBase() {
+            vreg = new ConstantArray(34);
+            sc0 = -1;
+            sc1 = -1;
+            sc2 = -1;
+            ca1 = new Vector4Array(vreg, 10, 24);
+            psm = int.MaxValue;
+            ts0 = (TextureSamplerState)0x3400;
+        }
+        private static int gd;
+        private static VertexShader vs;
+        private static PixelShader ps;
+        private static int cid0;
+        private static int cid1;
+        private int sc0;
+        private int sc1;
+        private int sc2;
+        private int psm;
+        private TextureSamplerState ts0;
+        private Texture2D tx0;
+        private static int sid0;
+        private static int tid0;
+        private static void gdInit(IShaderSystem state) {
+            gd = state.DeviceUniqueIndex;
+            cid0 = state.GetNameUniqueID("ambient");
+            cid1 = state.GetNameUniqueID("v_lights");
+            sid0 = state.GetNameUniqueID("CustomTextureSampler");
+            tid0 = state.GetNameUniqueID("CustomTexture");
+        }
+        public override void Bind(IShaderSystem state) {
+            Boolean sd;
+            Boolean spo;
+            int dgd = state.Begin(this, 0, 0, out sd, out spo);
+            if (dgd != LastDeviceIndex) {
+                this.WarmShader(state); spo = true; sd = true;
+            }
+            if (sd & this.owner) {
+                this.SetShaders(state);
+            }
+            state.SetViewPointVector4(vreg.Vector4(8), ref sc0);
+            state.SetWorldMatrix(vreg.Matrix4Transpose(0), ref sc1);
+            state.SetWorldViewProjectionMatrix(vreg.Matrix4Transpose(4), ref sc2);
+            if (spo) {
+                psm = int.MaxValue;
+            }
+            if (psm != 0) {
+                if ((psm & 1) == 1) {
+                    state.SetPixelShaderSampler(0, (Texture)tx0, ts0);
+                }
+                psm = 0;
+            }
+            Vector4[] vsa = null;
+            if (vreg.change | spo) {
+                vsa = vreg.array; vreg.change = false;
+            }
+            if (vsa != null) {
+                state.SetShaderConstants(vsa, null);
+            }
+        }
+        protected virtual int LastDeviceIndex {
+            get {
+                return gd;
+            }
+        }
+        protected override void WarmShader(IShaderSystem state) {
+            if (gd == state.DeviceUniqueIndex) { return; }
+            if (gd != state.DeviceUniqueIndex) {
+                gdInit(state);
+            }
+            if (vs != null) { vs.Dispose(); }
+            if (ps != null) { ps.Dispose(); }
+            state.CreateShaders(out vs, out ps, vsb, psb, 14, 8
+            ,0,0);
+        }
+        protected override bool Changed() {
+            return vreg.change | !(psm == 0);
+        }
+        protected override int GetVertexInputCount() {
+            return 0;
+        }
+        protected override int[] GetShaderConstantHash(bool ps) {
+            if (ps) {
+                return new int[] {
+0};
+            }
+            return new int[] { 
+9, 65537, 1099918244, 10, 65560, 699171593, 8, 65537, 1606226950, 0, 262148, -1040038837, 4, 262148, -888819319, 34};
+        }
+        protected virtual void SetShaders(IShaderSystem state) {
+            state.SetShaders(vs, ps);
+        }
+        public void SetAmbient(ref Vector4 value) {
+            vreg.SetVector4(9, ref value);
+        }
+        public Vector4 Ambient {
+            set {
+                this.SetAmbient(ref value);
+            }
+        }
+        public void SetV_lights(Vector4[] value) {
+            ca1.SetArray(value);
+        }
+        public IArray<Vector4> V_lights {
+            get {
+                return ca1;
+            }
+        }
+        private readonly ConstantArray vreg;
+        private readonly IArray<Vector4> ca1;
+        public TextureSamplerState CustomTextureSampler {
+            get {
+                return ts0;
+            }
+            set {
+                if (ts0 != value) { psm |= 1; ts0 = value; }
+            }
+        }
+        public Texture2D CustomTexture {
+            get {
+                return tx0;
+            }
+            set {
+                if (tx0 != value) { psm |= 1; tx0 = value; }
+            }
+        }
+        protected override bool SetAttribute(IShaderSystem state, int id, ref Vector4 value) {
+            if (gd != state.DeviceUniqueIndex) {
+                this.WarmShader(state);
+            }
+            if (id == cid0) { this.SetAmbient(ref value); return true; }
+            return false;
+        }
+        protected override bool SetAttribute(IShaderSystem state, int id, Vector4[] value) {
+            if (gd != state.DeviceUniqueIndex) {
+                this.WarmShader(state);
+            }
+            if (id == cid1) { this.SetV_lights(value); return true; }
+            return false;
+        }
+        protected override bool SetSamplerState(IShaderSystem state, int id, TextureSamplerState value) {
+            if (gd != state.DeviceUniqueIndex) {
+                this.WarmShader(state);
+            }
+            if (id == sid0) { this.CustomTextureSampler = value; return true; }
+            return false;
+        }
+        protected override bool SetTexture(IShaderSystem state, int id, Texture2D value) {
+            if (gd != state.DeviceUniqueIndex) {
+                this.WarmShader(state);
+            }
+            if (id == tid0) { this.CustomTexture = value; return true; }
+            return false;
+        }
+        private static readonly int[] vin = new int[] {
+};
+        private static readonly byte[] vsb = poolFE4804FFB5D044CDA42AB0389711F0B4.item32;
+        private static readonly byte[] psb = poolFE4804FFB5D044CDA42AB0389711F0B4.item3;
+    }
+}

@@ -1,0 +1,274 @@
+#pragma warning disable 1591
+
+namespace Rendering.Material
+{
+	/// <summary>
+	/// Pixel and Vertex shader utilities for Lighting
+	/// </summary>
+	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
+	[global::System.Diagnostics.DebuggerStepThrough()]
+	internal sealed class LightingShader4 : Xen.Graphics.ShaderSystem.BaseShader
+	{
+		/// <summary>
+		/// Device index the static shaders and name IDs were built for; a mismatch with the current
+		/// device triggers a rebuild in WarmShader.
+		/// </summary>
+		private static int gd;
+		private static global::Microsoft.Xna.Framework.Graphics.VertexShader vs;
+		private static global::Microsoft.Xna.Framework.Graphics.PixelShader ps;
+		private static int cid0;
+		private static int cid1;
+		private static int cid2;
+		private int sc0 = -1;
+		private int sc1 = -1;
+		private int sc2 = -1;
+		/// <summary>
+		/// Dirty bits for pixel samplers: bit 2 is slot 1 (normal map), bit 1 is slot 0 (texture).
+		/// Starting at int.MaxValue makes the first Bind push both.
+		/// </summary>
+		private int psm = int.MaxValue;
+		private global::Xen.Graphics.State.TextureSamplerState ts0 = ((global::Xen.Graphics.State.TextureSamplerState)(13312));
+		private global::Xen.Graphics.State.TextureSamplerState ts1 = ((global::Xen.Graphics.State.TextureSamplerState)(13312));
+		private global::Microsoft.Xna.Framework.Graphics.Texture2D tx0;
+		private global::Microsoft.Xna.Framework.Graphics.Texture2D tx1;
+		private static int sid0;
+		private static int sid1;
+		private static int tid0;
+		private static int tid1;
+		/// <summary>
+		/// Vertex constants, 34 registers: world matrix at 0-3, world-view-projection at 4-7, view
+		/// point at 8, ambient at 9, and 24 vertex-light registers at 10-33.
+		/// </summary>
+		private readonly global::Xen.Graphics.ShaderSystem.Constants.ConstantArray vreg = new global::Xen.Graphics.ShaderSystem.Constants.ConstantArray(34);
+		/// <summary>
+		/// Pixel constants: four registers, all of them holding the pixel-light array.
+		/// </summary>
+		private readonly global::Xen.Graphics.ShaderSystem.Constants.ConstantArray preg = new global::Xen.Graphics.ShaderSystem.Constants.ConstantArray(4);
+		private readonly global::Xen.Graphics.ShaderSystem.Constants.IArray<global::Microsoft.Xna.Framework.Vector4> ca1;
+		private readonly global::Xen.Graphics.ShaderSystem.Constants.IArray<global::Microsoft.Xna.Framework.Vector4> ca2;
+		
+		public LightingShader4()
+		{
+			// Vertex-light array starts after ambient at register 10 and spans 24 registers, so 10
+			// + 24 ends exactly at the 34 allocated.
+			ca1 = new global::Xen.Graphics.ShaderSystem.Constants.Vector4Array(vreg, 10, 24);
+			ca2 = new global::Xen.Graphics.ShaderSystem.Constants.Vector4Array(preg, 0, 4);
+		}
+		
+		private static void gdInit(global::Xen.Graphics.ShaderSystem.IShaderSystem state)
+		{
+			gd = state.DeviceUniqueIndex;
+			cid0 = state.GetNameUniqueID("ambient");
+			cid1 = state.GetNameUniqueID("v_lights");
+			cid2 = state.GetNameUniqueID("p_lights");
+			sid0 = state.GetNameUniqueID("CustomNormalMapSampler");
+			sid1 = state.GetNameUniqueID("CustomTextureSampler");
+			tid0 = state.GetNameUniqueID("CustomTexture");
+			tid1 = state.GetNameUniqueID("CustomNormalMap");
+		}
+		
+		public override void Bind(global::Xen.Graphics.ShaderSystem.IShaderSystem state)
+		{
+			bool apply, up;
+			// A returned hash that differs from gd means the device changed, so shaders are
+			// rebuilt and everything is treated as both reapplied and updated.
+			int hash = state.Begin(this, 1, 0, out apply, out up);
+			if (hash != gd)
+			{
+				WarmShader(state);
+				up = true;
+				apply = true;
+			}
+			if (apply && owner)
+			{
+				state.SetShaders(vs, ps);
+			}
+			// The sc fields are change counters kept by the state; starting at -1 forces the first
+			// write of each matrix and vector.
+			state.SetViewPointVector4(vreg.Vector4(8), ref sc0);
+			state.SetWorldMatrix(vreg.Matrix4Transpose(0), ref sc1);
+			state.SetWorldViewProjectionMatrix(vreg.Matrix4Transpose(4), ref sc2);
+			// After a device change or a full update the sampler bits are reset to all-set, so
+			// both samplers are bound again even when unchanged here.
+			if (up)
+			{
+				psm = int.MaxValue;
+			}
+			if (psm != 0)
+			{
+				if ((psm & 2) == 2)
+				{
+					state.SetPixelShaderSampler(1, tx1, ts0);
+				}
+				if ((psm & 1) == 1)
+				{
+					state.SetPixelShaderSampler(0, tx0, ts1);
+				}
+				psm = 0;
+			}
+			// Each register block is uploaded only when it is dirty or a full update is required;
+			// a null array tells SetShaderConstants to skip that stage.
+			global::Microsoft.Xna.Framework.Vector4[] vc = null;
+			if (vreg.change || up)
+			{
+				vc = vreg.array;
+				vreg.change = false;
+			}
+			global::Microsoft.Xna.Framework.Vector4[] pc = null;
+			if (preg.change || up)
+			{
+				pc = preg.array;
+				preg.change = false;
+			}
+			if (pc != null || vc != null)
+			{
+				state.SetShaderConstants(vc, pc);
+			}
+		}
+		
+		protected override void WarmShader(global::Xen.Graphics.ShaderSystem.IShaderSystem state)
+		{
+			// Shaders are static and shared by every instance, so they are built once per device;
+			// the repeated test below is always true once reached.
+			if (gd == state.DeviceUniqueIndex) { return; }
+			if (gd != state.DeviceUniqueIndex) { gdInit(state); }
+			if (vs != null) { vs.Dispose(); }
+			if (ps != null) { ps.Dispose(); }
+			// Any previous device's shaders are disposed before the new ones are created, so only
+			// one pair is alive at a time.
+			state.CreateShaders(out vs, out ps, vsb, psb, 14, 32, 0, 0);
+		}
+
+		/// <summary>
+		/// Any dirty register block or pending sampler bit means Bind still has work to do.
+		/// </summary>
+		protected override bool Changed() { return vreg.change | preg.change | !(psm == 0); }
+		
+		protected override int GetVertexInputCount() { return vin.Length; }
+		
+		protected override int[] GetShaderConstantHash(bool ps)
+		{
+			// Pixel constant layout: register 0, 65540, hash, 4 registers; these must agree with
+			// preg and ca2 sizes.
+			if (ps) return new int[] { 0, 65540, 699171923, 4 };
+			return new int[] { 9, 65537, 1099918244, 10, 65560, 699171593, 8, 65537, 1606226950, 0, 262148, -1040038837, 4, 262148, -888819319, 34 };
+		}
+		
+		public void SetAmbient(ref global::Microsoft.Xna.Framework.Vector4 value)
+		{
+			vreg.SetVector4(9, ref value);
+		}
+		
+		public global::Microsoft.Xna.Framework.Vector4 Ambient { set { SetAmbient(ref value); } }
+
+		public void SetV_lights(global::Microsoft.Xna.Framework.Vector4[] value)
+		{
+			ca1.SetArray(value);
+		}
+
+		public global::Xen.Graphics.ShaderSystem.Constants.IArray<global::Microsoft.Xna.Framework.Vector4> V_lights { get { return ca1; } }
+
+		public void SetP_lights(global::Microsoft.Xna.Framework.Vector4[] value)
+		{
+			ca2.SetArray(value);
+		}
+
+		public global::Xen.Graphics.ShaderSystem.Constants.IArray<global::Microsoft.Xna.Framework.Vector4> P_lights { get { return ca2; } }
+
+		public global::Xen.Graphics.State.TextureSamplerState CustomNormalMapSampler 
+		{ 
+			get { return ts0; } 
+			set 
+			{ 
+				// Only a real change sets the dirty bit, so assigning the same sampler state costs
+				// nothing at Bind.
+				if (ts0 != value) 
+				{
+					psm |= 2; 
+					ts0 = value; 
+				}
+			} 
+		}
+
+		public global::Xen.Graphics.State.TextureSamplerState CustomTextureSampler 
+		{ 
+			get { return ts1; } 
+			set 
+			{ 
+				if (ts1 != value) 
+				{
+					psm |= 1; 
+					ts1 = value; 
+				}
+			} 
+		}
+
+		public global::Microsoft.Xna.Framework.Graphics.Texture2D CustomTexture 
+		{ 
+			get { return tx0; } 
+			set 
+			{ 
+				if (tx0 != value) 
+				{
+					// The texture shares bit 1 with its sampler because both go to pixel sampler
+					// slot 0 together.
+					psm |= 1; 
+					tx0 = value; 
+				}
+			} 
+		}
+
+		public global::Microsoft.Xna.Framework.Graphics.Texture2D CustomNormalMap 
+		{ 
+			get { return tx1; } 
+			set 
+			{ 
+				if (tx1 != value) 
+				{
+					psm |= 2; 
+					tx1 = value; 
+				}
+			} 
+		}
+		
+		protected override bool SetAttribute(global::Xen.Graphics.ShaderSystem.IShaderSystem state, int id, ref global::Microsoft.Xna.Framework.Vector4 value)
+		{
+			// Name IDs are assigned in gdInit, so they must exist for this device before the
+			// comparisons below.
+			if (gd != state.DeviceUniqueIndex) { WarmShader(state); }
+			if (id == cid0) { SetAmbient(ref value); return true; }
+			return false;
+		}
+		
+		protected override bool SetAttribute(global::Xen.Graphics.ShaderSystem.IShaderSystem state, int id, global::Microsoft.Xna.Framework.Vector4[] value)
+		{
+			if (gd != state.DeviceUniqueIndex) { WarmShader(state); }
+			if (id == cid1) { SetV_lights(value); return true; }
+			if (id == cid2) { SetP_lights(value); return true; }
+			return false;
+		}
+		
+		protected override bool SetSamplerState(global::Xen.Graphics.ShaderSystem.IShaderSystem state, int id, global::Xen.Graphics.State.TextureSamplerState value)
+		{
+			if (gd != state.DeviceUniqueIndex) { WarmShader(state); }
+			if (id == sid0) { CustomNormalMapSampler = value; return true; }
+			if (id == sid1) { CustomTextureSampler = value; return true; }
+			return false;
+		}
+		
+		protected override bool SetTexture(global::Xen.Graphics.ShaderSystem.IShaderSystem state, int id, global::Microsoft.Xna.Framework.Graphics.Texture2D value)
+		{
+			if (gd != state.DeviceUniqueIndex) { WarmShader(state); }
+			if (id == tid0) { CustomTexture = value; return true; }
+			if (id == tid1) { CustomNormalMap = value; return true; }
+			return false;
+		}
+		
+		private static readonly int[] vin = new int[0];
+
+        private static readonly byte[] vsb = global::Rendering.Material.poolFE4804FFB5D044CDA42AB0389711F0B4.item32;
+        private static readonly byte[] psb = global::Rendering.Material.poolFE4804FFB5D044CDA42AB0389711F0B4.item41;
+		
+	}
+}
+#pragma warning restore 1591

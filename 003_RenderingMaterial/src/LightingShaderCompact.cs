@@ -1,0 +1,69 @@
+namespace Rendering.Material {
+    
+    
+    /// <summary>
+    /// Compact variant of LightingShader. Its vertex input table uses 10 in place of 5 and its
+    /// shader pair differs; it takes 7 inputs.
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
+    [global::System.Diagnostics.DebuggerStepThroughAttribute()] internal sealed class LightingShaderCompact : LightingShader {
+        
+        private static int gd;
+        
+        private static readonly int[] vin = new int[] {
+                0,
+                0,
+                0,
+                0,
+                0,
+                3,
+                10,
+                0,
+                12,
+                13,
+                14,
+                15,
+                0,
+                0};
+        
+        private static Microsoft.Xna.Framework.Graphics.VertexShader vs;
+        
+        private static Microsoft.Xna.Framework.Graphics.PixelShader ps;
+        
+        private static readonly byte[] vsb = Rendering.Material.pool5CAE2608500D4790975E98926315799B.item16;
+        
+        private static readonly byte[] psb = Rendering.Material.pool5CAE2608500D4790975E98926315799B.item7;
+        
+        protected override int LastDeviceIndex {
+            get {
+                return Rendering.Material.LightingShaderCompact.gd;
+            }
+        }
+
+        /// <summary>
+        /// The base warm-up runs before this variant's shaders are rebuilt for a new device.
+        /// </summary>
+        protected override void WarmShader(Xen.Graphics.ShaderSystem.IShaderSystem state) {
+            if ((Rendering.Material.LightingShaderCompact.gd == state.DeviceUniqueIndex)) {
+                return;
+            }
+            base.WarmShader(state);
+            Rendering.Material.LightingShaderCompact.gd = state.DeviceUniqueIndex;
+            if ((Rendering.Material.LightingShaderCompact.vs != null)) {
+                Rendering.Material.LightingShaderCompact.vs.Dispose();
+            }
+            if ((Rendering.Material.LightingShaderCompact.ps != null)) {
+                Rendering.Material.LightingShaderCompact.ps.Dispose();
+            }
+            state.CreateShaders(out Rendering.Material.LightingShaderCompact.vs, out Rendering.Material.LightingShaderCompact.ps, Rendering.Material.LightingShaderCompact.vsb, Rendering.Material.LightingShaderCompact.psb, 37, 1, 0, 0);
+        }
+
+        protected override int GetVertexInputCount() {
+            return 7;
+        }
+
+        protected override void SetShaders(Xen.Graphics.ShaderSystem.IShaderSystem state) {
+            state.SetShaders(Rendering.Material.LightingShaderCompact.vs, Rendering.Material.LightingShaderCompact.ps);
+        }
+    }
+}
