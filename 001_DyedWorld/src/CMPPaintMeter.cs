@@ -61,7 +61,7 @@ namespace DyedWorld
                 {
                     // Slot i holds the texture for digit i, so a digit value can be used directly
                     // as the index.
-                    numbers[i] = ContentSys.Instance().GetTexture("HUD Numbers\\" + i);
+                    numbers[i] = ContentSys.Instance().GetTexture("HUD Numbers/" + i);
                 }
 
                 pickupNoA = new TexturedElement(numbers[0], new Vector2(numbers[0].Width * scaler * 0.45f, numbers[0].Height * scaler * 0.45f));

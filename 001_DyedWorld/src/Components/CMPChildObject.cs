@@ -10,7 +10,6 @@ using FarseerGames.FarseerPhysics.Collisions;
 using FarseerGames.FarseerPhysics.Dynamics;
 using FarseerGames.FarseerPhysics.Factories;
 using FarseerGames.FarseerPhysics.Dynamics.Springs;
-using DyedWorld.Screens;
 using DyedWorld.Systems;
 
 namespace DyedWorld.Components
@@ -30,7 +29,7 @@ namespace DyedWorld.Components
         public CMPChildObject(int c_id, int p_id, EasyConfig.SettingsGroup cfg)
             : base(c_id, p_id, cfg)
         {
-            m_ComponentType = DyedWorld.ComponentType.CMPChildObject;
+            m_ComponentType = DyedWorld.Components.ComponentType.CMPChildObject;
             loadOrder = 4;
         }
         public override void Init()
@@ -52,21 +51,21 @@ namespace DyedWorld.Components
             }
 
             IEntity parentE = EntityManager.Instance().GetEntityByID(m_ParentID);
-            IComponent mod = parentE.GetComponentByType(DyedWorld.ComponentType.CMPModel);
+            IComponent mod = parentE.GetComponentByType(DyedWorld.Components.ComponentType.CMPModel);
             // While this component is waiting, the entity's own paint trigger is turned off, so
             // the child cannot be painted before it is shown.
-            IComponent c = parentE.GetComponentByType(DyedWorld.ComponentType.CMPPaintTrigger);
+            IComponent c = parentE.GetComponentByType(DyedWorld.Components.ComponentType.CMPPaintTrigger);
             if (c != null)
             {
                 ((CMPPaintTrigger)c).Enabled = false;
             }
             EntityManager.Instance().SubscribeEntity(m_ParentID, m_ComponentType);
-            EntityManager.Instance().SubscribeEntity(m_ParentID, DyedWorld.ComponentType.CMPGameState);
+            EntityManager.Instance().SubscribeEntity(m_ParentID, DyedWorld.Components.ComponentType.CMPGameState);
         }
         public override void CleanUp()
         {
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
-            EntityManager.Instance().UnsubscribeEntity(m_ParentID, DyedWorld.ComponentType.CMPGameState);
+            EntityManager.Instance().UnsubscribeEntity(m_ParentID, DyedWorld.Components.ComponentType.CMPGameState);
         }
         public override void Update(UpdateState state)
         {
@@ -81,7 +80,7 @@ namespace DyedWorld.Components
             if (!m_Hidden)
             {
                 EntityManager.Instance().SendMessageToEntity(new ComponentMessage(
-                                                                                DyedWorld.ComponentType.CMPAll,
+                                                                                DyedWorld.Components.ComponentType.CMPAll,
                                                                                 MessageType.MSG_Pause), this.m_ParentID,
                                                                                 state);
                 m_Active = true;
@@ -90,10 +89,10 @@ namespace DyedWorld.Components
             if (m_Active && m_ParentEntityID > -1)
             {
                 //check if the parent entity's paint trigger has fired
-                if (((CMPPaintTrigger)(EntityManager.Instance().GetEntityByID(m_ParentEntityID).GetComponentByType(DyedWorld.ComponentType.CMPPaintTrigger))).GetTriggered() == true)
+                if (((CMPPaintTrigger)(EntityManager.Instance().GetEntityByID(m_ParentEntityID).GetComponentByType(DyedWorld.Components.ComponentType.CMPPaintTrigger))).GetTriggered() == true)
                 {
                     //parent triggered
-                    CMPGameStatePlatform GamePlat = EntityManager.Instance().GetEntityByID(m_ParentEntityID).GetComponentByType(DyedWorld.ComponentType.CMPGameStatePlatform) as CMPGameStatePlatform;
+                    CMPGameStatePlatform GamePlat = EntityManager.Instance().GetEntityByID(m_ParentEntityID).GetComponentByType(DyedWorld.Components.ComponentType.CMPGameStatePlatform) as CMPGameStatePlatform;
                     // Shows the entity when the platform is not in AS_Transition, or when it has
                     // no CMPGameStatePlatform. This makes sure painting has fully finished first.
                     if (GamePlat != null && GamePlat.GetAnimStage() != DyedWorld.Systems.AnimState.AS_Transition || GamePlat == null)
@@ -101,10 +100,10 @@ namespace DyedWorld.Components
                         //GameStatePlatform has finished transition (transition doesn't mean paint occured, need to make sure it doesn't
                         //just finish painting, as well as successfully show this entity
                         EntityManager.Instance().SendMessageToEntity(new ComponentMessage(
-                                                                        DyedWorld.ComponentType.CMPAll,
+                                                                        DyedWorld.Components.ComponentType.CMPAll,
                                                                         MessageType.MSG_Unpause), this.m_ParentID,
                                                                         state);
-                        IComponent phys = parent.GetComponentByType(DyedWorld.ComponentType.CMPPhys);
+                        IComponent phys = parent.GetComponentByType(DyedWorld.Components.ComponentType.CMPPhys);
                         if (phys != null)
                         {
                             ((CMPPhys)phys).GetBody().Enabled = true;

@@ -38,7 +38,7 @@ namespace DyedWorld.Components
             : base(c_id,p_id,cfg )
         {
             m_ComponentType = ComponentType.CMPColouredSprite;
-            loadOrder = (int)LoadOrder.Four;
+            loadOrder = (int)ComponentLoadOrder.CMPColouredSprite;
         }
 
         public override void Init()

@@ -20,7 +20,7 @@ namespace DyedWorld.Components
         public CMPDropShadow(int c_id, int p_id, EasyConfig.SettingsGroup cfg)
             : base(c_id, p_id,cfg)
         {
-            m_ComponentType = DyedWorld.ComponentType.CMPDropShadow;
+            m_ComponentType = DyedWorld.Components.ComponentType.CMPDropShadow;
             loadOrder = 3;
         }
         public override void Init()

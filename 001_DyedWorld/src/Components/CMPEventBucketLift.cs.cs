@@ -17,7 +17,6 @@ using EasyConfig;
 using MVector2 = Microsoft.Xna.Framework.Vector2;
 using MVector3 = Microsoft.Xna.Framework.Vector3;
 using MVector4 = Microsoft.Xna.Framework.Vector4;
-using EANUtils;
 using Xen.Ex.Graphics;
 using System.Timers;
 

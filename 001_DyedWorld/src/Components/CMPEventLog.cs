@@ -20,18 +20,12 @@ using Xen.Ex.Logic;
 using Xen.Ex.Particles;
 using Xen.Ex.Components;
 using Xen.Ex.Graphics.Animation;
-using Atom;
 using FarseerGames.FarseerPhysics;
 using FarseerGames.FarseerPhysics.Dynamics;
 using FarseerGames.FarseerPhysics.Factories;
 using FarseerGames.FarseerPhysics.Collisions;
-using DyedWorld.Rendering;
-using DyedWorld.Contexts;
 using DyedWorld.Systems;
 using DyedWorld.Components;
-using DyedWorld.Triggers;
-using DyedWorld.Actions;
-using DyedWorld.Conditions;
 
 namespace DyedWorld.Components
 {

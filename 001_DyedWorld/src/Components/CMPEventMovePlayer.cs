@@ -48,7 +48,7 @@ namespace DyedWorld.Components
                 }
             }
             IEntity parentE = EntityManager.Instance().GetEntityByID(m_ParentID);
-            IComponent c = parentE.GetComponentByType(DyedWorld.ComponentType.CMPTrigger);
+            IComponent c = parentE.GetComponentByType(DyedWorld.Components.ComponentType.CMPTrigger);
             if (c != null)
             {
                 CMPTrigger t = (CMPTrigger)c;
@@ -81,7 +81,7 @@ namespace DyedWorld.Components
             {
                 //collided with "player", move him
                 IEntity parentE = EntityManager.Instance().GetEntityByID(m_ParentID);
-                IComponent phys = parentE.GetComponentByType(DyedWorld.ComponentType.CMPPhys);
+                IComponent phys = parentE.GetComponentByType(DyedWorld.Components.ComponentType.CMPPhys);
 
                 // The push applies only below Y 18 and only while this entity's physics body is
                 // enabled. The cast assumes the parent has a CMPPhys component.

@@ -2,7 +2,6 @@ using Xen;
 using Xen.Ex.Graphics;
 
 using DyedWorld.Systems;
-using DyedWorld.Views;
 
 using EasyConfig;
 

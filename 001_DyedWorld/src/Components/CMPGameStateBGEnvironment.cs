@@ -32,7 +32,7 @@ namespace DyedWorld.Components
         public CMPGameStateBGEnvironment(int c_id, int p_id, EasyConfig.SettingsGroup cfg) : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPGameStateBGEnvironment;
-            loadOrder = (int)LoadOrder.Six;
+            loadOrder = (int)ComponentLoadOrder.CMPGameStateBGEnvironment;
         }
 
 

@@ -139,15 +139,15 @@ namespace DyedWorld.Components
             // the final return true.
             if (geom2.Tag != null)
             {
-                if (geom2.Tag as DyedWorld.Systems.FluidParticle != null)
+                if (geom2.Tag as DyedWorld.Components.FluidParticle != null)
                 {
                     // Only sky-blue particles push the object; particles of any other colour are
                     // deactivated below.
-                    if ((geom2.Tag as DyedWorld.Systems.FluidParticle).color == Microsoft.Xna.Framework.Graphics.Color.SkyBlue.ToVector3())
+                    if ((geom2.Tag as DyedWorld.Components.FluidParticle).color == Microsoft.Xna.Framework.Graphics.Color.SkyBlue.ToVector3())
                     {
                         // Positive when the object is to the right of the particle, so the push
                         // below moves it away from the water.
-                        float diff = ((parent.GetComponentByType(ComponentType.CMPPosition) as CMPPosition).Position.X - (geom2.Tag as DyedWorld.Systems.FluidParticle).m_Body.Position.X);
+                        float diff = ((parent.GetComponentByType(ComponentType.CMPPosition) as CMPPosition).Position.X - (geom2.Tag as DyedWorld.Components.FluidParticle).m_Body.Position.X);
                         // Only particles within 10 units horizontally push; farther blue particles
                         // still collide normally.
                         if (Math.Abs(diff) < 10)
@@ -168,8 +168,8 @@ namespace DyedWorld.Components
                     }
                     else
                     {
-                        (geom2.Tag as DyedWorld.Systems.FluidParticle).m_Active = false;
-                        (geom2.Tag as DyedWorld.Systems.FluidParticle).m_Body.Enabled = false;
+                        (geom2.Tag as DyedWorld.Components.FluidParticle).m_Active = false;
+                        (geom2.Tag as DyedWorld.Components.FluidParticle).m_Body.Enabled = false;
                         return false;
                     }
                 }

@@ -674,7 +674,7 @@ namespace DyedWorld.Components
                             {
                                 ChangeState(CState.Running);
                             }
-                            if (jumpButton == ButtonStatus.Triggered)
+                            if (jumpButton == ButtonStatus.Hit)
                             {
                                 ChangeState(CState.Jumping);
                             }
@@ -686,7 +686,7 @@ namespace DyedWorld.Components
                             {
                                 ChangeState(CState.Idle);
                             }
-                            if (jumpButton == ButtonStatus.Triggered)
+                            if (jumpButton == ButtonStatus.Hit)
                             {
                                 ChangeState(CState.Jumping);
                             }
@@ -697,7 +697,7 @@ namespace DyedWorld.Components
                             // The jump ends when A is released or when jumpingTime passes
                             // jumpTimeLimit. With the default of 0.3, a full hold lifts for 0.3
                             // seconds.
-                            if (jumpButton != ButtonStatus.Held && jumpButton != ButtonStatus.Triggered)
+                            if (jumpButton != ButtonStatus.Held && jumpButton != ButtonStatus.Hit)
                             {
                                 ChangeState(CState.Falling);
                             }

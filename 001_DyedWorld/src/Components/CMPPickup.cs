@@ -118,7 +118,7 @@ namespace DyedWorld.Components
 #if WINDOWS
 			GamePlaySys.Instance().PickupCollected();
 #else
-            GamePlaySys.Instance().PickupCollected(true);
+            GamePlaySys.Instance().PickupCollected();
 #endif
 			AudioSys.Instance().PlaySound("Pickup");
 

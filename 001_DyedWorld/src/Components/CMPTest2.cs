@@ -11,7 +11,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPTest2;
-            loadOrder = (int)LoadOrder.Four;
+            loadOrder = (int)ComponentLoadOrder.CMPTest2;
         }
 
         private int m_Test2;

@@ -20,7 +20,6 @@ using Xen.Ex.Input;
 using Xen.Ex.Logic.Data;
 using Xen.Ex.Logic;
 using Xen.Ex.Particles;
-using Atom;
 using FarseerGames.FarseerPhysics;
 using FarseerGames.FarseerPhysics.Dynamics;
 using FarseerGames.FarseerPhysics.Factories;

@@ -3,70 +3,6 @@ using DyedWorld.Systems;
 
 namespace DyedWorld.Components
 {
-    /// <summary>
-    /// Each value here needs a matching case in ComponentManager.CreateComponent. A type without a
-    /// case still gets built, but as a CMPNone, and an error is logged.
-    /// </summary>
-    public enum ComponentType 
-    {
-        CMPTest,
-        CMPTest2,
-        CMPAI,
-        CMPAudio,
-        CMPBackdrop,
-        CMPBBoxDraw,
-        CMPChildObject,
-        CMPColouredSprite,
-        CMPDisplayBox,
-        CMPEvent,
-        CMPEventAnimate,
-        CMPEventBucketLift,
-        CMPEventCloud,
-        CMPEventGameOver,
-        CMPEventGameWin,
-        CMPEventLevel1Bridge,
-        CMPEventLog,
-        CMPEventMoveCamera,
-        CMPEventMovePlayer,
-        CMPEventOrb,
-        CMPEventPaintPot,
-        CMPEventPit,
-        CMPEventTutDialogue,
-        CMPEventWind,
-        CMPFluidManager,
-        CMPGameMusic,
-        CMPGameState,
-        CMPGameStateBGEnvironment,
-        CMPGameStateBGObject,
-        CMPGameStateEnemy,
-        CMPGameStateGround,
-        CMPGameStateLeaf,
-        CMPGameStateLinkedPlatform,
-        CMPGameStateOrb,
-        CMPGameStatePhysObject,
-        CMPGameStatePlatform,
-        CMPGameStatePlayer,
-        CMPGameStatePuzzle,
-        CMPGameStateWaterFlower,
-        CMPInput,
-        CMPJumpSensor,
-        CMPModel,
-        CMPPaintManager,
-        CMPPaintMeter,
-        CMPPaintTrigger,
-        CMPPickup,
-        CMPPitWind,
-        CMPPhys,
-        CMPPhysBuffer,
-        CMPPhysRender,
-        CMPPosition,
-        CMPNone,
-        CMPLight,
-        CMPTrigger,
-        CMPVideoDisp,
-        CMPWaterManager
-    }
-
     public class ComponentManager
     {
 
@@ -118,7 +54,7 @@ namespace DyedWorld.Components
        
         //Creates Components, registering them with the ComponentManager and adding them to relevant parent components
         //REMEMBER to add a case for each component type available.
-        public bool CreateComponent(ComponentType ctype, int p_id, EasyConfig.SettingsGroup cfg, bool init)
+        public bool CreateComponent(ComponentType ctype, int p_id, EasyConfig.SettingsGroup cfg = null, bool init = false)
                 {
                     //make a holder component
                     IComponent component = new IComponent(m_ComponentIDCounter, p_id , null);
@@ -462,6 +398,24 @@ namespace DyedWorld.Components
                         case ComponentType.CMPWaterManager:
                             {
                                 component = new CMPWaterManager(m_ComponentIDCounter, p_id, cfg);
+                                pent.AddComponent(component);
+                                break;
+                            }
+                        case ComponentType.CMPCheckpoint:
+                            {
+                                component = new CMPCheckpoint(m_ComponentIDCounter, p_id, cfg);
+                                pent.AddComponent(component);
+                                break;
+                            }
+                        case ComponentType.CMPDropShadow:
+                            {
+                                component = new CMPDropShadow(m_ComponentIDCounter, p_id, cfg);
+                                pent.AddComponent(component);
+                                break;
+                            }
+                        case ComponentType.CMPParticleEmitter:
+                            {
+                                component = new CMPParticleEmitter(m_ComponentIDCounter, p_id, cfg);
                                 pent.AddComponent(component);
                                 break;
                             }

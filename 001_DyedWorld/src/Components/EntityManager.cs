@@ -96,12 +96,12 @@ namespace DyedWorld.Components
             {
                 // A missing or unreadable master file is only logged. The manager still starts
                 // with no templates, and CreateEntity then returns -1 for every type.
-                EntityMasterFile = new ConfigFile("Config/EntityMaster.ini");
+                EntityMasterFile = new ConfigFile("config/EntityMaster.ini");
                 LoadTemplates();
             }
             catch
             {
-                Logger.Instance().Log(ErrorLevel.Error, "Entity Master file not found (Config/EntityMaster.ini)");
+                Logger.Instance().Log(ErrorLevel.Error, "Entity Master file not found (config/EntityMaster.ini)");
             }
 
             // Create the valid component message types

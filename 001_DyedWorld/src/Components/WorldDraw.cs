@@ -107,10 +107,9 @@ namespace DyedWorld.Components
 
         public void SetAnimOverride(IAnimationBoneModifier mod)
         {
-            if (model != null) // if a valid model exists
+            // A model without animations has no controller, so there is nothing to override.
+            if (model != null && getAnimController() != null) // if a valid animated model exists
             {
-                // Throws if the model has no animations, because getAnimController then gives
-                // null.
                 getAnimController().AnimationBoneModifier = mod; // update the override
             }
         }

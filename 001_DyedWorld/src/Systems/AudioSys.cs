@@ -26,8 +26,8 @@ namespace DyedWorld.Systems
         public void Init( string xgs_file )
         {
             audioEngine = new AudioEngine(xgs_file);
-            soundBank = new SoundBank( audioEngine, @"Content\Audio\Test Sound Bank.xsb");
-            waveBank = new WaveBank(audioEngine, @"Content\Audio\Test Wave Bank.xwb");
+            soundBank = new SoundBank( audioEngine, "Content/Audio/Test Sound Bank.xsb");
+            waveBank = new WaveBank(audioEngine, "Content/Audio/Test Wave Bank.xwb");
             cueList = new Dictionary<string,Cue>();
 
             listener = new AudioListener();

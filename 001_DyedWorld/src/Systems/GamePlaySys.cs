@@ -18,7 +18,6 @@ using Xen.Graphics.View;
 using Xen.Camera;
 
 using DyedWorld.Components;
-using DyedWorld.Views;
 
 namespace DyedWorld.Systems
 {
@@ -152,9 +151,8 @@ namespace DyedWorld.Systems
         {
             updateState = state;
             InputSys.Instance().Update(state);
-            // The Back button counts when released, so an unconnected or idle pad also ends the
-            // game; Escape only counts while held.
-            if (InputSys.Instance().GetButton(1, Buttons.Back) == ButtonState.Released || state.KeyboardState.IsKeyDown(Keys.Escape))
+            // The Back button counts when released; Escape only counts while held.
+            if (InputSys.Instance().GetButton(1, Buttons.Back) == ButtonStatus.Released || state.KeyboardState.IsKeyDown(Keys.Escape))
             {
                 m_GameState = GameState.GS_ShutDown;
             }
@@ -219,7 +217,7 @@ namespace DyedWorld.Systems
             }
 
             // Start also triggers on release, and loads a different level from GameRunning.
-            if (InputSys.Instance().GetButton(1, Buttons.Start) == ButtonState.Released)
+            if (InputSys.Instance().GetButton(1, Buttons.Start) == ButtonStatus.Released)
             {
                 EntityManager.Instance().DestroyAllEntities();
                 levelLoader.LoadLevel("Test");

@@ -86,9 +86,8 @@ namespace DyedWorld.Systems
             ButtonStatus bs = ButtonStatus.Up;
             bool curState = false;
             bool oldState = false;
-            if (devicenum > 0 && devicenum <= 4)
             {
-                if (GamePads[devicenum - 1].used)
+                if (devicenum > 0 && devicenum <= 4 && GamePads[devicenum - 1].used)
                 {
                     curState = GamePads[devicenum - 1].padstate.IsButtonDown(button);
                     oldState = GamePads[devicenum - 1].padstateold.IsButtonDown(button);

@@ -114,9 +114,9 @@ namespace DyedWorld.Systems
                 return false;
             }
 
-            // For example, C:\a\Pit.level gives slashpos 5 and lastDot 3, so the level name is
-            // "Pit". Its data files are read from C:\a\Pit\.
-            int slashpos = fileName.LastIndexOf("\\")+1;
+            // For example, /ab/Pit.level gives slashpos 4 and lastDot 3, so the level name is
+            // "Pit". Its data files are read from /ab/Pit/.
+            int slashpos = fileName.LastIndexOf("/")+1;
             int lastDot = fileName.LastIndexOf(".") - slashpos;
             if( slashpos == -1 || lastDot == -1)
             {
@@ -127,7 +127,7 @@ namespace DyedWorld.Systems
             String levelName = fileName.Substring(slashpos, lastDot );
 
 
-            String justPath = fileName.Substring(0, fileName.LastIndexOf("."))+"\\" ;
+            String justPath = fileName.Substring(0, fileName.LastIndexOf("."))+"/" ;
 
             String levelDataFile = justPath + "LevelData.ini";
             String levelEntityFile = justPath + "LevelEntities.ini";
@@ -222,7 +222,7 @@ namespace DyedWorld.Systems
             }
             // Same name parsing as LoadLevelFile: the data folder sits beside the .level marker
             // and shares its name.
-            int slashpos = fileName.LastIndexOf("\\") + 1;
+            int slashpos = fileName.LastIndexOf("/") + 1;
             int lastDot = fileName.LastIndexOf(".") - slashpos;
             if (slashpos == -1 || lastDot == -1)
             {
@@ -233,7 +233,7 @@ namespace DyedWorld.Systems
             String levelName = fileName.Substring(slashpos, lastDot);
 
 
-            String justPath = fileName.Substring(0, fileName.LastIndexOf(".")) + "\\";
+            String justPath = fileName.Substring(0, fileName.LastIndexOf(".")) + "/";
             
             if( !System.IO.Directory.Exists( justPath ) )
             {

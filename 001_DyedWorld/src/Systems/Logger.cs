@@ -36,12 +36,12 @@ namespace DyedWorld.Systems
         }
 
         /// <summary>
-        /// Opens the files only from the Shutdown state, so repeated calls do not reopen them.
+        /// Opens the files only from the NotStarted state, so repeated calls do not reopen them.
         /// FileMode.Create empties any file left by an earlier run.
         /// </summary>
         public void Init()
         {
-            if (logging == LogState.Shutdown)
+            if (logging == LogState.NotStarted)
             {
                 logFile = File.Open(logFName, FileMode.Create, FileAccess.Write);
                 errorFile = File.Open(errorFName, FileMode.Create, FileAccess.Write);
@@ -62,7 +62,7 @@ namespace DyedWorld.Systems
         /// </summary>
         public void Log(ErrorLevel level, string message)
         {
-            if (logging == LogState.Shutdown)
+            if (logging == LogState.NotStarted)
                 Init();
             String timeString = GetTimeString();
             switch (level)
@@ -92,7 +92,7 @@ namespace DyedWorld.Systems
         /// </summary>
         public void Shutdown()
         {
-            if(logging == LogState.Shutdown)
+            if(logging == LogState.NotStarted)
                 Init();
             if (logging == LogState.Logging)
             {

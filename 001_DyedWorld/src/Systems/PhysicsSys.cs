@@ -167,14 +167,14 @@ namespace DyedWorld.Systems
             }
 
             //if not load it
-            string loadPath = ContentSys.Instance().GetContentDir() + "\\PhysicsShapes\\";
+            string loadPath = ContentSys.Instance().GetContentDir() + "/PhysicsShapes/";
             string fullName = loadPath + fileName + ".xnb";
             string pngFullName = loadPath + fileName + ".png";
             // A shape counts as existing if either the compiled .xnb or the source .png file is
             // present.
             if(System.IO.File.Exists(fullName)||System.IO.File.Exists(pngFullName))
             {
-                string tFile = "PhysicsShapes\\" + fileName;
+                string tFile = "PhysicsShapes/" + fileName;
                 BitmapShape bShape = new BitmapShape(tFile);
                 BodyGeomVerts geom = new BodyGeomVerts();
                 //use original sized polygon for vertex wraps, to be able to see bitmap better

@@ -37,7 +37,7 @@ namespace DyedWorld.Systems
             settings = new Dictionary<string, EasyConfig.SettingsGroup>();
 
             // Path is relative to the working directory, under a "config" folder.
-            settingFilename = "config\\" + filename ;
+            settingFilename = "config/" + filename ;
             // A missing file leaves an empty dictionary, so every lookup returns null and nothing
             // throws.
             if (File.Exists(settingFilename))

@@ -77,7 +77,8 @@ namespace DyedWorld.Systems
         Foreground,
         Background,
         Ground,
-        Backdrop
+        Backdrop,
+        ForcedForward
     };
 
     public enum EffectType
@@ -93,7 +94,8 @@ namespace DyedWorld.Systems
     {
         Default,
         Error,
-        Loading
+        Loading,
+        logErrorCrit
     };
 
     public enum GameState
@@ -134,7 +136,9 @@ namespace DyedWorld.Systems
     {
         PS_Painted,
         PS_Unpainted,
-        PS_InProgress
+        PS_InProgress,
+        PS_Standby,
+        PS_None
     };
 
     /// <summary>
