@@ -8,7 +8,7 @@ namespace Rendering.Material {
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
     [global::System.Diagnostics.DebuggerStepThroughAttribute()]
-    internal sealed class BasicShaderThree : BasicShaderBaseThree {
+    internal sealed class BasicShaderThree : NormalMappedLightingShaderBase {
 
         private static int gd;
 
@@ -32,7 +32,7 @@ namespace Rendering.Material {
 
         private static readonly byte[] psb = global::Rendering.Material.MaterialPool.item7;
 
-        protected override int CachedDeviceIndex {
+        protected override int LastDeviceIndex {
             get {
                 return gd;
             }

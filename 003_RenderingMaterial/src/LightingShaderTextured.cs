@@ -6,7 +6,7 @@ namespace Rendering.Material {
     /// vertex inputs.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
-    [global::System.Diagnostics.DebuggerStepThroughAttribute()] internal sealed class LightingShaderTextured : LightingShader {
+    [global::System.Diagnostics.DebuggerStepThroughAttribute()] internal sealed class LightingShaderTextured : NormalMapLightingShader {
         
         private static int gd;
         
