@@ -101,7 +101,7 @@ namespace DyedWorld
 
             // Init audio.
             audioSys = AudioSys.Instance();
-            audioSys.Init(@"Content\Audio\newtest.xgs");
+            audioSys.Init("Content/Audio/newtest.xgs");
             // One update runs straight after Init, before any frame has been updated.
             audioSys.Update();
 
@@ -155,7 +155,7 @@ namespace DyedWorld
         {            
             // Shutdown is called from within Update whenever gameplay reports the shutdown state,
             // and the update still counts afterwards.
-            if (gameplaySys.GetGameState() == GameState.gameShutdown)
+            if (gameplaySys.GetGameState() == GameState.GS_ShutDown)
                 Shutdown();
             ++updates;
         }

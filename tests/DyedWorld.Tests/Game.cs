@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using DyedWorld.Components;
+using DyedWorld.Systems;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DyedWorld.Tests
+{
+    /// <summary>
+    /// Starts the game the way Program.Main does, with fresh singletons, idle devices and the
+    /// data files copied next to the tests.
+    /// </summary>
+    class Game
+    {
+        public readonly DyedWorld App;
+
+        public Game(int frames = 2)
+        {
+            Reset();
+            App = new DyedWorld();
+            Step(frames);
+        }
+
+        /// <summary>
+        /// Gives every game system a new instance and idles the stand-in devices.
+        /// </summary>
+        public static void Reset()
+        {
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            foreach (Type type in typeof(GamePlaySys).Assembly.GetTypes())
+            {
+                FieldInfo field = type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+                if (field != null && field.FieldType == type)
+                {
+                    field.SetValue(null, Activator.CreateInstance(type, true));
+                }
+            }
+            Input();
+        }
+
+        /// <summary>
+        /// Sets the keys held, the mouse and pad 1 (null: disconnected) until the next call.
+        /// </summary>
+        public static void Input(GamePadState? pad = null, MouseState? mouse = null, params Keys[] keys)
+        {
+            Keyboard.SetState(new KeyboardState(keys));
+            Mouse.SetState(mouse);
+            GamePad.SetState(PlayerIndex.One, pad);
+        }
+
+        /// <summary>
+        /// Runs frames; false once the game has shut down.
+        /// </summary>
+        public bool Step(int frames)
+        {
+            return App.Step(frames);
+        }
+
+        public static IEntity Entity(string name)
+        {
+            return EntityManager.Instance().GetEntityByName(name);
+        }
+
+        public static T Comp<T>(string entity) where T : IComponent
+        {
+            return Entity(entity).Components.OfType<T>().FirstOrDefault();
+        }
+
+        public static string Log(string file)
+        {
+            using (FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                return new StreamReader(stream).ReadToEnd();
+            }
+        }
+    }
+}
