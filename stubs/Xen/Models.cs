@@ -46,9 +46,17 @@ namespace Xen.Ex.Graphics.Content
     /// </summary>
     public sealed class ModelData
     {
-        private ModelData() { }
+        private ModelData() : this(0) { }
 
-        public ReadOnlyArrayCollection<AnimationData> Animations { get; } = new ReadOnlyArrayCollection<AnimationData>(Array.Empty<AnimationData>());
+        /// <summary>
+        /// Test hook (no art exists): a blank model with the named clips, each lasting duration seconds.
+        /// </summary>
+        public ModelData(float duration, params string[] clips)
+        {
+            Animations = new ReadOnlyArrayCollection<AnimationData>(Array.ConvertAll(clips, c => new AnimationData { Name = c, Duration = duration }));
+        }
+
+        public ReadOnlyArrayCollection<AnimationData> Animations { get; }
         public GeometryBounds StaticBounds { get; }
         public SkeletonData Skeleton { get; } = new SkeletonData();
     }
