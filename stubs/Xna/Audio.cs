@@ -16,11 +16,20 @@ namespace Microsoft.Xna.Framework.Audio
     public class AudioEngine : IDisposable
     {
         internal readonly Dictionary<string, float> m_Volumes = new Dictionary<string, float>();
+        internal readonly List<Cue> m_Playing = new List<Cue>();
 
         public AudioEngine(string settingsFile) { }
 
         public AudioCategory GetCategory(string name) => new AudioCategory(this, name);
-        public void Update() { }
+        /// <summary>
+        /// No sound data gives a cue any length: what was playing has ended by the next update.
+        /// </summary>
+        public void Update()
+        {
+            m_Playing.ForEach(cue => cue.Stop(AudioStopOptions.Immediate));
+            m_Playing.Clear();
+        }
+
         public void Dispose() { }
     }
 
@@ -46,9 +55,11 @@ namespace Microsoft.Xna.Framework.Audio
     /// </summary>
     public class SoundBank : IDisposable
     {
-        public SoundBank(AudioEngine audioEngine, string filename) { }
+        private readonly AudioEngine m_Engine;
 
-        public Cue GetCue(string name) => new Cue();
+        public SoundBank(AudioEngine audioEngine, string filename) { m_Engine = audioEngine; }
+
+        public Cue GetCue(string name) => new Cue(m_Engine);
         public void Dispose() { }
     }
 
@@ -60,17 +71,23 @@ namespace Microsoft.Xna.Framework.Audio
     }
 
     /// <summary>
-    /// Cue that plays until stopped and keeps its variables.
+    /// Cue that plays until stopped or the engine's next update, and keeps its variables.
     /// </summary>
     public class Cue
     {
         private readonly Dictionary<string, float> m_Variables = new Dictionary<string, float>();
 
-        internal Cue() { }
+        private readonly AudioEngine m_Engine;
+
+        internal Cue(AudioEngine engine) { m_Engine = engine; }
 
         public bool IsPlaying { get; private set; }
 
-        public void Play() { IsPlaying = true; }
+        public void Play()
+        {
+            IsPlaying = true;
+            m_Engine.m_Playing.Add(this);
+        }
         public void Stop(AudioStopOptions options) { IsPlaying = false; }
         public void SetVariable(string name, float value) { m_Variables[name] = value; }
         public float GetVariable(string name) => m_Variables.TryGetValue(name, out float value) ? value : 0;

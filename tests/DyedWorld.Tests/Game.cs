@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using DyedWorld.Components;
@@ -20,9 +21,14 @@ namespace DyedWorld.Tests
     {
         public readonly DyedWorld App;
 
-        public Game(int frames = 2)
+        /// <summary>
+        /// A pad given here is connected from the start, so the player reads it instead of the
+        /// keyboard.
+        /// </summary>
+        public Game(int frames = 2, GamePadState? pad = null)
         {
             Reset();
+            Input(pad);
             App = new DyedWorld();
             Step(frames);
         }
@@ -32,6 +38,8 @@ namespace DyedWorld.Tests
         /// </summary>
         public static void Reset()
         {
+            // The game's System.Timers callbacks run on the thread pool; keep them on time.
+            ThreadPool.SetMinThreads(8, 8);
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
             foreach (Type type in typeof(GamePlaySys).Assembly.GetTypes())
             {

@@ -26,8 +26,7 @@ namespace DyedWorld.Components
                     switch (setting.Name)
                     {
                         case "Recurring":
-                            // Any "Recurring" setting enables recurrence, whatever its value.
-                            m_Recurring = true;
+                            m_Recurring = setting.GetValueAsBool();
                             break;
 
                     } //switch(setting.Name)

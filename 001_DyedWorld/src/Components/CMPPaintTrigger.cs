@@ -95,7 +95,7 @@ namespace DyedWorld.Components
 							break;
 
 						case "StaticBody":
-							staticBody = true;
+							staticBody = mySetting.GetValueAsBool();
 							break;
 
 						case "Enabled":

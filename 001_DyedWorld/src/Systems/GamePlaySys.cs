@@ -57,7 +57,7 @@ namespace DyedWorld.Systems
         public void Init()
         {
             // Create and initialise the Level Loader
-            levelLoader = new LevelLoader();
+            levelLoader = LevelLoader.Instance();
             levelLoader.Init();
 
             CheckpointList = new Dictionary<int, CheckpointData>();
@@ -110,21 +110,6 @@ namespace DyedWorld.Systems
                         CheckpointList[cp] = new CheckpointData();
                     }
                     CheckpointList[cp].m_PaintableTotal++;
-                }
-            }
-
-            // This pass only adds to checkpoints already found above; a trigger on an entity may
-            // be counted by both passes, giving it a weight of two.
-            foreach (IEntity ie in EntityManager.Instance().EntityList.Values)
-            {
-                IComponent cmp = ie.GetComponentByType(ComponentType.CMPPaintTrigger);
-                if (cmp != null)
-                {
-                    cp = ((CMPPaintTrigger)cmp).GetCheckpoint();
-                    if (CheckpointList.ContainsKey(cp))
-                    {
-                        CheckpointList[cp].m_PaintableTotal++;
-                    }
                 }
             }
             pickupsCollected = 0;

@@ -196,9 +196,9 @@ namespace DyedWorld.Systems
                 else
                 {
                     // Mouse movement since last frame, normalised, so it gives direction only, not
-                    // speed.
+                    // speed. Screen Y grows downward, so it is flipped to point up like the stick.
                     vec.X = mouse.X - mouseOld.X;
-                    vec.Y = mouse.Y - mouseOld.Y;
+                    vec.Y = mouseOld.Y - mouse.Y;
                     if (vec.Length() > 0.0f)
                     {
                         vec.Normalize();

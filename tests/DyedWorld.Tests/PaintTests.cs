@@ -1,0 +1,193 @@
+using System;
+using System.Threading.Tasks;
+using EasyConfig;
+using Microsoft.Xna.Framework;
+using FarseerGames.FarseerPhysics.Dynamics;
+using DyedWorld.Components;
+using DyedWorld.Systems;
+using Xen.Ex.Graphics.Content;
+using Xunit;
+
+namespace DyedWorld.Tests
+{
+    public class PaintTests
+    {
+        /// <summary>
+        /// Fires paint particles from the player's paint manager onto the entity's paint trigger,
+        /// as a spray landing there, and steps until they have hit it.
+        /// </summary>
+        static void Paint(Game game, string entity, int particles)
+        {
+            CMPPaintManager paint = Game.Comp<CMPPaintManager>("Player");
+            paint.m_Position = Game.Comp<CMPPaintTrigger>(entity).GetBody().Position;
+            paint.SpawnParticles(particles, Vector2.Zero, true);
+            game.Step(2);
+        }
+
+        /// <summary>
+        /// Waits up to 2 s for a System.Timers tick to bring the condition about, without holding
+        /// a pool thread the timer needs.
+        /// </summary>
+        static async Task<bool> Until(Func<bool> done)
+        {
+            for (int ms = 0; ms < 2000 && !done(); ms += 10)
+            {
+                await Task.Delay(10);
+            }
+            return done();
+        }
+
+        /// <summary>
+        /// The body of the entity's own CMPPhys (its triggers derive from CMPPhys too).
+        /// </summary>
+        static Body BodyOf(string entity)
+        {
+            return ((CMPPhys)Game.Entity(entity).GetComponentByType(ComponentType.CMPPhys)).GetBody();
+        }
+
+        [Fact]
+        public void PaintingTriggersColoursAndTransformsTheirObjects()
+        {
+            Game game = new Game();
+            Assert.False(BodyOf("platform1").Enabled);
+            Assert.False(BodyOf("crate1").Enabled);
+            Assert.False(Game.Comp<CMPChildObject>("pickup1").IsShow());
+
+            Paint(game, "platform1", 10);
+            CMPPaintTrigger platform = Game.Comp<CMPPaintTrigger>("platform1");
+            Assert.Equal(10, platform.GetPaintLevel());
+            Assert.False(platform.GetTriggered());
+            Assert.Equal(0.5f, Game.Comp<CMPModel>("platform1").GetWorldDraw().TargetAmount, 2);
+            Assert.Equal(25, Game.Comp<CMPPaintTrigger>("background hills1").GetPaintLevel());
+
+            foreach (string name in new[] { "platform1", "crate1", "leaf1", "background tree1", "puzzle1", "flowerplatform1" })
+            {
+                Paint(game, name, 20);
+            }
+            game.Step(2);
+
+            Assert.True(platform.GetTriggered());
+            Assert.Equal(1f, Game.Comp<CMPModel>("platform1").GetWorldDraw().TargetAmount);
+            Assert.True(Game.Comp<CMPGameStatePlatform>("platform1").m_Transformed);
+            Assert.True(BodyOf("platform1").Enabled);
+            Assert.True(Game.Comp<CMPGameStateBGObject>("background tree1").m_Transformed);
+            Assert.True(BodyOf("crate1").Enabled);
+            Assert.NotEqual(0f, BodyOf("crate1").LinearVelocity.X);
+            Assert.True(BodyOf("leaf1").Enabled);
+            Assert.True(Game.Comp<CMPGameStatePuzzle>("puzzle1").m_Transformed);
+            Assert.True(BodyOf("flowerplatform1").Enabled);
+            Assert.True(Game.Comp<CMPChildObject>("pickup1").IsShow());
+            Assert.True(Game.Comp<CMPPaintTrigger>("background hills1").GetTriggered());
+        }
+
+        [Fact]
+        public void CheckpointProgressGrowsAsItsObjectsArePainted()
+        {
+            Game game = new Game();
+            CheckpointData checkpoint = GamePlaySys.Instance().CheckpointList[1];
+            Assert.Equal(0f, checkpoint.m_Progress);
+
+            // platform1 is checkpoint 1's only object.
+            Paint(game, "platform1", 10);
+            Assert.Equal(0f, checkpoint.m_Progress);
+            Paint(game, "platform1", 10);
+            Assert.Equal(1f, checkpoint.m_Progress);
+        }
+
+        [Fact]
+        public async Task EnemyPatrolsThenChasesAndChargesThePlayer()
+        {
+            Game game = new Game();
+            CMPAI ai = Game.Comp<CMPAI>("enemy1");
+            Body enemy = BodyOf("enemy1");
+            float walk = enemy.LinearVelocity.X;
+            Assert.Equal(AIState.AI_Patrol, ai.GetAIState());
+            Assert.True(walk > 0);
+
+            // The player comes within its ChaseRadius, left of it; the AI decides on its timer.
+            BodyOf("Player").Position = new Vector2(268, 5);
+            game.Step(1);
+            Assert.True(await Until(() => ai.GetAIState() == AIState.AI_Chase));
+            float x = enemy.Position.X;
+            game.Step(10);
+            Assert.True(enemy.LinearVelocity.X < -walk);
+            Assert.True(enemy.Position.X < x);
+
+            // Being painted makes it charge.
+            Game.Comp<CMPGameStateEnemy>("enemy1").m_PaintState = PaintState.PS_InProgress;
+            Assert.True(await Until(() => ai.GetAIState() == AIState.AI_Charge));
+        }
+
+        [Fact]
+        public async Task PaintingTheOrbBringsItsMonstersThenWinsTheGame()
+        {
+            Game game = new Game(1);
+            ContentSys.Instance().modelData["level1/orb"] = new ModelData(1f, "Grow", "Launch", "Idle");
+            game.Step(1);
+            CMPAI monster = Game.Comp<CMPAI>("enemy2");
+            Assert.False(monster.GetIsActive());
+
+            Paint(game, "orb1", 14);
+            Assert.True(monster.GetIsActive());
+            Assert.NotEqual(0f, BodyOf("enemy2").LinearVelocity.X);
+
+            Paint(game, "orb1", 16);
+            Assert.Equal(PaintState.PS_Unpainted, Game.Comp<CMPGameStateEnemy>("enemy2").m_PaintState);
+            Assert.True(await Until(() => monster.GetAIState() == AIState.AI_Dead));
+            Assert.False(Game.Comp<CMPGameStatePlayer>("Player").CameraFollow);
+            Assert.Null(Game.Entity("Player").GetComponentByType(ComponentType.CMPPaintMeter));
+            Assert.True(Game.Comp<CMPPaintTrigger>("cloud1").GetTriggered());
+
+            // The camera visits the three stops; WaitTimeUp stands for the 2 s waits between them.
+            CMPEventGameWin win = Game.Comp<CMPEventGameWin>("orb1");
+            game.Step(60);
+            Assert.True(GraphicsSys.Instance().GetCamera().Position.X > 620);
+            win.WaitTimeUp(null, null);
+            game.Step(60);
+            win.WaitTimeUp(null, null);
+            Assert.False(GamePlaySys.Instance().gameCompleted);
+            int frames = 0;
+            while (!GamePlaySys.Instance().gameCompleted && frames++ < 60)
+            {
+                game.Step(1);
+            }
+            Assert.True(GamePlaySys.Instance().gameCompleted);
+            Assert.InRange(GraphicsSys.Instance().GetCamera().Position.X, 0, 200);
+        }
+
+        [Fact]
+        public async Task GameOverZoneAndLifeTimerLeaveThePlayerUnpainted()
+        {
+            Game game = new Game();
+            CMPGameStatePlayer player = Game.Comp<CMPGameStatePlayer>("Player");
+            // Level1 has no game-over zone: load one around the player as the level loader does.
+            ConfigFile level = new ConfigFile();
+            foreach (string group in new[] { "gameover1", "gameover1CMPPosition", "gameover1CMPTrigger" })
+            {
+                level.AddSettingsGroup(group);
+            }
+            level.SettingGroups["gameover1"].AddSetting("Component1", "CMPPosition");
+            level.SettingGroups["gameover1"].AddSetting("Component2", "CMPTrigger");
+            level.SettingGroups["gameover1"].AddSetting("Component3", "CMPEventGameOver");
+            level.SettingGroups["gameover1CMPPosition"].AddSetting("Position", 0f, 6f, 0f);
+            level.SettingGroups["gameover1CMPTrigger"].AddSetting("TriggeredBy", "CC_Player");
+            level.SettingGroups["gameover1CMPTrigger"].AddSetting("Scale", 10f, 20f);
+            EntityManager.Instance().LoadEntity("GameOver", "gameover1", level);
+            EntityManager.Instance().SendMessageToEntity(new ComponentMessage(ComponentType.CMPAll, MessageType.MSG_Unpause),
+                Game.Entity("gameover1").GetEntityID(), GamePlaySys.Instance().updateState);
+            Assert.Equal(PaintState.PS_Painted, player.GetPaintState());
+
+            game.Step(2);
+            Assert.Equal(PaintState.PS_Unpainted, player.GetPaintState());
+
+            // Not refilled before the life timer runs out: the game is lost.
+            player.SetPaintState(PaintState.PS_InProgress);
+            player.m_PaintTimer.Interval = 50;
+            game.Step(1);
+            Assert.True(await Until(() => GamePlaySys.Instance().GetGameState() == GameState.GS_Lost));
+            Assert.Equal(PaintState.PS_Unpainted, player.GetPaintState());
+            // The player's next update stops its timer.
+            game.Step(1);
+        }
+    }
+}
