@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Threading;
 using FarseerGames.FarseerPhysics.Dynamics;
 using Microsoft.Xna.Framework;
@@ -23,22 +22,22 @@ namespace DyedWorld.Tests
         public void PaintedBucketCatchingWaterLiftsItsPlatform()
         {
             Game game = new Game();
-            Body lift = Body("liftplatform1");
+            Body lift = Game.Body("liftplatform1");
             Paint("liftplatform1");
-            Water(game, () => Body("bucket1", ComponentType.CMPTrigger).Position, 10);
+            Water(game, () => Game.Body("bucket1", ComponentType.CMPTrigger).Position, 10);
             Assert.Equal(3, lift.Position.Y, 1);
 
             Paint("bucket1");
-            Water(game, () => Body("bucket1", ComponentType.CMPTrigger).Position, 40);
+            Water(game, () => Game.Body("bucket1", ComponentType.CMPTrigger).Position, 40);
             Assert.InRange(lift.Position.Y, 22, 25.5);
-            Assert.Equal(12, Body("bucket1", ComponentType.CMPTrigger).Position.Y, 1);
+            Assert.Equal(12, Game.Body("bucket1", ComponentType.CMPTrigger).Position.Y, 1);
         }
 
         [Fact]
         public void PaintedCloudDriftsToItsTargetAndRains()
         {
             Game game = new Game();
-            Body cloud = Body("cloud1");
+            Body cloud = Game.Body("cloud1");
             Paint("cloud1");
             game.Step(60);
             Assert.Contains(Game.Comp<CMPWaterManager>("cloud1").m_Particles, p => p.m_Active);
@@ -57,19 +56,19 @@ namespace DyedWorld.Tests
             Paint("bridge1");
             game.Step(1);
             Assert.Null(Game.Comp<CMPPitWind>("pit1"));
-            Assert.True(Body("bridge1").Enabled && Body("bridge1", ComponentType.CMPTrigger).Enabled);
-            Assert.Equal(0, Body("bridge1").Rotation);
+            Assert.True(Game.Body("bridge1").Enabled && Game.Body("bridge1", ComponentType.CMPTrigger).Enabled);
+            Assert.Equal(0, Game.Body("bridge1").Rotation);
 
-            Body("Player").Position = new Vector2(600, 6);
+            Game.Body("Player").Position = new Vector2(600, 6);
             game.Step(30);
-            Assert.InRange(Body("bridge1").Rotation, 0.1f, MathHelper.ToRadians(92));
+            Assert.InRange(Game.Body("bridge1").Rotation, 0.1f, MathHelper.ToRadians(92));
         }
 
         [Fact]
         public void PaintedLogRisesWithTheWaterItCatches()
         {
             Game game = new Game();
-            Body log = Body("log1");
+            Body log = Game.Body("log1");
             Water(game, () => new Vector2(470, 5), 10);
             Paint("log1");
             game.Step(30);
@@ -85,13 +84,13 @@ namespace DyedWorld.Tests
         {
             Game game = new Game();
             CMPGameStatePlayer player = Game.Comp<CMPGameStatePlayer>("Player");
-            Body("Player").Position = new Vector2(560, 6);
+            Game.Body("Player").Position = new Vector2(560, 6);
             game.Step(150);
             Vector3 camera = GraphicsSys.Instance().GetCamera().Position;
             Assert.False(player.CameraFollow);
             Assert.True(camera.X > 580 && camera.Y > 35 && camera.Z > 140, "camera heads for (620, 40), zoom 150");
 
-            Body("Player").Position = new Vector2(520, 6);
+            Game.Body("Player").Position = new Vector2(520, 6);
             game.Step(30);
             Assert.True(player.CameraFollow);
             Assert.True(GraphicsSys.Instance().GetCamera().Position.Z < camera.Z - 10);
@@ -101,7 +100,7 @@ namespace DyedWorld.Tests
         public void RiverPushesThePlayerAwayFromItsMiddle()
         {
             Game game = new Game();
-            Body player = Body("Player");
+            Body player = Game.Body("Player");
             player.Position = new Vector2(175, 5);
             game.Step(20);
             Assert.True(player.Position.X > 181);
@@ -115,7 +114,7 @@ namespace DyedWorld.Tests
         public void PitWindPullsThePlayerInAndThePitSendsHimBack()
         {
             Game game = new Game();
-            Body player = Body("Player");
+            Body player = Game.Body("Player");
             player.Position = new Vector2(615, 30);
             game.Step(3);
             Assert.True(player.LinearVelocity.Y < -25, "gravity alone gives -5");
@@ -130,14 +129,14 @@ namespace DyedWorld.Tests
         {
             Game game = new Game();
             CMPEventTutDialogue tutorial = Game.Comp<CMPEventTutDialogue>("tutorial1");
-            TexturedElement image = Field<TexturedElement>(tutorial, "m_TextImage");
-            System.Timers.Timer display = Field<System.Timers.Timer>(tutorial, "m_DisplayTimer");
+            TexturedElement image = Game.Field<TexturedElement>(tutorial, "m_TextImage");
+            System.Timers.Timer display = Game.Field<System.Timers.Timer>(tutorial, "m_DisplayTimer");
             Assert.Equal(5000, display.Interval);
             // Level1's 5 s, cut short so the test needn't wait for it.
             display.Interval = 50;
             Assert.False(image.Visible);
 
-            Body("Player").Position = new Vector2(20, 5);
+            Game.Body("Player").Position = new Vector2(20, 5);
             game.Step(1);
             Assert.True(image.Visible);
             Assert.True(SpinWait.SpinUntil(() => !image.Visible, 2000));
@@ -149,7 +148,7 @@ namespace DyedWorld.Tests
         public void WindHoldsThePlayerToThirtyUnitsASecond()
         {
             Game game = new Game();
-            Body player = Body("Player");
+            Body player = Game.Body("Player");
             Game.Input(null, null, Keys.D);
             player.Position = new Vector2(218, 5);
             game.Step(1);
@@ -164,9 +163,9 @@ namespace DyedWorld.Tests
             Game game = new Game();
             CMPEventAnimate bush = Game.Comp<CMPEventAnimate>("bush1");
             Assert.False(bush.m_Triggered);
-            Body("Player").Position = new Vector2(310, 5);
+            Game.Body("Player").Position = new Vector2(310, 5);
             game.Step(1);
-            Body("Player").Position = new Vector2(330, 5);
+            Game.Body("Player").Position = new Vector2(330, 5);
             game.Step(2);
             Assert.False(Game.Comp<CMPTrigger>("bush1").GetTriggered());
             Assert.True(bush.m_Triggered);
@@ -179,11 +178,11 @@ namespace DyedWorld.Tests
             ContentSys.Instance().modelData["level1/flower1_animation"] = new ModelData(1f, "Grow", "Idle", "Inflate", "Deflate");
             game.Step(1);
             CMPGameStateWaterFlower flower = Game.Comp<CMPGameStateWaterFlower>("flower1");
-            System.Timers.Timer deflate = Field<System.Timers.Timer>(flower, "m_DeflateTimer");
+            System.Timers.Timer deflate = Game.Field<System.Timers.Timer>(flower, "m_DeflateTimer");
             Assert.Equal(3000, deflate.Interval);
             // Level1's 3 s, cut short so the test needn't wait for it.
             deflate.Interval = 50;
-            Body platform = Body("flowerplatform1");
+            Body platform = Game.Body("flowerplatform1");
             Paint("flower1", "flowerplatform1");
             game.Step(60);
             Assert.Equal(AnimState.ASC_Idle, flower.m_AnimState);
@@ -192,7 +191,7 @@ namespace DyedWorld.Tests
             Assert.Equal(AnimState.ASM_Working, flower.m_AnimState);
             Assert.InRange(platform.Position.Y, 15, 20);
 
-            Body("Player").Position = platform.Position + new Vector2(0, 6);
+            Game.Body("Player").Position = platform.Position + new Vector2(0, 6);
             game.Step(2);
             Assert.True(SpinWait.SpinUntil(() => flower.m_AnimState == AnimState.ASWF_Deflate, 2000));
             game.Step(90);
@@ -216,19 +215,9 @@ namespace DyedWorld.Tests
 
         static void AssertBlend(float share)
         {
-            Dictionary<string, Cue> cues = Field<Dictionary<string, Cue>>(AudioSys.Instance(), "cueList");
+            Dictionary<string, Cue> cues = Game.Field<Dictionary<string, Cue>>(AudioSys.Instance(), "cueList");
             Assert.Equal((1 - share) * 100, cues["Wind"].GetVariable("RealVolume"), 3);
             Assert.Equal(share * 100, cues["Music"].GetVariable("RealVolume"), 3);
-        }
-
-        static Body Body(string entity, ComponentType type = ComponentType.CMPPhys)
-        {
-            return ((CMPPhys)Game.Entity(entity).GetComponentByType(type)).GetBody();
-        }
-
-        static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
         static void Paint(params string[] entities)

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using FarseerGames.FarseerPhysics.Dynamics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using DyedWorld.Components;
@@ -78,6 +79,22 @@ namespace DyedWorld.Tests
         public static T Comp<T>(string entity) where T : IComponent
         {
             return Entity(entity).Components.OfType<T>().FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The body of the entity's CMPPhys, or of its component of another type deriving from it.
+        /// </summary>
+        public static Body Body(string entity, ComponentType type = ComponentType.CMPPhys)
+        {
+            return ((CMPPhys)Entity(entity).GetComponentByType(type)).GetBody();
+        }
+
+        /// <summary>
+        /// Reads a private field of a game object that has no getter for it.
+        /// </summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
         public static string Log(string file)

@@ -37,20 +37,12 @@ namespace DyedWorld.Tests
             return done();
         }
 
-        /// <summary>
-        /// The body of the entity's own CMPPhys (its triggers derive from CMPPhys too).
-        /// </summary>
-        static Body BodyOf(string entity)
-        {
-            return ((CMPPhys)Game.Entity(entity).GetComponentByType(ComponentType.CMPPhys)).GetBody();
-        }
-
         [Fact]
         public void PaintingTriggersColoursAndTransformsTheirObjects()
         {
             Game game = new Game();
-            Assert.False(BodyOf("platform1").Enabled);
-            Assert.False(BodyOf("crate1").Enabled);
+            Assert.False(Game.Body("platform1").Enabled);
+            Assert.False(Game.Body("crate1").Enabled);
             Assert.False(Game.Comp<CMPChildObject>("pickup1").IsShow());
 
             Paint(game, "platform1", 10);
@@ -69,13 +61,13 @@ namespace DyedWorld.Tests
             Assert.True(platform.GetTriggered());
             Assert.Equal(1f, Game.Comp<CMPModel>("platform1").GetWorldDraw().TargetAmount);
             Assert.True(Game.Comp<CMPGameStatePlatform>("platform1").m_Transformed);
-            Assert.True(BodyOf("platform1").Enabled);
+            Assert.True(Game.Body("platform1").Enabled);
             Assert.True(Game.Comp<CMPGameStateBGObject>("background tree1").m_Transformed);
-            Assert.True(BodyOf("crate1").Enabled);
-            Assert.NotEqual(0f, BodyOf("crate1").LinearVelocity.X);
-            Assert.True(BodyOf("leaf1").Enabled);
+            Assert.True(Game.Body("crate1").Enabled);
+            Assert.NotEqual(0f, Game.Body("crate1").LinearVelocity.X);
+            Assert.True(Game.Body("leaf1").Enabled);
             Assert.True(Game.Comp<CMPGameStatePuzzle>("puzzle1").m_Transformed);
-            Assert.True(BodyOf("flowerplatform1").Enabled);
+            Assert.True(Game.Body("flowerplatform1").Enabled);
             Assert.True(Game.Comp<CMPChildObject>("pickup1").IsShow());
             Assert.True(Game.Comp<CMPPaintTrigger>("background hills1").GetTriggered());
         }
@@ -99,13 +91,13 @@ namespace DyedWorld.Tests
         {
             Game game = new Game();
             CMPAI ai = Game.Comp<CMPAI>("enemy1");
-            Body enemy = BodyOf("enemy1");
+            Body enemy = Game.Body("enemy1");
             float walk = enemy.LinearVelocity.X;
             Assert.Equal(AIState.AI_Patrol, ai.GetAIState());
             Assert.True(walk > 0);
 
             // The player comes within its ChaseRadius, left of it; the AI decides on its timer.
-            BodyOf("Player").Position = new Vector2(268, 5);
+            Game.Body("Player").Position = new Vector2(268, 5);
             game.Step(1);
             Assert.True(await Until(() => ai.GetAIState() == AIState.AI_Chase));
             float x = enemy.Position.X;
@@ -129,7 +121,7 @@ namespace DyedWorld.Tests
 
             Paint(game, "orb1", 14);
             Assert.True(monster.GetIsActive());
-            Assert.NotEqual(0f, BodyOf("enemy2").LinearVelocity.X);
+            Assert.NotEqual(0f, Game.Body("enemy2").LinearVelocity.X);
 
             Paint(game, "orb1", 16);
             Assert.Equal(PaintState.PS_Unpainted, Game.Comp<CMPGameStateEnemy>("enemy2").m_PaintState);

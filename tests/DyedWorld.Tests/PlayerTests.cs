@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -25,22 +24,9 @@ namespace DyedWorld.Tests
             return new MouseState(x, 0, left, right);
         }
 
-        static Body PlayerBody()
-        {
-            return Game.Comp<CMPPhys>("Player").GetBody();
-        }
-
         static CMPGameStatePlayer Player()
         {
             return Game.Comp<CMPGameStatePlayer>("Player");
-        }
-
-        /// <summary>
-        /// Reads a private field of a game object whose result has no public getter.
-        /// </summary>
-        static T Field<T>(object obj, string name)
-        {
-            return (T)obj.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
         }
 
         [Fact]
@@ -69,18 +55,18 @@ namespace DyedWorld.Tests
 
             Game.Input(null, null, Keys.D);
             game.Step(20);
-            Assert.Equal(40f, PlayerBody().LinearVelocity.X);
-            Assert.True(PlayerBody().Position.X > 10);
+            Assert.Equal(40f, Game.Body("Player").LinearVelocity.X);
+            Assert.True(Game.Body("Player").Position.X > 10);
             Assert.True(position.Rotation > 45);
 
             Game.Input(null, null, Keys.A);
             game.Step(40);
-            Assert.Equal(-40f, PlayerBody().LinearVelocity.X);
+            Assert.Equal(-40f, Game.Body("Player").LinearVelocity.X);
             Assert.True(position.Rotation < -45);
 
             Game.Input();
             game.Step(2);
-            Assert.Equal(0f, PlayerBody().LinearVelocity.X);
+            Assert.Equal(0f, Game.Body("Player").LinearVelocity.X);
         }
 
         [Fact]
@@ -88,12 +74,12 @@ namespace DyedWorld.Tests
         {
             Game game = new Game(10, Pad(Vector2.Zero, Vector2.Zero, 0));
             CMPJumpSensor feet = Game.Comp<CMPJumpSensor>("Player");
-            float ground = PlayerBody().Position.Y;
+            float ground = Game.Body("Player").Position.Y;
             Assert.True(feet.CanJump());
 
             Game.Input(Pad(Vector2.Zero, Vector2.Zero, 0, Buttons.A));
             game.Step(10);
-            float top = PlayerBody().Position.Y;
+            float top = Game.Body("Player").Position.Y;
             Assert.True(top > ground + 5);
             Assert.False(feet.CanJump());
 
@@ -103,12 +89,12 @@ namespace DyedWorld.Tests
                 game.Step(1);
             }
             Assert.True(feet.CanJump());
-            Assert.Equal(ground, PlayerBody().Position.Y, 0.5);
+            Assert.Equal(ground, Game.Body("Player").Position.Y, 0.5);
 
             // Landed: the player can jump again.
             Game.Input(Pad(Vector2.Zero, Vector2.Zero, 0, Buttons.A));
             game.Step(5);
-            Assert.True(PlayerBody().Position.Y > ground + 2);
+            Assert.True(Game.Body("Player").Position.Y > ground + 2);
         }
 
         [Fact]
@@ -170,12 +156,12 @@ namespace DyedWorld.Tests
         {
             Game game = new Game(8);
 
-            PlayerBody().Position = new Vector2(80, 23);
+            Game.Body("Player").Position = new Vector2(80, 23);
             game.Step(2);
             Assert.Equal(0, GamePlaySys.Instance().PickupsPickuped());
 
             Game.Comp<CMPPaintTrigger>("platform1").SetPaintLevel(20);
-            PlayerBody().Position = new Vector2(80, 23);
+            Game.Body("Player").Position = new Vector2(80, 23);
             game.Step(3);
             Assert.Equal(1, GamePlaySys.Instance().PickupsPickuped());
             Assert.Empty(Game.Entity("pickup1").Components);
@@ -187,7 +173,7 @@ namespace DyedWorld.Tests
             Game game = new Game(8);
             Assert.True(Player().GetPaintLevel() < 400);
 
-            PlayerBody().Position = new Vector2(40, 5);
+            Game.Body("Player").Position = new Vector2(40, 5);
             game.Step(1);
 
             Assert.Equal(400, Player().GetPaintLevel());
@@ -198,7 +184,7 @@ namespace DyedWorld.Tests
         public void TouchingAnEnemySpillsThePaintAndKnocksThePlayerBack()
         {
             Game game = new Game(8);
-            Body p = PlayerBody();
+            Body p = Game.Body("Player");
             Assert.True(Player().GetPaintLevel() > 0);
 
             p.Position = new Vector2(Game.Comp<CMPPhys>("enemy1").GetBody().Position.X - 3, 6);
@@ -220,7 +206,7 @@ namespace DyedWorld.Tests
             }
             game.Step(1);
             CMPPaintMeter meter = Game.Comp<CMPPaintMeter>("Player");
-            PaintMeter gauge = Field<PaintMeter>(meter, "pmShader");
+            PaintMeter gauge = Game.Field<PaintMeter>(meter, "pmShader");
 
             Player().SetPaintLevel(400);
             game.Step(1);
@@ -234,8 +220,8 @@ namespace DyedWorld.Tests
                 GamePlaySys.Instance().PickupCollected();
             }
             game.Step(1);
-            Assert.Same(digits[1], Field<TexturedElement>(meter, "pickupNoA").Texture);
-            Assert.Same(digits[2], Field<TexturedElement>(meter, "pickupNoB").Texture);
+            Assert.Same(digits[1], Game.Field<TexturedElement>(meter, "pickupNoA").Texture);
+            Assert.Same(digits[2], Game.Field<TexturedElement>(meter, "pickupNoB").Texture);
         }
 
         [Fact]

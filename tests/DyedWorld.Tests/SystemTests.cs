@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using FarseerGames.FarseerPhysics.Collisions;
 using FarseerGames.FarseerPhysics.Dynamics;
@@ -126,13 +125,13 @@ namespace DyedWorld.Tests
             game.Step(20);
 
             Vector2 body = ((CMPPhys)box.GetComponentByType(ComponentType.CMPPhys)).GetPosition();
-            PhysDebugDraw shape = Field<PhysDebugDraw>(box.GetComponentByType(ComponentType.CMPPhysRender), "debugView");
-            BBox bounds = Field<BBox>(box.GetComponentByType(ComponentType.CMPBBoxDraw), "physBox");
+            PhysDebugDraw shape = Game.Field<PhysDebugDraw>(box.GetComponentByType(ComponentType.CMPPhysRender), "debugView");
+            BBox bounds = Game.Field<BBox>(box.GetComponentByType(ComponentType.CMPBBoxDraw), "physBox");
             Assert.True(body.Y < 29);
             Assert.True(shape.enabled && shape.onScreen);
             Assert.Equal(body, new Vector2(shape.WorldMatrix.M41, shape.WorldMatrix.M42));
             Assert.Equal(body, new Vector2(bounds.WorldMatrix.M41, bounds.WorldMatrix.M42));
-            Assert.NotNull(Field<BBox>(box.GetComponentByType(ComponentType.CMPBBoxDraw), "AABBox"));
+            Assert.NotNull(Game.Field<BBox>(box.GetComponentByType(ComponentType.CMPBBoxDraw), "AABBox"));
         }
 
         [Fact]
@@ -310,12 +309,8 @@ namespace DyedWorld.Tests
 
         private static int OnScreen()
         {
-            return Field<int>(GamePlaySys.Instance(), "objectsOnScreen");
+            return Game.Field<int>(GamePlaySys.Instance(), "objectsOnScreen");
         }
 
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
     }
 }
