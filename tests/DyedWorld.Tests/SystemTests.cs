@@ -89,6 +89,11 @@ namespace DyedWorld.Tests
             List<Vector2> points = pieces.SelectMany(g => g.LocalVertices).ToList();
             Assert.Equal(10, points.Max(p => p.X) - points.Min(p => p.X), 0.5);
             Assert.Equal(10, points.Max(p => p.Y) - points.Min(p => p.Y), 0.5);
+
+            // The outline kept is the whole L, traced once.
+            Vertices outline = Assert.Single(PhysicsSys.Instance().GetVertsShape("ledge"));
+            Assert.Equal(10, outline.Max(p => p.X) - outline.Min(p => p.X), 0.5);
+            Assert.Equal(10, outline.Max(p => p.Y) - outline.Min(p => p.Y), 0.5);
         }
 
         [Fact]

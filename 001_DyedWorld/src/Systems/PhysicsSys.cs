@@ -195,6 +195,7 @@ namespace DyedWorld.Systems
                 //translate body to origin
                 Vector2 newPos = -v.GetCentroid();
                 v.Translate(ref newPos);
+                geom.verts = new List<Vertices>() { v };
 
                 geom.body = BodyFactory.Instance.CreatePolygonBody(v, 2.0f);
                 // Concave outlines are split into multiple geometries. Convex outlines use a
