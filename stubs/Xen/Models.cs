@@ -1,4 +1,5 @@
-// Stand-in for Xen 1.x Xen.Ex (no real library available): models load blank (no art exists), animations keep real time.
+// Stand-in for Xen 1.x Xen.Ex (no real library available): models load blank (no art exists), with a blank first clip
+// and one for every clip name asked for, each 1 s long with no bone motion; animations keep real time.
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
@@ -30,33 +31,41 @@ namespace Xen.Ex
 
     public struct ReadOnlyArrayCollection<T>
     {
-        private readonly T[] m_Array;
+        private readonly IList<T> m_Array;
 
-        internal ReadOnlyArrayCollection(T[] array) { m_Array = array; }
+        internal ReadOnlyArrayCollection(IList<T> array) { m_Array = array; }
 
         public T this[int index] => m_Array[index];
-        public int Length => m_Array == null ? 0 : m_Array.Length;
+        public int Length => m_Array == null ? 0 : m_Array.Count;
     }
 }
 
 namespace Xen.Ex.Graphics.Content
 {
     /// <summary>
-    /// Model content. Loaded through the ContentManager it is a blank placeholder: no geometry, zero bounds, no bones, no clips.
+    /// Model content. Loaded through the ContentManager it is a blank placeholder: no geometry, zero bounds, no bones,
+    /// and blank clips of 1 second with no bone motion: a first one, and one more for each other name asked for.
     /// </summary>
     public sealed class ModelData
     {
-        private ModelData() : this(0) { }
+        private readonly List<AnimationData> m_Clips = new List<AnimationData> { new AnimationData() };
 
-        /// <summary>
-        /// Test hook (no art exists): a blank model with the named clips, each lasting duration seconds.
-        /// </summary>
-        public ModelData(float duration, params string[] clips)
+        private ModelData() { }
+
+        public ReadOnlyArrayCollection<AnimationData> Animations => new ReadOnlyArrayCollection<AnimationData>(m_Clips);
+
+        /// <summary>Index of the named clip, added blank the first time the name is asked for.</summary>
+        internal int ClipIndex(string name)
         {
-            Animations = new ReadOnlyArrayCollection<AnimationData>(Array.ConvertAll(clips, c => new AnimationData { Name = c, Duration = duration }));
+            int index = m_Clips.FindIndex(clip => clip.Name == name);
+            if (index < 0)
+            {
+                m_Clips.Add(new AnimationData { Name = name });
+                index = m_Clips.Count - 1;
+            }
+            return index;
         }
 
-        public ReadOnlyArrayCollection<AnimationData> Animations { get; }
         public GeometryBounds StaticBounds { get; }
         public SkeletonData Skeleton { get; } = new SkeletonData();
     }
@@ -73,7 +82,7 @@ namespace Xen.Ex.Graphics.Content
         internal AnimationData() { }
 
         internal string Name { get; set; }
-        internal float Duration { get; set; }
+        internal float Duration { get; set; } = 1;
     }
 
     public class BoneData
@@ -192,19 +201,8 @@ namespace Xen.Ex.Graphics
 
         public IAnimationBoneModifier AnimationBoneModifier { get; set; }
 
-        /// <summary>Index of the named clip, -1 when the model has none.</summary>
-        public int AnimationIndex(string name)
-        {
-            ReadOnlyArrayCollection<AnimationData> clips = Clips;
-            for (int i = 0; i < clips.Length; i++)
-            {
-                if (clips[i].Name == name)
-                {
-                    return i;
-                }
-            }
-            return -1;
-        }
+        /// <summary>Index of the named clip (every placeholder model has it), -1 when there is no model.</summary>
+        public int AnimationIndex(string name) => m_Model.ModelData?.ClipIndex(name) ?? -1;
 
         public AnimationInstance PlayAnimation(int animationIndex) => Play(animationIndex, false);
         public AnimationInstance PlayLoopingAnimation(int animationIndex) => Play(animationIndex, true);

@@ -5,7 +5,6 @@ using FarseerGames.FarseerPhysics.Dynamics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
-using Xen.Ex.Graphics.Content;
 using Xen.Ex.Graphics2D;
 using DyedWorld.Components;
 using DyedWorld.Systems;
@@ -174,9 +173,7 @@ namespace DyedWorld.Tests
         [Fact]
         public void WaterFlowerLiftsItsPlatformUntilItDeflates()
         {
-            Game game = new Game(1);
-            ContentSys.Instance().modelData["level1/flower1_animation"] = new ModelData(1f, "Grow", "Idle", "Inflate", "Deflate");
-            game.Step(1);
+            Game game = new Game();
             CMPGameStateWaterFlower flower = Game.Comp<CMPGameStateWaterFlower>("flower1");
             System.Timers.Timer deflate = Game.Field<System.Timers.Timer>(flower, "m_DeflateTimer");
             Assert.Equal(3000, deflate.Interval);

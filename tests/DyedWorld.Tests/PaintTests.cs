@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using FarseerGames.FarseerPhysics.Dynamics;
 using DyedWorld.Components;
 using DyedWorld.Systems;
-using Xen.Ex.Graphics.Content;
 using Xunit;
 
 namespace DyedWorld.Tests
@@ -113,9 +112,7 @@ namespace DyedWorld.Tests
         [Fact]
         public async Task PaintingTheOrbBringsItsMonstersThenWinsTheGame()
         {
-            Game game = new Game(1);
-            ContentSys.Instance().modelData["level1/orb"] = new ModelData(1f, "Grow", "Launch", "Idle");
-            game.Step(1);
+            Game game = new Game();
             CMPAI monster = Game.Comp<CMPAI>("enemy2");
             Assert.False(monster.GetIsActive());
 
