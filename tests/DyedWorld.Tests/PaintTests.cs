@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using EasyConfig;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using FarseerGames.FarseerPhysics.Dynamics;
 using DyedWorld.Components;
 using DyedWorld.Systems;
@@ -149,25 +149,19 @@ namespace DyedWorld.Tests
         {
             Game game = new Game();
             CMPGameStatePlayer player = Game.Comp<CMPGameStatePlayer>("Player");
-            // Level1 has no game-over zone: load one around the player as the level loader does.
-            ConfigFile level = new ConfigFile();
-            foreach (string group in new[] { "gameover1", "gameover1CMPPosition", "gameover1CMPTrigger" })
-            {
-                level.AddSettingsGroup(group);
-            }
-            level.SettingGroups["gameover1"].AddSetting("Component1", "CMPPosition");
-            level.SettingGroups["gameover1"].AddSetting("Component2", "CMPTrigger");
-            level.SettingGroups["gameover1"].AddSetting("Component3", "CMPEventGameOver");
-            level.SettingGroups["gameover1CMPPosition"].AddSetting("Position", 0f, 6f, 0f);
-            level.SettingGroups["gameover1CMPTrigger"].AddSetting("TriggeredBy", "CC_Player");
-            level.SettingGroups["gameover1CMPTrigger"].AddSetting("Scale", 10f, 20f);
-            EntityManager.Instance().LoadEntity("GameOver", "gameover1", level);
-            EntityManager.Instance().SendMessageToEntity(new ComponentMessage(ComponentType.CMPAll, MessageType.MSG_Unpause),
-                Game.Entity("gameover1").GetEntityID(), GamePlaySys.Instance().updateState);
+            // The player runs off the right end of ground2 into Level1's game-over zone.
+            Game.Body("Player").Position = new Vector2(825, 5);
+            Game.Input(null, null, Keys.D);
+            game.Step(10);
             Assert.Equal(PaintState.PS_Painted, player.GetPaintState());
+            Assert.True(Game.Body("Player").Position.X > 830);
 
-            game.Step(2);
+            for (int frames = 0; frames < 120 && player.GetPaintState() != PaintState.PS_Unpainted; frames++)
+            {
+                game.Step(1);
+            }
             Assert.Equal(PaintState.PS_Unpainted, player.GetPaintState());
+            Game.Input();
 
             // Not refilled before the life timer runs out: the game is lost.
             player.SetPaintState(PaintState.PS_InProgress);

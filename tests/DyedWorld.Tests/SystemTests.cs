@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using FarseerGames.FarseerPhysics.Collisions;
 using FarseerGames.FarseerPhysics.Dynamics;
 using DyedWorld.Components;
@@ -125,18 +126,27 @@ namespace DyedWorld.Tests
         [Fact]
         public void DebugViewsFollowTheBody()
         {
-            Game game = new Game();
-            IEntity box = Load("box", "C1 = \"CMPPosition\"\nC2 = \"CMPModel\"\nC3 = \"CMPPhys\"\nC4 = \"CMPPhysRender\"\nC5 = \"CMPBBoxDraw\"\n[boxCMPPosition]\nPosition = -40, 30, 0\n[boxCMPPhys]\nCollisionCategory = \"CC_PhysObject\"\nScale = 4, 4\n[boxCMPPhysRender]\nAlwaysOn = true\n");
+            // The menu's Start loads the Test level, whose player shows its debug views.
+            GamePadState idle = new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0);
+            Game game = new Game(2, idle);
+            GamePlaySys.Instance().gameCompleted = true;
+            game.Step(2);
+            Game.Input(new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, Buttons.Start));
+            game.Step(1);
+            Game.Input(idle);
+            game.Step(1);
+            IEntity player = Game.Entity("Player");
+            Game.Input(new GamePadState(Vector2.UnitX, Vector2.Zero, 0, 0));
             game.Step(20);
 
-            Vector2 body = ((CMPPhys)box.GetComponentByType(ComponentType.CMPPhys)).GetPosition();
-            PhysDebugDraw shape = Game.Field<PhysDebugDraw>(box.GetComponentByType(ComponentType.CMPPhysRender), "debugView");
-            BBox bounds = Game.Field<BBox>(box.GetComponentByType(ComponentType.CMPBBoxDraw), "physBox");
-            Assert.True(body.Y < 29);
+            Vector2 body = ((CMPPhys)player.GetComponentByType(ComponentType.CMPPhys)).GetPosition();
+            PhysDebugDraw shape = Game.Field<PhysDebugDraw>(player.GetComponentByType(ComponentType.CMPPhysRender), "debugView");
+            BBox bounds = Game.Field<BBox>(player.GetComponentByType(ComponentType.CMPBBoxDraw), "physBox");
+            Assert.True(body.X > 3);
             Assert.True(shape.enabled && shape.onScreen);
             Assert.Equal(body, new Vector2(shape.WorldMatrix.M41, shape.WorldMatrix.M42));
             Assert.Equal(body, new Vector2(bounds.WorldMatrix.M41, bounds.WorldMatrix.M42));
-            Assert.NotNull(Game.Field<BBox>(box.GetComponentByType(ComponentType.CMPBBoxDraw), "AABBox"));
+            Assert.NotNull(Game.Field<BBox>(player.GetComponentByType(ComponentType.CMPBBoxDraw), "AABBox"));
         }
 
         [Fact]
