@@ -9,7 +9,7 @@ namespace DyedWorld.Tests
 {
     public class SceneTests
     {
-        static GamePadState Pad(params Buttons[] buttons)
+        internal static GamePadState Pad(params Buttons[] buttons)
         {
             return new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, buttons);
         }

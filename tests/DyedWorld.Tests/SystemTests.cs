@@ -127,13 +127,12 @@ namespace DyedWorld.Tests
         public void DebugViewsFollowTheBody()
         {
             // The menu's Start loads the Test level, whose player shows its debug views.
-            GamePadState idle = new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0);
-            Game game = new Game(2, idle);
+            Game game = new Game(2, SceneTests.Pad());
             GamePlaySys.Instance().gameCompleted = true;
             game.Step(2);
-            Game.Input(new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, Buttons.Start));
+            Game.Input(SceneTests.Pad(Buttons.Start));
             game.Step(1);
-            Game.Input(idle);
+            Game.Input(SceneTests.Pad());
             game.Step(1);
             IEntity player = Game.Entity("Player");
             Game.Input(new GamePadState(Vector2.UnitX, Vector2.Zero, 0, 0));
