@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -42,6 +43,9 @@ namespace DyedWorld.Tests
             game.Step(2);
             Assert.Equal(GameState.GS_MenuMain, gameplay.GetGameState());
             Assert.Empty(Entities());
+            // Level1's water and paint pools are no longer drawn.
+            CustomSorter layers = Game.Field<CustomSorter>(GraphicsSys.Instance(), "opaqueGeometry");
+            Assert.Empty(Game.Field<List<DrawItem>[]>(layers, "drawLists")[(int)DrawOrders.Hue]);
 
             // Start counts when released.
             Game.Input(Pad(Buttons.Start));

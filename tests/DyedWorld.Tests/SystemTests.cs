@@ -58,6 +58,22 @@ namespace DyedWorld.Tests
         }
 
         [Fact]
+        public void WaterPoolKeepsToTheSizeItWasBuiltWith()
+        {
+            Game game = new Game();
+            CMPWaterManager water = (CMPWaterManager)Load("spring", "C1 = \"CMPPosition\"\nC2 = \"CMPWaterManager\"\n[springCMPWaterManager]\nParticleLimit = 300\n").GetComponentByType(ComponentType.CMPWaterManager);
+            water.SpawnParticles(300, Vector2.Zero, false);
+            Assert.Equal(0, water.m_counter);
+
+            // A limit raised later waits for the next build: spawns wrap and updates stop at 300.
+            water.ParticleLimit = 400;
+            water.SpawnParticles(301, Vector2.Zero, false);
+            Assert.Equal(1, water.m_counter);
+            Game.Comp<CMPWaterManager>("Player").ParticleLimit = 400;
+            game.Step(1);
+        }
+
+        [Fact]
         public void TriggerReportsThePlayerEnteringAndLeaving()
         {
             Game game = new Game();

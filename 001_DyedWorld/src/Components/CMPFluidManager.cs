@@ -72,7 +72,7 @@ namespace DyedWorld.Components
             drawParticles = new List<FluidParticle>();
 
             // The timer fires on a thread-pool thread, not the game thread. TimeUp therefore ages
-            // particles concurrently with Update and Draw.
+            // particles under the same lock on m_Particles that Update, spawning and destroying take.
             m_ParticleTimer = new Timer();
             m_ParticleTimer.Elapsed += new ElapsedEventHandler(TimeUp);
             m_timerlimit = 10;
@@ -89,7 +89,7 @@ namespace DyedWorld.Components
                     switch (setting.Name)
                     {
                         case "ParticleModel":
-                            string tmp = setting.GetValueAsString();
+                            modelName = setting.GetValueAsString();
                             break;
                         case "ParticleLimit":
                             // This must be read before MakeGeom and the creation loop, because
@@ -128,6 +128,7 @@ namespace DyedWorld.Components
             m_ParticleTimer.Stop();
             m_ParticleTimer.Close();
             DestroyAllParticles();
+            GraphicsSys.Instance().RemoveFromDTarget(this, DrawOrders.Hue);
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
         }
 
@@ -138,37 +139,39 @@ namespace DyedWorld.Components
                 DateTime now = DateTime.Now;
                 Vector2 calmFan = new Vector2(0, 5);
 
-                // This loop assumes m_Particles holds exactly MaxFluidParticles entries. If the
-                // limit is changed after setup, the loop runs past the end of the list or misses
-                // particles.
-                for (int i = 0; i < MaxFluidParticles; i++)
+                // The loop runs over the pool as built at setup, so a limit raised later is not
+                // read past the end of the list.
+                lock (m_Particles)
                 {
-                    if (m_Particles[i].m_Active == true)
+                    for (int i = 0; i < m_Particles.Count; i++)
                     {
-                        // Particles in the X band 1840 to 1920 are flagged as front. Draw then
-                        // pushes them forward in depth and lifts them by 4 units.
-                        if (m_Particles[i].m_Body.Position.X > 1840 && m_Particles[i].m_Body.Position.X < 1920)
+                        if (m_Particles[i].m_Active == true)
                         {
-                            m_Particles[i].m_Front = true;
-                        }
-                        else
-                        {
-                            m_Particles[i].m_Front = false;
-                        }
-
-                        if (m_Particles[i].m_Body.LinearVelocity.LengthSquared() < 0.1f)
-                        {
-                            if (now.Subtract(m_Particles[i].stillSince).TotalMilliseconds > 50)
+                            // Particles in the X band 1840 to 1920 are flagged as front. Draw then
+                            // pushes them forward in depth and lifts them by 4 units.
+                            if (m_Particles[i].m_Body.Position.X > 1840 && m_Particles[i].m_Body.Position.X < 1920)
                             {
+                                m_Particles[i].m_Front = true;
                             }
-                        }
-                        else
-                        {
-                            //move the particle
-                            m_Particles[i].m_Body.ApplyForce(calmFan);
-                            // stillSince is refreshed only while the particle is moving. It
-                            // therefore records when the particle last stopped moving.
-                            m_Particles[i].stillSince = now;
+                            else
+                            {
+                                m_Particles[i].m_Front = false;
+                            }
+
+                            if (m_Particles[i].m_Body.LinearVelocity.LengthSquared() < 0.1f)
+                            {
+                                if (now.Subtract(m_Particles[i].stillSince).TotalMilliseconds > 50)
+                                {
+                                }
+                            }
+                            else
+                            {
+                                //move the particle
+                                m_Particles[i].m_Body.ApplyForce(calmFan);
+                                // stillSince is refreshed only while the particle is moving. It
+                                // therefore records when the particle last stopped moving.
+                                m_Particles[i].stillSince = now;
+                            }
                         }
                     }
                 }
@@ -177,16 +180,19 @@ namespace DyedWorld.Components
 
         public void TimeUp(object sender, ElapsedEventArgs e)
         {
-            for (int i = 0; i < m_Particles.Count; i++)
+            lock (m_Particles)
             {
-                if (m_Particles[i].m_Active)
+                for (int i = 0; i < m_Particles.Count; i++)
                 {
-                    m_Particles[i].m_Timer += 1;
-                    // A particle is disabled once its timer goes past the limit. With a limit of
-                    // 10 it survives about 11 ticks, since the counter must reach 11.
-                    if (m_Particles[i].m_Timer > m_timerlimit)
+                    if (m_Particles[i].m_Active)
                     {
-                        DisableParticle(i);
+                        m_Particles[i].m_Timer += 1;
+                        // A particle is disabled once its timer goes past the limit. With a limit of
+                        // 10 it survives about 11 ticks, since the counter must reach 11.
+                        if (m_Particles[i].m_Timer > m_timerlimit)
+                        {
+                            DisableParticle(i);
+                        }
                     }
                 }
             }
@@ -233,7 +239,7 @@ namespace DyedWorld.Components
                 EnableParticle(m_counter, direction, fired);
                 m_counter++;
                 //we need to cycle the index around our list
-                if (m_counter == MaxFluidParticles)
+                if (m_counter == m_Particles.Count)
                 {
                     m_counter = 0;
                 }
@@ -248,7 +254,7 @@ namespace DyedWorld.Components
                 EnableParticle(m_counter, direction, offset, fired);
                 m_counter++;
                 //we need to cycle the index around our list
-                if (m_counter == MaxFluidParticles)
+                if (m_counter == m_Particles.Count)
                 {
                     m_counter = 0;
                 }
@@ -268,27 +274,30 @@ namespace DyedWorld.Components
 
         public void EnableParticle(int index, Vector2 direction, Vector2 offset, bool fired)
         {
-            // Collision filtering is restored to defaultCCat. In the base class defaultCCat is
-            // never assigned, so it is whatever the particle type sets.
-            m_Particles[index].m_Body.IsStatic = false;
-            m_Particles[index].m_Geom.CollidesWith = m_Particles[index].defaultCCat;
-            m_Particles[index].m_Body.ClearImpulse();
-            m_Particles[index].m_Body.LinearVelocity.X = 0; // just need to reset the X, not too sure about the rest.
-            m_Particles[index].m_Body.LinearVelocity.Y = 0;
-            m_Particles[index].m_Timer = 0;
-            m_Particles[index].m_Body.Position = m_Position + offset;
-            // This slot is overwritten by Draw, which packs only the visible particles into the
-            // array by draw count, not by pool index.
-            worldMatricies[index] = m_Particles[index].m_Body.GetBodyMatrix();
-            m_Particles[index].lastGeom = 0;
-            m_Particles[index].m_Active = true;
-            m_Particles[index].m_Body.Enabled = true;
-            m_Particles[index].m_Fired = fired;
-            // The impulse is applied after the position and velocity reset, so every spawn starts
-            // from rest regardless of the slot's previous motion.
-            m_Particles[index].m_Body.ApplyImpulse(direction * m_ForceModifier);
-            m_Particles[index].created = DateTime.Now;
-            m_Particles[index].m_Front = false;
+            lock (m_Particles)
+            {
+                // Collision filtering is restored to defaultCCat. In the base class defaultCCat is
+                // never assigned, so it is whatever the particle type sets.
+                m_Particles[index].m_Body.IsStatic = false;
+                m_Particles[index].m_Geom.CollidesWith = m_Particles[index].defaultCCat;
+                m_Particles[index].m_Body.ClearImpulse();
+                m_Particles[index].m_Body.LinearVelocity.X = 0; // just need to reset the X, not too sure about the rest.
+                m_Particles[index].m_Body.LinearVelocity.Y = 0;
+                m_Particles[index].m_Timer = 0;
+                m_Particles[index].m_Body.Position = m_Position + offset;
+                // This slot is overwritten by Draw, which packs only the visible particles into the
+                // array by draw count, not by pool index.
+                worldMatricies[index] = m_Particles[index].m_Body.GetBodyMatrix();
+                m_Particles[index].lastGeom = 0;
+                m_Particles[index].m_Active = true;
+                m_Particles[index].m_Body.Enabled = true;
+                m_Particles[index].m_Fired = fired;
+                // The impulse is applied after the position and velocity reset, so every spawn starts
+                // from rest regardless of the slot's previous motion.
+                m_Particles[index].m_Body.ApplyImpulse(direction * m_ForceModifier);
+                m_Particles[index].created = DateTime.Now;
+                m_Particles[index].m_Front = false;
+            }
         }
 
         public void DisableParticle(int index)
@@ -311,14 +320,17 @@ namespace DyedWorld.Components
 
         public void DestroyAllParticles()
         {
-            for (int i = 0; i < m_Particles.Count; i++)
+            lock (m_Particles)
             {
-                DisableParticle(i);
-                // The body and geom are disposed here. After the list is cleared, the pool must be
-                // rebuilt before particles can be spawned again.
-                DestroyParticle(i);
+                for (int i = 0; i < m_Particles.Count; i++)
+                {
+                    DisableParticle(i);
+                    // The body and geom are disposed here. After the list is cleared, the pool must be
+                    // rebuilt before particles can be spawned again.
+                    DestroyParticle(i);
+                }
+                m_Particles.Clear();
             }
-            m_Particles.Clear();
         }
 
         public virtual string ParticleModel

@@ -96,6 +96,7 @@ namespace DyedWorld.Components
             m_ParticleTimer.Stop();
             m_ParticleTimer.Close();
             DestroyAllParticles();
+            GraphicsSys.Instance().RemoveFromDTarget(this, DrawOrders.Hue);
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
         }
 

@@ -52,7 +52,6 @@ namespace DyedWorld.Components
             // loop below then uses the configured count.
             m_Particles = new List<FluidParticle>(MaxFluidParticles);
             drawParticles = new List<FluidParticle>();
-            MakeGeom();
             m_ParticleTimer = new Timer();
             m_ParticleTimer.Elapsed += new ElapsedEventHandler(TimeUp);
             // m_timerlimit is read from settings. The particle timer itself always ticks every
@@ -69,9 +68,7 @@ namespace DyedWorld.Components
                     switch (s.Name)
                     {
                         case "ParticleModel":
-                            // The value is read but not stored, so modelName is left unchanged
-                            // here.
-                            s.GetValueAsString();
+                            modelName = s.GetValueAsString();
                             break;
                         case "ParticleLimit":
                             MaxFluidParticles = s.GetValueAsInt();
@@ -85,6 +82,8 @@ namespace DyedWorld.Components
                     }
                 }
             }
+            // MakeGeom sizes the matrix array from the configured limit, like the pool below.
+            MakeGeom();
             for (int i = 0; i < MaxFluidParticles; ++i)
             {
                 CreateParticle();
@@ -104,6 +103,7 @@ namespace DyedWorld.Components
             m_ParticleTimer.Stop();
             m_ParticleTimer.Close();
             DestroyAllParticles();
+            GraphicsSys.Instance().RemoveFromDTarget(this, DrawOrders.Hue);
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
         }
 
@@ -222,14 +222,16 @@ namespace DyedWorld.Components
             if (geom2.CollisionCategories == CollisionCategory.Cat9 || geom2.CollisionCategories == CollisionCategory.Cat8)
                 return true;
 
-            // Another hit on the same geom as the last splash does not fire a new splash.
-            if ((int)geom2.Tag != p.lastGeom)
+            // Another hit on the same geom as the last splash does not fire a new splash. A geom
+            // without a component ID, such as the default floor, counts as -1.
+            int geomTag = geom2.Tag is int ? (int)geom2.Tag : -1;
+            if (geomTag != p.lastGeom)
             {
 
             	Vector3 spos = new Vector3(list[0].Position.X, list[0].Position.Y, 0);
             	Vector3 spos2 = new Vector3(1, 1, 0);
                 splashTrigger.FireTrigger(ref spos, 1, ref spos2, 0);
-            	p.lastGeom = (int)geom2.Tag;
+            	p.lastGeom = geomTag;
             	p.lastSpray = now;
             }
             return true;
