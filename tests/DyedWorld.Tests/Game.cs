@@ -82,6 +82,16 @@ namespace DyedWorld.Tests
         }
 
         /// <summary>
+        /// Loads one entity of type Test into the running level from an ini, written next to the
+        /// tests, holding its group (the header is added) and its component groups.
+        /// </summary>
+        public static IEntity Load(string name, string ini)
+        {
+            File.WriteAllText(name + ".ini", "[" + name + "]\n" + ini);
+            return EntityManager.Instance().LoadEntity("Test", name, new EasyConfig.ConfigFile(name + ".ini")) ? Entity(name) : null;
+        }
+
+        /// <summary>
         /// The body of the entity's CMPPhys, or of its component of another type deriving from it.
         /// </summary>
         public static Body Body(string entity, ComponentType type = ComponentType.CMPPhys)
