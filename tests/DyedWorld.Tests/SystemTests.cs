@@ -100,8 +100,11 @@ namespace DyedWorld.Tests
         [Fact]
         public void SavedLevelLoadsBackWithTheSameEntitiesAndSettings()
         {
-            new Game();
+            Game game = new Game();
             string file = Path.Combine(dir, "Saved.level");
+            // bush1 latches on the player's touch; the latch is saved too.
+            Game.Body("Player").Position = new Vector2(310, 5);
+            game.Step(1);
             Dictionary<string, string> saved = Snapshot();
 
             Assert.True(LevelLoader.Instance().SaveLevel(file));

@@ -28,6 +28,9 @@ namespace DyedWorld.Components
                         case "Recurring":
                             m_Recurring = setting.GetValueAsBool();
                             break;
+                        case "StartTriggered":
+                            m_Triggered = setting.GetValueAsBool();
+                            break;
 
                     } //switch(setting.Name)
                 } //foreach (var setting in Sets.Settings.Values)
