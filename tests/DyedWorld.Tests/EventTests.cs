@@ -46,6 +46,11 @@ namespace DyedWorld.Tests
             Assert.InRange(cloud.Position.X, 555, 560);
             Assert.Equal(45, cloud.Position.Y, 1);
             Assert.Equal(Vector2.Zero, cloud.LinearVelocity);
+
+            // Without a SprayRate it rains a drop every 4 frames, not just once.
+            Game.Load("cloud2", "C1 = \"CMPPosition\"\nC2 = \"CMPPhys\"\nC3 = \"CMPWaterManager\"\nC4 = \"CMPEventCloud\"\n[cloud2CMPPosition]\nPosition = 500, 45, 0\n[cloud2CMPPhys]\nCollisionCategory = \"CC_Background\"\nIgnoreGravity = true\n[cloud2CMPEventCloud]\nStartTriggered = true\nTargetPosition = 500, 45\n");
+            game.Step(20);
+            Assert.True(Game.Comp<CMPWaterManager>("cloud2").m_Particles.FindAll(p => p.m_Active).Count > 1);
         }
 
         [Fact]

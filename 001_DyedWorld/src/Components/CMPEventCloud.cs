@@ -22,7 +22,7 @@ namespace DyedWorld.Components
         /// Frames between rain drops; SprayRate sets both the counter and its reload value.
         /// </summary>
         public int m_FluidCounter = 4;
-        public int m_FluidTimer;
+        public int m_FluidTimer = 4;
         public float xscatter, yscatter;
         private System.Random randgen = new System.Random();
         private Vector2 m_Move;
@@ -74,7 +74,7 @@ namespace DyedWorld.Components
             EntityManager.Instance().GetEntityByID(m_ParentID);
 
             EntityManager.Instance().SubscribeEntity(m_ParentID, m_ComponentType);
-            // Also subscribes as CMPEvent, but CleanUp only unsubscribes the cloud type.
+            // Also subscribes as CMPEvent; CleanUp unsubscribes both types.
             EntityManager.Instance().SubscribeEntity(m_ParentID, ComponentType.CMPEvent);
 		}
 
@@ -84,6 +84,7 @@ namespace DyedWorld.Components
         public override void CleanUp()
         {
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
+            EntityManager.Instance().UnsubscribeEntity(m_ParentID, ComponentType.CMPEvent);
         }
 
         /// <summary>
@@ -131,11 +132,8 @@ namespace DyedWorld.Components
                                 }
                             }
 
-                            //if not recurring, set to triggered
-                            if (!m_Recurring)
-                            {
-                                m_Triggered = true;
-                            }
+                            //set to triggered, so it rains; a recurring event still reacts to the paint
+                            m_Triggered = true;
                         }
                     }
                 }
