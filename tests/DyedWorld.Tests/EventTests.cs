@@ -30,6 +30,22 @@ namespace DyedWorld.Tests
             Water(game, () => Game.Body("bucket1", ComponentType.CMPTrigger).Position, 40);
             Assert.InRange(lift.Position.Y, 22, 25.5);
             Assert.Equal(12, Game.Body("bucket1", ComponentType.CMPTrigger).Position.Y, 1);
+
+            // It drains once the fill timer has run out after the last drop (both timers cut short
+            // here); that timer fires once, not again on the empty bucket.
+            CMPEventBucketLift bucket = Game.Comp<CMPEventBucketLift>("bucket1");
+            System.Timers.Timer fill = Game.Field<System.Timers.Timer>(bucket, "m_FillTimer");
+            Game.Field<System.Timers.Timer>(bucket, "m_DrainTimer").Interval = 10;
+            fill.Interval = 50;
+            Assert.True(SpinWait.SpinUntil(() => Game.Field<int>(bucket, "m_WaterLevel") == 0 && !fill.Enabled, 3000));
+
+            // A new drop starts the fill timer again; unloading the level stops it.
+            fill.Interval = 10000;
+            Water(game, () => Game.Body("bucket1", ComponentType.CMPTrigger).Position, 2);
+            Assert.True(fill.Enabled);
+            GamePlaySys.Instance().SetGameState(GameState.GS_Lost);
+            game.Step(2);
+            Assert.False(fill.Enabled);
         }
 
         [Fact]

@@ -141,9 +141,10 @@ namespace DyedWorld.Components
                 }
             }
 
-            // Fill timer keeps its default AutoReset, so it fires again every interval while not
-            // restarted; each firing just restarts draining.
+            // Fill timer fires once, TimerLimit seconds after the last particle, and starts
+            // draining.
             m_FillTimer.Interval = m_FillTimerLimit * 1000;
+            m_FillTimer.AutoReset = false;
             m_FillTimer.Elapsed += new ElapsedEventHandler(this.FillTimeUp);
 
             // Interval in ms per drained unit: a DrainSpeed of 3 gives about 333 ms. A DrainSpeed
@@ -194,6 +195,10 @@ namespace DyedWorld.Components
 
         public override void CleanUp()
         {
+            m_FillTimer.Stop();
+            m_FillTimer.Close();
+            m_DrainTimer.Stop();
+            m_DrainTimer.Close();
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
         }
 
