@@ -97,6 +97,16 @@ namespace DyedWorld.Tests
             Water(game, () => new Vector2(470, 5), 40);
             game.Step(30);
             Assert.InRange(log.Position.Y, 10, 20);
+
+            // A log without a DrainSpeed drains too once its fill timer (cut short) has run out
+            // after the last drop; that timer fires once.
+            IComponent plain = Game.Load("log2", "C1 = \"CMPPosition\"\nC2 = \"CMPTrigger\"\nC3 = \"CMPPaintTrigger\"\nC4 = \"CMPEventLog\"\n[log2CMPPosition]\nPosition = -60, 10, 0\n[log2CMPTrigger]\nTriggeredBy = \"CC_Water\"\nScale = 10, 10\n").GetComponentByType(ComponentType.CMPEventLog);
+            System.Timers.Timer fill = Game.Field<System.Timers.Timer>(plain, "m_FillTimer");
+            fill.Interval = 50;
+            Paint("log2");
+            Water(game, () => new Vector2(-60, 10), 3);
+            Assert.True(Game.Field<int>(plain, "m_WaterLevel") > 0);
+            Assert.True(SpinWait.SpinUntil(() => Game.Field<int>(plain, "m_WaterLevel") == 0 && !fill.Enabled, 3000));
         }
 
         [Fact]

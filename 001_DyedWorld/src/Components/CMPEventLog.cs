@@ -58,7 +58,8 @@ namespace DyedWorld.Components
             m_Triggered = false;
             m_Recurring = true;
             m_MaxHeight = m_MinHeight = 0;
-            m_WaterLevel = m_DrainSpeed =  0;
+            m_WaterLevel = 0;
+            m_DrainSpeed = 3;
             m_WaterLimit = 50;
             m_FillTimerLimit = 30;
             m_DrainTimer = new Timer();
@@ -106,8 +107,9 @@ namespace DyedWorld.Components
             m_DrainTimer.Interval = 1000.0/m_DrainSpeed;
             m_DrainTimer.Elapsed += new ElapsedEventHandler(this.DrainTimeUp);
             // The drain timer keeps firing until DrainTimeUp stops it at an empty basin. The fill
-            // timer keeps its default settings.
+            // timer fires once after the last particle.
             m_DrainTimer.AutoReset = true;
+            m_FillTimer.AutoReset = false;
 
             // The event should not begin triggered.
             m_Triggered = false;        
@@ -127,6 +129,10 @@ namespace DyedWorld.Components
 
         public override void CleanUp()
         {
+            m_FillTimer.Stop();
+            m_FillTimer.Close();
+            m_DrainTimer.Stop();
+            m_DrainTimer.Close();
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
         }
 
