@@ -145,6 +145,23 @@ namespace DyedWorld.Tests
         }
 
         [Fact]
+        public void OrbWithMoreWaitsThanStopsWinsAtItsLastStop()
+        {
+            Game game = new Game();
+            // Unpaused, as the level's start does for its own entities.
+            Game.Load("orb2", "C1 = \"CMPPosition\"\nC2 = \"CMPModel\"\nC3 = \"CMPPaintTrigger\"\nC4 = \"CMPGameStateOrb\"\nC5 = \"CMPEventOrb\"\nC6 = \"CMPEventGameWin\"\n[orb2CMPPosition]\nPosition = 100, 20, 0\n[orb2CMPModel]\nModelName = \"level1/orb\"\n[orb2CMPPaintTrigger]\nScale = 10, 12\nPaintLimit = 10\n[orb2CMPGameStateOrb]\nAnimated = true\n[orb2CMPEventOrb]\nMonsterEntities = \"enemy2\"\n[orb2CMPEventGameWin]\nTargetXList = 100\nTargetYList = 40\nCamSpeeds = 0.05\nCamWaits = 2, 2\n").Components.ForEach(c => c.Activate());
+            game.Step(1);
+            Paint(game, "orb2", 10);
+            // One stop and two waits: the game is won at that stop.
+            int frames = 0;
+            while (!GamePlaySys.Instance().gameCompleted && frames++ < 60)
+            {
+                game.Step(1);
+            }
+            Assert.True(GamePlaySys.Instance().gameCompleted);
+        }
+
+        [Fact]
         public async Task GameOverZoneAndLifeTimerLeaveThePlayerUnpainted()
         {
             Game game = new Game();

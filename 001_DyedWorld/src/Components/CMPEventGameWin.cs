@@ -145,6 +145,8 @@ namespace DyedWorld.Components
 
         public override void CleanUp()
         {
+            m_WaitTimer.Stop();
+            m_WaitTimer.Close();
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
         }
 
@@ -168,10 +170,8 @@ namespace DyedWorld.Components
 
                     //if we are at the final waypoint,
                     //set the game win flag to true
-                    if (m_CurrStage == m_CamWaits.Length - 1)
+                    if (m_CurrStage == m_StageCount - 1)
                     {
-                        // The win is flagged at the last CamWaits index, not at m_StageCount - 1.
-                        // If CamWaits is longer than the other lists, this is never reached.
                         GamePlaySys.Instance().gameCompleted = true;
                         GraphicsSys.Instance().RemoveRainbow();
                     }
