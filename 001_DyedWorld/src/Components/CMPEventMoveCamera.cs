@@ -99,11 +99,17 @@ namespace DyedWorld.Components
                         CMPGameStatePlayer pMove = (CMPGameStatePlayer)player.GetComponentByType(ComponentType.CMPGameStatePlayer);
                         pMove.CameraFollow = true;
                         ((SideCamera)GraphicsSys.Instance().GetCamera()).SetZ(m_PrevZoom);
-                        // Raises the camera speed by 0.2 per second, only while below 0.1; the
-                        // 0.02 set on entry gives a slow lerp.
+                        // Raises the camera speed by 0.2 per second, frame by frame until it is back
+                        // to 0.1; the 0.02 set on entry gives a slow lerp.
                         if (((SideCamera)GraphicsSys.Instance().GetCamera()).GetCameraSpeed() < 0.1f)
                             ((SideCamera)GraphicsSys.Instance().GetCamera()).SetCameraSpeed(((SideCamera)GraphicsSys.Instance().GetCamera()).GetCameraSpeed() + 0.2f * state.DeltaTimeSeconds);
-                        m_cam = false;
+                        else
+                        {
+                            m_cam = false;
+                            // Handed back: a non-recurring event is done.
+                            if (!m_Recurring)
+                                m_Triggered = true;
+                        }
                     }
                 }
             }
