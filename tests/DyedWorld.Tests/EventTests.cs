@@ -30,6 +30,22 @@ namespace DyedWorld.Tests
             Water(game, () => Game.Body("bucket1", ComponentType.CMPTrigger).Position, 40);
             Assert.InRange(lift.Position.Y, 22, 25.5);
             Assert.Equal(12, Game.Body("bucket1", ComponentType.CMPTrigger).Position.Y, 1);
+
+            // It drains once the fill timer has run out after the last drop (both timers cut short
+            // here); that timer fires once, not again on the empty bucket.
+            CMPEventBucketLift bucket = Game.Comp<CMPEventBucketLift>("bucket1");
+            System.Timers.Timer fill = Game.Field<System.Timers.Timer>(bucket, "m_FillTimer");
+            Game.Field<System.Timers.Timer>(bucket, "m_DrainTimer").Interval = 10;
+            fill.Interval = 50;
+            Assert.True(SpinWait.SpinUntil(() => Game.Field<int>(bucket, "m_WaterLevel") == 0 && !fill.Enabled, 3000));
+
+            // A new drop starts the fill timer again; unloading the level stops it.
+            fill.Interval = 10000;
+            Water(game, () => Game.Body("bucket1", ComponentType.CMPTrigger).Position, 2);
+            Assert.True(fill.Enabled);
+            GamePlaySys.Instance().SetGameState(GameState.GS_Lost);
+            game.Step(2);
+            Assert.False(fill.Enabled);
         }
 
         [Fact]
@@ -46,6 +62,11 @@ namespace DyedWorld.Tests
             Assert.InRange(cloud.Position.X, 555, 560);
             Assert.Equal(45, cloud.Position.Y, 1);
             Assert.Equal(Vector2.Zero, cloud.LinearVelocity);
+
+            // Without a SprayRate it rains a drop every 4 frames, not just once.
+            Game.Load("cloud2", "C1 = \"CMPPosition\"\nC2 = \"CMPPhys\"\nC3 = \"CMPWaterManager\"\nC4 = \"CMPEventCloud\"\n[cloud2CMPPosition]\nPosition = 500, 45, 0\n[cloud2CMPPhys]\nCollisionCategory = \"CC_Background\"\nIgnoreGravity = true\n[cloud2CMPEventCloud]\nStartTriggered = true\nTargetPosition = 500, 45\n");
+            game.Step(20);
+            Assert.True(Game.Comp<CMPWaterManager>("cloud2").m_Particles.FindAll(p => p.m_Active).Count > 1);
         }
 
         [Fact]
@@ -76,6 +97,16 @@ namespace DyedWorld.Tests
             Water(game, () => new Vector2(470, 5), 40);
             game.Step(30);
             Assert.InRange(log.Position.Y, 10, 20);
+
+            // A log without a DrainSpeed drains too once its fill timer (cut short) has run out
+            // after the last drop; that timer fires once.
+            IComponent plain = Game.Load("log2", "C1 = \"CMPPosition\"\nC2 = \"CMPTrigger\"\nC3 = \"CMPPaintTrigger\"\nC4 = \"CMPEventLog\"\n[log2CMPPosition]\nPosition = -60, 10, 0\n[log2CMPTrigger]\nTriggeredBy = \"CC_Water\"\nScale = 10, 10\n").GetComponentByType(ComponentType.CMPEventLog);
+            System.Timers.Timer fill = Game.Field<System.Timers.Timer>(plain, "m_FillTimer");
+            fill.Interval = 50;
+            Paint("log2");
+            Water(game, () => new Vector2(-60, 10), 3);
+            Assert.True(Game.Field<int>(plain, "m_WaterLevel") > 0);
+            Assert.True(SpinWait.SpinUntil(() => Game.Field<int>(plain, "m_WaterLevel") == 0 && !fill.Enabled, 3000));
         }
 
         [Fact]
