@@ -166,9 +166,12 @@ namespace  DyedWorld
                                     // The paint percentage 0..100 is mapped onto the clip length,
                                     // e.g. 50% of a 4 s clip seeks to 2 s. This requires a
                                     // CMPPaintTrigger on the entity.
-                                    animPos = (paintTrigger_object as CMPPaintTrigger).GetPaintPercent() / 100.0f;
-                                    animPos = animPos * currentAnim.AnimationDuration;
-                                    currentAnim.SeekAnimation(animPos);
+                                    if (growAnim > -1)
+                                    {
+                                        animPos = (paintTrigger_object as CMPPaintTrigger).GetPaintPercent() / 100.0f;
+                                        animPos = animPos * currentAnim.AnimationDuration;
+                                        currentAnim.SeekAnimation(animPos);
+                                    }
 
                                     break;
                                 case AnimState.ASC_Idle:

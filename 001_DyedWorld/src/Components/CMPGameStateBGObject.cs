@@ -126,7 +126,7 @@ namespace DyedWorld.Components
                     if (((CMPPaintTrigger)cmpPainTrig).GetTriggered() && !m_Transformed)
                     {
                         m_Transformed = true;
-                        if (currentAnim != null)
+                        if (pAnimControl != null && (growAnim > -1 || idleAnim > -1))
                             currentAnim.PlaybackSpeed = growAnimSpeed;
                     }
                 }
@@ -164,7 +164,7 @@ namespace DyedWorld.Components
                                         }
 
                                     }
-                                    else
+                                    else if (growAnim > -1 || idleAnim > -1)
                                     {
                                         // Switches to Idle once 90% of Grow has played, e.g. past
                                         // 1.8 s of a 2 s clip.

@@ -108,10 +108,10 @@ namespace DyedWorld.Components
                     if (growAnim > -1)
                     {
                         currentAnim = ((CMPModel)d).GetWorldDraw().model.GetAnimationController().PlayAnimation(growAnim);
+                        // The grow animation is started at speed 0 to hold the model on its first
+                        // frame until painted.
+                        currentAnim.PlaybackSpeed = 0.00f;
                     }
-                    // The grow animation is started at speed 0 to hold the model on its first
-                    // frame until painted.
-                    currentAnim.PlaybackSpeed = 0.00f;
                 }
             }
         }
@@ -146,7 +146,8 @@ namespace DyedWorld.Components
                             // go straight to the idle state.
                             if (m_Animated == true)
                             {
-                                currentAnim.PlaybackSpeed = growAnimSpeed;
+                                if (growAnim > -1)
+                                    currentAnim.PlaybackSpeed = growAnimSpeed;
                             }
                             else
                                 m_AnimState = AnimState.ASC_Idle;
@@ -206,7 +207,7 @@ namespace DyedWorld.Components
                                                     currentAnim = pAnimControl.PlayAnimation(growAnim);
                                                 }
                                             }
-                                            else if (currentAnim.Time > currentAnim.AnimationDuration - (currentAnim.AnimationDuration) * 0.01f)
+                                            else if (growAnim > -1 && currentAnim.Time > currentAnim.AnimationDuration - (currentAnim.AnimationDuration) * 0.01f)
                                             {
                                                 m_AnimState = AnimState.ASC_Idle;
                                             }

@@ -164,11 +164,10 @@ namespace DyedWorld.Components
                 if (growAnim > -1)
                 {
                     currentAnim = ((CMPModel)(compRef)).GetWorldDraw().model.GetAnimationController().PlayAnimation(growAnim);
-                }
 
-                // Grow is held at its first frame until the paint trigger sets its speed;
-                // currentAnim must be set by Grow above or this throws.
-                currentAnim.PlaybackSpeed = 0.0f;
+                    // Grow is held at its first frame until the paint trigger sets its speed.
+                    currentAnim.PlaybackSpeed = 0.0f;
+                }
             }
 
             //find cmpposition trigger
@@ -318,7 +317,10 @@ namespace DyedWorld.Components
                 if (compRef != null && ((CMPPaintTrigger)(compRef)).GetTriggered())
                 {
                     m_Transformed = true;
-                    currentAnim.PlaybackSpeed = growAnimSpeed;
+                    if (pAnimControl != null && growAnim > -1)
+                    {
+                        currentAnim.PlaybackSpeed = growAnimSpeed;
+                    }
 
                     //set manager trigger on and disable position
                     IComponent manTrigger = parRef.GetComponentByType(ComponentType.CMPTrigger);
@@ -372,7 +374,7 @@ namespace DyedWorld.Components
                             case DyedWorld.Systems.AnimState.ASC_Idle:
                                 {
                                     //set anim 
-                                    if (inflateAnim > -1 && currentAnim.AnimationName != "Idle")
+                                    if (idleAnim > -1 && currentAnim.AnimationName != "Idle")
                                     {
                                         lastAnim = (currentAnim);
                                         lastAnim.StopAnimation();
@@ -392,7 +394,7 @@ namespace DyedWorld.Components
                                         lastAnim.StopAnimation();
                                         currentAnim = (pAnimControl.PlayLoopingAnimation(growAnim));
                                     }
-                                    else if (currentAnim.Time > currentAnim.AnimationDuration - (currentAnim.AnimationDuration * 0.1f))
+                                    else if (growAnim > -1 && currentAnim.Time > currentAnim.AnimationDuration - (currentAnim.AnimationDuration * 0.1f))
                                     {
                                         m_AnimState = DyedWorld.Systems.AnimState.ASC_Idle;
                                     }
