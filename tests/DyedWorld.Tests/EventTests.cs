@@ -174,6 +174,8 @@ namespace DyedWorld.Tests
         public void WaterFlowerLiftsItsPlatformUntilItDeflates()
         {
             Game game = new Game();
+            // Its fill sound is left out: it fills just the same.
+            Game.Entity("flower1").RemoveComponentByType(ComponentType.CMPAudio);
             CMPGameStateWaterFlower flower = Game.Comp<CMPGameStateWaterFlower>("flower1");
             System.Timers.Timer deflate = Game.Field<System.Timers.Timer>(flower, "m_DeflateTimer");
             Assert.Equal(3000, deflate.Interval);

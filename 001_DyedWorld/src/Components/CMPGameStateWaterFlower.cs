@@ -218,7 +218,10 @@ namespace DyedWorld.Components
                     if (m_WaterLevel < m_WaterLimit)
                     {
                         CMPAudio audio = parent.GetComponentByType(ComponentType.CMPAudio) as CMPAudio;
-                        audio.Play3DSound("WaterFlowerFill");
+                        if (audio != null)
+                        {
+                            audio.Play3DSound("WaterFlowerFill");
+                        }
                     }
                         
                     
