@@ -107,6 +107,14 @@ namespace DyedWorld.Tests
             // Being painted makes it charge.
             Game.Comp<CMPGameStateEnemy>("enemy1").m_PaintState = PaintState.PS_InProgress;
             Assert.True(await Until(() => ai.GetAIState() == AIState.AI_Charge));
+
+            // Removed from the level, it stops its AI timer and its running paint timer.
+            System.Timers.Timer paintTimer = Game.Comp<CMPGameStateEnemy>("enemy1").m_PaintTimer;
+            game.Step(1);
+            Assert.True(paintTimer.Enabled);
+            EntityManager.Instance().DestroyEntity(Game.Entity("enemy1").GetEntityID());
+            Assert.False(paintTimer.Enabled);
+            Assert.False(Game.Field<System.Timers.Timer>(ai, "m_AITimer").Enabled);
         }
 
         [Fact]

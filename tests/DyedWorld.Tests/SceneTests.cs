@@ -1,6 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Xen;
+using Xen.Ex.Graphics;
 using DyedWorld.Components;
 using DyedWorld.Systems;
 using Xunit;
@@ -37,11 +40,24 @@ namespace DyedWorld.Tests
         {
             Game game = new Game(2, Pad());
             GamePlaySys gameplay = GamePlaySys.Instance();
+            // Level1's UI items, particles and the player's running life timer go with it.
+            List<IDraw> ui = Game.Field<List<IDraw>>(GraphicsSys.Instance(), "UILayer");
+            CMPDisplayBox box = Game.Comp<CMPDisplayBox>("displaybox1");
+            CMPVideoDisp video = Game.Comp<CMPVideoDisp>("videodisp1");
+            ParticleSystem particles = Game.Field<ParticleSystem>(Game.Comp<CMPParticleEmitter>("emitter1"), "particles");
+            CMPGameStatePlayer player = Game.Comp<CMPGameStatePlayer>("Player");
+            player.SetPaintState(PaintState.PS_InProgress);
+            game.Step(1);
+            Assert.True(player.m_PaintTimer.Enabled);
 
             gameplay.gameCompleted = true;
             game.Step(2);
             Assert.Equal(GameState.GS_MenuMain, gameplay.GetGameState());
             Assert.Empty(Entities());
+            Assert.DoesNotContain(box, ui);
+            Assert.DoesNotContain(video, ui);
+            Assert.False(particles.Enabled);
+            Assert.False(player.m_PaintTimer.Enabled);
 
             // Start counts when released.
             Game.Input(Pad(Buttons.Start));

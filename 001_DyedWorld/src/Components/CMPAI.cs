@@ -113,13 +113,14 @@ namespace DyedWorld.Components
             m_AITimer.Elapsed += this.TimeUp;
             m_AITimer.AutoReset = true;
             m_AITimer.Start();
-            // The timer is never stopped here. After cleanup it keeps calling UpdateAI unless
-            // m_Active is cleared.
+            // CleanUp stops and releases the timer.
             EntityManager.Instance().SubscribeEntity(m_ParentID, m_ComponentType);
         }
 
         public override void CleanUp()
         {
+            m_AITimer.Stop();
+            m_AITimer.Close();
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
         }
 

@@ -95,6 +95,7 @@ namespace DyedWorld.Components
 
         public override void CleanUp()
         {
+            GraphicsSys.Instance().RemoveUIItem(this);
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, ComponentType.CMPDisplayBox);
         }
 

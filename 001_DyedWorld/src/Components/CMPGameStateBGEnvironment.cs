@@ -107,6 +107,8 @@ namespace DyedWorld.Components
 
         public override void CleanUp()
         {
+            m_PaintTimer.Stop();
+            m_PaintTimer.Close();
             EntityManager.Instance().UnsubscribeEntity(this.m_ParentID, m_ComponentType);
             EntityManager.Instance().UnsubscribeEntity(this.m_ParentID, ComponentType.CMPGameState);
         }

@@ -118,6 +118,8 @@ namespace DyedWorld.Components
         // Deletes Component
         public override void CleanUp()
         {
+            m_PaintTimer.Stop();
+            m_PaintTimer.Close();
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, ComponentType.CMPGameState);
         }

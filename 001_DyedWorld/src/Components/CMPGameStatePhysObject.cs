@@ -110,6 +110,8 @@ namespace DyedWorld.Components
         /// <see cref="IComponent"/>
         public override void CleanUp()
         {
+            m_PaintTimer.Stop();
+            m_PaintTimer.Close();
             // Mirrors the two subscriptions made in Init.
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, ComponentType.CMPGameState);

@@ -186,6 +186,8 @@ namespace DyedWorld.Components
         //Clean up everything that needs to be cleaned up
         public override void CleanUp()
         {
+            m_PaintTimer.Stop();
+            m_PaintTimer.Close();
             DyedWorld.Systems.GamePlaySys.Instance().RemovePlayer(m_ParentID);
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, ComponentType.CMPGameState);

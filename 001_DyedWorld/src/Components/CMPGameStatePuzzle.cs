@@ -78,6 +78,8 @@ namespace DyedWorld.Components
 
         public override void CleanUp()
         {
+            m_PaintTimer.Stop();
+            m_PaintTimer.Close();
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, ComponentType.CMPGameState);
         }

@@ -44,6 +44,8 @@ namespace DyedWorld.Components
 
         public override void CleanUp()
         {
+            Systems.GraphicsSys.Instance().RemoveFromDTarget( particleDrawer );
+            particles.Enabled = false;
             // Unregister
             EntityManager.Instance().UnsubscribeEntity( m_ParentID, m_ComponentType );
         }

@@ -59,8 +59,8 @@ namespace DyedWorld.Components
                 
             }
             
-            // Player is created only when the load returns a video, so Draw and the Texture setter
-            // assume this succeeded.
+            // Player is created only when the load returns a video, so Draw, the Texture setter and
+            // CleanUp assume this succeeded.
             vid = ContentSys.Instance().content.Load<Video>(videoName);
             if (vid != null)
             {
@@ -98,6 +98,8 @@ namespace DyedWorld.Components
         }
         public override void CleanUp()
         {
+            player.Stop();
+            GraphicsSys.Instance().RemoveUIItem(this);
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, ComponentType.CMPVideoDisp);
         }
         public Vector2 Position
