@@ -222,6 +222,7 @@ namespace  DyedWorld
                 sets.AddSetting("Animated", m_Animated);
                 sets.AddSetting("TransitionAnimSpeed", growAnimSpeed);
                 sets.AddSetting("LaunchAnimSpeed", launchAnimSpeed);
+                sets.AddSetting("IdleAnimSpeed", idleAnimSpeed);
             }
         }
     }

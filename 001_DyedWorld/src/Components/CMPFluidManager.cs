@@ -89,7 +89,7 @@ namespace DyedWorld.Components
                     switch (setting.Name)
                     {
                         case "ParticleModel":
-                            string tmp = setting.GetValueAsString();
+                            modelName = setting.GetValueAsString();
                             break;
                         case "ParticleLimit":
                             // This must be read before MakeGeom and the creation loop, because

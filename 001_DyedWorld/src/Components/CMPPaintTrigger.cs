@@ -154,7 +154,7 @@ namespace DyedWorld.Components
 			
 			// A trigger configured to start full counts as already triggered, so CheckTriggered
 			// never reports it or plays its effects.
-			if (m_PaintLevel == m_PaintLimit)
+			if (m_PaintLevel >= m_PaintLimit)
 			{
 				m_Triggered = true;
 			}

@@ -69,9 +69,7 @@ namespace DyedWorld.Components
                     switch (s.Name)
                     {
                         case "ParticleModel":
-                            // The value is read but not stored, so modelName is left unchanged
-                            // here.
-                            s.GetValueAsString();
+                            modelName = s.GetValueAsString();
                             break;
                         case "ParticleLimit":
                             MaxFluidParticles = s.GetValueAsInt();
