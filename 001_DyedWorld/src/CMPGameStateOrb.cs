@@ -98,6 +98,8 @@ namespace  DyedWorld
 
             public override void CleanUp()
             {
+                m_PaintTimer.Stop();
+                m_PaintTimer.Close();
                 EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
                 EntityManager.Instance().UnsubscribeEntity(m_ParentID, ComponentType.CMPGameState);
             }
@@ -166,9 +168,12 @@ namespace  DyedWorld
                                     // The paint percentage 0..100 is mapped onto the clip length,
                                     // e.g. 50% of a 4 s clip seeks to 2 s. This requires a
                                     // CMPPaintTrigger on the entity.
-                                    animPos = (paintTrigger_object as CMPPaintTrigger).GetPaintPercent() / 100.0f;
-                                    animPos = animPos * currentAnim.AnimationDuration;
-                                    currentAnim.SeekAnimation(animPos);
+                                    if (growAnim > -1)
+                                    {
+                                        animPos = (paintTrigger_object as CMPPaintTrigger).GetPaintPercent() / 100.0f;
+                                        animPos = animPos * currentAnim.AnimationDuration;
+                                        currentAnim.SeekAnimation(animPos);
+                                    }
 
                                     break;
                                 case AnimState.ASC_Idle:
@@ -217,6 +222,7 @@ namespace  DyedWorld
                 sets.AddSetting("Animated", m_Animated);
                 sets.AddSetting("TransitionAnimSpeed", growAnimSpeed);
                 sets.AddSetting("LaunchAnimSpeed", launchAnimSpeed);
+                sets.AddSetting("IdleAnimSpeed", idleAnimSpeed);
             }
         }
     }
