@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using FarseerGames.FarseerPhysics.Dynamics;
 using Dyed_World_Game_Library.Shaders.PainterMeter;
+using DyedWorld.CharStates;
 using DyedWorld.Components;
 using DyedWorld.Systems;
 using Xen.Ex.Graphics2D;
@@ -58,6 +59,12 @@ namespace DyedWorld.Tests
             Assert.Equal(40f, Game.Body("Player").LinearVelocity.X);
             Assert.True(Game.Body("Player").Position.X > 10);
             Assert.True(position.Rotation > 45);
+            // The character states read the same input.
+            CharacterState idle = new Idle(), running = new Running();
+            idle.Init(Player());
+            running.Init(Player());
+            Assert.Equal(CState.Running, idle.Update());
+            Assert.Equal(CState.Running, running.Update());
 
             Game.Input(null, null, Keys.A);
             game.Step(40);
@@ -254,7 +261,18 @@ namespace DyedWorld.Tests
             Assert.Equal(1f, input.GetTrigger(0, PadSide.Left));
             Assert.Equal(0f, input.GetTrigger(0, PadSide.Right));
             Assert.Equal(ButtonStatus.Held, input.GetButton(2, Buttons.A));
+            Assert.Equal(0.707f, input.GetStick(2, PadSide.Left).X, 0.001);
+            Assert.Equal(1f, input.GetTrigger(2, PadSide.Left));
             Assert.Equal(ButtonStatus.Up, input.GetButton(0, Buttons.B));
+
+            // Pad 1 dropping out for a frame falls back to the keyboard, then is taken up again.
+            Game.Input();
+            game.Step(1);
+            Assert.Equal(0, Game.Comp<CMPInput>("Player").Device);
+            Assert.Equal(1, Game.Entity("Player").Serialize()["PlayerCMPInput"].Settings["Device"].GetValueAsInt());
+            Game.Input(Pad(Vector2.Zero, Vector2.Zero, 0));
+            game.Step(1);
+            Assert.Equal(1, Game.Comp<CMPInput>("Player").Device);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace DyedWorld.CharStates
         {
             bool jump = false;
             float run=0.0f;
-            CMPInput input = player.GetComponentByType(ComponentType.CMPPhys) as CMPInput;
+            CMPInput input = player.GetComponentByType(ComponentType.CMPInput) as CMPInput;
             if (null != input)
             {
                 // Only a fresh press (Hit) counts, so holding A does not jump again.

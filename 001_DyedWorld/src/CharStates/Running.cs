@@ -32,7 +32,7 @@ namespace DyedWorld.CharStates
             // Request input component from player
 
             // get the jump button status and speed
-            CMPInput input = player.GetComponentByType(ComponentType.CMPPhys) as CMPInput;
+            CMPInput input = player.GetComponentByType(ComponentType.CMPInput) as CMPInput;
             if (input != null)
             {
                 jump = (input.GetButton(Buttons.A) == ButtonStatus.Hit);

@@ -19,6 +19,8 @@ namespace DyedWorld.Components
         // Which device should we be listening on?
         // The unique player index
         private int m_device;
+        // The device from the settings, kept so a pad that drops out is taken up again
+        private int m_configDevice;
 
         public CMPInput(int c_id, int p_id, EasyConfig.SettingsGroup cfg) : base(c_id, p_id, cfg)
         {
@@ -45,6 +47,7 @@ namespace DyedWorld.Components
             {
                 m_device = -1; // The first unused pad is used (or the keyboard)
             }
+            m_configDevice = m_device;
 
             // Register with the entity manager
             EntityManager.Instance().SubscribeEntity(m_ParentID, m_ComponentType);
@@ -60,7 +63,7 @@ namespace DyedWorld.Components
         {
  	        // Runs every update, so a pad that disconnects drops to the keyboard the next frame
  	        // and a configured pad is picked up once connected.
- 	        GetDevice(m_device);
+ 	        GetDevice(m_configDevice);
         }
 
         public void GetDevice(int dnum)
@@ -124,15 +127,14 @@ namespace DyedWorld.Components
         public int Device
         {
             get { return m_device; }
-            set { m_device = value; }
+            set { m_device = m_configDevice = value; }
         }
 
         //XML Serialization
         public override void Serialize(EasyConfig.SettingsGroup sets)
         {
-            // Saves the resolved device, which may be 0 after a keyboard fallback rather than the
-            // configured pad number.
-            sets.AddSetting("Device", m_device);
+            // Saves the configured device, not the keyboard (0) that a missing pad falls back to.
+            sets.AddSetting("Device", m_configDevice);
         }
     }
 }

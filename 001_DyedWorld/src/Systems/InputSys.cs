@@ -151,9 +151,8 @@ namespace DyedWorld.Systems
         public Vector2 GetStick(int devicenum, PadSide side)
         {
             Vector2 vec = Vector2.Zero;
-            // Falls back to keys and mouse only for a device number out of 1-4; an unused pad
-            // reads its last stored state.
-            if (devicenum > 0 && devicenum <= 4)
+            // Falls back to keys and mouse for a device number out of 1-4 or a pad not in use.
+            if (devicenum > 0 && devicenum <= 4 && GamePads[devicenum - 1].used)
             {
                 if (side == PadSide.Left)
                 {
@@ -211,7 +210,7 @@ namespace DyedWorld.Systems
         public float GetTrigger(int devicenum, PadSide side)
         {
             float trigVal = 0.0f;
-            if (devicenum > 0 && devicenum <= 4)
+            if (devicenum > 0 && devicenum <= 4 && GamePads[devicenum - 1].used)
             {
                 if (side == PadSide.Left)
                 {
@@ -250,10 +249,10 @@ namespace DyedWorld.Systems
         {
             if (devicenum > 0 && devicenum <= 4)
             {
-                // Always vibrates pad one whatever the device number; Abs keeps the motor values
-                // from going negative.
+                // Vibrates the pad of the device number; Abs keeps the motor values from going
+                // negative.
                 GamePad.SetVibration(
-                    PlayerIndex.One,
+                    (PlayerIndex)(devicenum - 1),
                     Math.Abs(big),
                     Math.Abs(small));
             }
