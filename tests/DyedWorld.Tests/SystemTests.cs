@@ -124,6 +124,32 @@ namespace DyedWorld.Tests
         }
 
         [Fact]
+        public void DrawingRules()
+        {
+            Game game = new Game();
+            // RotateZ is in degrees.
+            CMPModel post = (CMPModel)Load("post", "C1 = \"CMPPosition\"\nC2 = \"CMPModel\"\n[postCMPModel]\nRotateZ = 90\n").GetComponentByType(ComponentType.CMPModel);
+            game.Step(1);
+            Assert.Equal(0, post.GetWorldDraw().GetWorld().M11, 0.001);
+            // A model swapped for another is no longer drawn.
+            int counted = OnScreen();
+            post.ModelName = post.ModelName;
+            game.Step(1);
+            Assert.Equal(counted, OnScreen());
+
+            // The snapshot camera stands in front of a flat model at z = 0.
+            Xen.Camera.Camera3D ortho = (Xen.Camera.Camera3D)Game.Field<Xen.Graphics.DrawTargetTexture2D>(GraphicsSys.Instance(), "ortho").Camera;
+            Assert.Equal(1f, ortho.Position.Z);
+
+            // A sprite given its own size again keeps it.
+            CMPColouredSprite pit = Game.Comp<CMPColouredSprite>("backdrop pit1");
+            pit.Size = pit.Size;
+            Vector3 quad = Game.Field<Vector3>(Game.Field<Backdrop>(pit, "board"), "max");
+            Matrix scale = Game.Field<Matrix>(pit, "scale");
+            Assert.Equal(new Vector2(30, 20), new Vector2(quad.X * scale.M11, quad.Y * scale.M22));
+        }
+
+        [Fact]
         public void DebugViewsFollowTheBody()
         {
             // The menu's Start loads the Test level, whose player shows its debug views.

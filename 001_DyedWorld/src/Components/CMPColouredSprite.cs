@@ -48,8 +48,8 @@ namespace DyedWorld.Components
 
             position = Matrix.Identity;
 
-            // Init leaves the scale at 1 even when a Size is configured. Only the Size setter
-            // rebuilds the scale matrix.
+            // The quad is built 1x1 and the Size setter below scales it to the configured size,
+            // as it does for any later size.
             scale = Matrix.CreateScale(1);
 
             Vector2 sprSize = new Vector2(1, 1);
@@ -77,9 +77,9 @@ namespace DyedWorld.Components
                 }
             } // end if sets
 
-            size = sprSize;
+            Size = sprSize;
 
-            board = new Backdrop(sprSize.X, sprSize.Y);
+            board = new Backdrop(1, 1);
 
             // Each texture name is a base name; the colour and black-and-white variants are found
             // by appending "c" and "bw".

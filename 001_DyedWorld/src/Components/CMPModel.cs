@@ -87,11 +87,11 @@ namespace DyedWorld.Components
 
             Matrix.CreateTranslation(ref offset, out offsetMatrix);
             Matrix.CreateScale(ref scaleOffset, out scaleMatrix);
-            // convert our angles to radians
-            this.rotationZ = MathHelper.ToRadians(this.rotationZ);
+            // convert our angles to radians; rotationZ stays in degrees, as Update and the
+            // bridge event use it.
             // Update rebuilds this matrix each frame, so the value made here is only used until
             // the first update.
-            Matrix.CreateRotationZ(this.rotationZ, out rotateMatrixZ);
+            Matrix.CreateRotationZ(MathHelper.ToRadians(this.rotationZ), out rotateMatrixZ);
 
             //create the model and set its offset
             LoadModel();
@@ -124,8 +124,6 @@ namespace DyedWorld.Components
                     Matrix new_m = completeMat;
                     float yDegree = MathHelper.ToRadians(cmpPos.Rotation);
                     Matrix rotateY = Matrix.CreateRotationY(yDegree);
-                    // rotationZ is already in radians after Init, so converting it again turns it
-                    // much less than the configured angle.
                     this.rotateMatrixZ = Matrix.CreateRotationZ(MathHelper.ToRadians(this.rotationZ));
                     this.scaleMatrix = Matrix.CreateScale(this.scaleOffset);
                     if (scalable)
@@ -188,7 +186,7 @@ namespace DyedWorld.Components
             if (model != null)
             {
                 GraphicsSys.Instance().RemoveFromOrtho(model);
-                GraphicsSys.Instance().RemoveFromDTarget(model);
+                GraphicsSys.Instance().RemoveFromDTarget(model, order);
             }
             model = new WorldDraw(modelName, null);
 
@@ -324,8 +322,8 @@ namespace DyedWorld.Components
         //Serialize
         public override void Serialize(EasyConfig.SettingsGroup sets)
         {
-            // RotateZ is not written, so any rotation is lost on save.
             sets.AddSetting("ModelName", modelName);
+            sets.AddSetting("RotateZ", rotationZ);
 
             float[] offs = new float[]{ offset.X, offset.Y, offset.Z };
             sets.AddSetting("Offset", offs);

@@ -182,7 +182,7 @@ namespace DyedWorld.Components
             this.TargetAmount = amount;
         }
 
-        public float BlankColour { get; set; }
+        public float BlankColour { get; set; } = 1.0f;
 
         //ICullable Interface
         public bool CullTest(ICuller cull)

@@ -31,10 +31,14 @@ namespace DyedWorld.Shaders
         /// </summary>
         private Vector4[] animationBoneData = null;
         /// <summary>
-        /// Ensures blend matrices are uploaded once per BeginDraw, on the first animated geometry,
-        /// not for every piece of geometry.
+        /// Ensures blend matrices are uploaded once per BeginDraw to each animated shader, on its
+        /// first geometry, not for every piece of geometry. This one is for the textured shader.
         /// </summary>
         private bool animationBoneDataDirty = false;
+        /// <summary>
+        /// The same for the untextured animated shader.
+        /// </summary>
+        private bool animationBoneDataDirtyNoTex = false;
 
         /// <summary>
         /// Not used by the shader selection below.
@@ -70,9 +74,9 @@ namespace DyedWorld.Shaders
             //      it might be wise to store the state shader side, which would be a nice feature for the shadersystem
             //      to provide some time in the future.
             animationBoneData = animationBoneHierarchyMatrix4x3;
-            // Cleared by whichever animated shader uploads the bones first. If the other animated
-            // shader type comes next in the same draw, it does not receive them.
-            animationBoneDataDirty = true;
+            // Each flag is cleared by its own animated shader once it has the bones, so both
+            // shader types receive them in the same draw.
+            animationBoneDataDirty = animationBoneDataDirtyNoTex = true;
         }
 
         /// <summary>
@@ -153,10 +157,10 @@ namespace DyedWorld.Shaders
                     //set data in shader that is static to the call.
                     //NOTE: technically Bones can be variable per geometry, which needs to be supported with shader.RecalculateWorldViewProjection = true; before Bind
                     //      this isn't supported in the Element Drawables though, so no geometry can use different files (since they share Bones).
-                    if (animationBoneDataDirty)
+                    if (animationBoneDataDirtyNoTex)
                     {
                         shader.SetBlendMatrices(animationBoneData);
-                        animationBoneDataDirty = false;
+                        animationBoneDataDirtyNoTex = false;
                     }
 
                     shader.Coloured = Coloured;

@@ -278,8 +278,8 @@ namespace DyedWorld.Systems
             multiTargets.ClearBuffer.ClearColour = Color.CornflowerBlue;
 
             opaqueGeometry = new CustomSorter();
-            // Front-to-back depth sort.
-            transparentGeometry = new DepthDrawSorter(DepthSortMode.FrontToBack);
+            // Back-to-front depth sort, so each transparent item blends over those behind it.
+            transparentGeometry = new DepthDrawSorter(DepthSortMode.BackToFront);
             Overlays = new List<IDraw>();
             UILayer = new List<IDraw>();
             
@@ -613,9 +613,9 @@ namespace DyedWorld.Systems
                 Vector3 pos = min + center;
                 Vector3 lookAt = pos;
                 Vector3 nextPos = pos;
-                // Places the eye one unit beyond max.Z, on the side of max.Z's sign. If max.Z is 0
-                // this divides by zero and the result is NaN.
-                nextPos.Z = max.Z + (max.Z / (Math.Abs(max.Z)));
+                // Places the eye one unit beyond max.Z, on the side of max.Z's sign (in front
+                // when max.Z is 0).
+                nextPos.Z = max.Z + (max.Z < 0 ? -1 : 1);
                 // The half extents are padded by 0.5 on the right and top only, so the framing is
                 // shifted rather than evenly padded.
                 cam.Projection.Region = new Vector4(
