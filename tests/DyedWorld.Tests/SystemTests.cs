@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Xen.Ex.Material;
 using FarseerGames.FarseerPhysics.Collisions;
 using FarseerGames.FarseerPhysics.Dynamics;
 using DyedWorld.Components;
@@ -101,6 +102,7 @@ namespace DyedWorld.Tests
         public void SavedLevelLoadsBackWithTheSameEntitiesAndSettings()
         {
             new Game();
+            Load("lamp", "C1 = \"CMPPosition\"\nC2 = \"CMPLight\"\n[lampCMPLight]\nEnabled = false\nPerPixel = false\nSpecularPower = 5\nLinear = 2\n");
             string file = Path.Combine(dir, "Saved.level");
             Dictionary<string, string> saved = Snapshot();
 
@@ -109,6 +111,10 @@ namespace DyedWorld.Tests
 
             Assert.Equal(saved, Snapshot());
             Assert.Contains("Level Saved loaded.", Game.Log("Loading.log"));
+            // The light is built with the settings, and they come back from the save.
+            IMaterialPointLight light = Game.Field<IMaterialPointLight>(Game.Comp<CMPLight>("lamp"), "light");
+            Assert.False(light.Enabled || Game.Comp<CMPLight>("lamp").PerPixelLighting);
+            Assert.Equal(new[] { 5f, 0f, 2f, 20f }, new[] { light.SpecularPowerScaler, light.ConstantAttenuation, light.LinearAttenuation, light.QuadraticAttenuation });
         }
 
         [Fact]

@@ -53,14 +53,18 @@ namespace DyedWorld.Components
             }
             if (type == LightType.Point)
             {
-                // Point lights get a fixed range of 100. The attenuation fields are not passed
-                // here; only the property setters apply them.
+                // Point lights get a fixed range of 100; the attenuation is applied below.
                 light = mlc.AddPointLight(ppLight, dirpos, 100.0f, diffuse, specular);
             }
 
             // Any LightType other than Directional or Point leaves light null, and this line
             // throws.
             this.light.SpecularPowerScaler = specPow;
+            // The setters hand the rest to the new light; attenuation reaches point lights only.
+            Enabled = enabled;
+            Constant = constant;
+            Linear = linear;
+            Quadratic = quadratic;
         }
 
         public override void Init()
@@ -152,11 +156,10 @@ namespace DyedWorld.Components
             IComponent posComp = ent.GetComponentByType(ComponentType.CMPPosition);
             if (posComp != null)
             {
-                // Only point lights are moved; a directional light's direction is overwritten here
-                // but never sent to the light.
-                dirpos = (posComp as CMPPosition).GetPosition();
+                // Only point lights are moved; a directional light keeps its direction.
                 if (type == LightType.Point)
                 {
+                    dirpos = (posComp as CMPPosition).GetPosition();
                     (this.light as IMaterialPointLight).Position = dirpos;
                 }
             }
@@ -175,10 +178,15 @@ namespace DyedWorld.Components
 
         public override void Serialize(EasyConfig.SettingsGroup sets)
         {
-            // Per-pixel lighting, specular power, direction and attenuation are not written, so
-            // they return to their defaults on reload.
             sets.AddSetting("Type", type.ToString());
             sets.AddSetting("Enabled", enabled);
+            sets.AddSetting("PerPixel", ppLight);
+            sets.AddSetting("SpecularPower", specPow);
+            float[] dirarr = { dirpos.X, dirpos.Y, dirpos.Z };
+            sets.AddSetting("Direction", dirarr);
+            sets.AddSetting("Constant", constant);
+            sets.AddSetting("Linear", linear);
+            sets.AddSetting("Quadratic", quadratic);
             float[] diffarr = { diffuse.X, diffuse.Y, diffuse.Z };
             sets.AddSetting("Diffuse", diffarr);
             float[] specarr = { specular.X, specular.Y, specular.Z };
