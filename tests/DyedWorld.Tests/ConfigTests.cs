@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using EasyConfig;
 using Xunit;
@@ -24,6 +25,20 @@ namespace DyedWorld.Tests
             Assert.Throws<FormatException>(() => group.Settings["Bare"].GetValueAsBool());
             Assert.Throws<FormatException>(() => group.Settings["Floats"].GetValueAsInt());
             Assert.Throws<FileNotFoundException>(() => new ConfigFile(file + ".missing"));
+
+            // Floats keep a decimal point where the culture writes a decimal comma.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                group.AddSetting("Pair", 1.5f, 2.5f);
+                Assert.Equal(new[] { 1.5f, 2.5f }, group.Settings["Pair"].GetValueAsFloatArray());
+                Assert.Equal(new[] { 1.5f, 2f }, group.Settings["Floats"].GetValueAsFloatArray());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace EasyConfig
 {
@@ -35,7 +36,7 @@ namespace EasyConfig
 
         public float GetValueAsFloat()
         {
-            return float.Parse(this.RawValue);
+            return float.Parse(this.RawValue, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -63,7 +64,7 @@ namespace EasyConfig
             float[] values = new float[items.Length];
             for (int i = 0; i < items.Length; i++)
             {
-                values[i] = float.Parse(items[i]);
+                values[i] = float.Parse(items[i], CultureInfo.InvariantCulture);
             }
             return values;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -51,9 +52,8 @@ namespace EasyConfig
         /// <param name="value">Float value of the setting.</param>
         public void AddSetting(string name, float value)
         {
-            // float.ToString uses the current culture. For example, 1.5 may be written as "1,5"
-            // where the culture uses a decimal comma.
-            this.addSetting(name, value.ToString(), false);
+            // Written with a decimal point whatever the culture, as Setting reads it back.
+            this.addSetting(name, value.ToString(CultureInfo.InvariantCulture), false);
         }
 
         /// <summary>
@@ -110,7 +110,8 @@ namespace EasyConfig
             var builder = new StringBuilder();
             for (int i = 0; i < values.Length; i++)
             {
-                builder.Append(values[i]);
+                // A decimal comma would read back as an element separator.
+                builder.Append(values[i].ToString(CultureInfo.InvariantCulture));
                 if (i < values.Length - 1)
                 {
                     builder.Append(",");
