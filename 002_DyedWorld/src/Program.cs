@@ -12,12 +12,12 @@ namespace DyedWorld
             {
                 try
                 {
-                    // Any exception from Run is swallowed, so the process exits without reporting
-                    // it.
                     game.Run();
                 }
                 catch
                 {
+                    // Passed on, so the runtime reports it and the process exits with an error code.
+                    throw;
                 }
             }
         }

@@ -58,12 +58,15 @@ namespace DyedWorld.Systems
 
         /// <summary>
         /// Opens the files on first use, so callers need not call Init first. Levels other than the
-        /// three handled ones are dropped.
+        /// three handled ones are dropped, and so is every message after Shutdown has closed the
+        /// files.
         /// </summary>
         public void Log(ErrorLevel level, string message)
         {
             if (logging == LogState.NotStarted)
                 Init();
+            if (logging == LogState.Finished)
+                return;
             String timeString = GetTimeString();
             switch (level)
             {
