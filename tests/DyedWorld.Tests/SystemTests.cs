@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Xen.Ex.Material;
 using FarseerGames.FarseerPhysics.Collisions;
 using FarseerGames.FarseerPhysics.Dynamics;
 using DyedWorld.Components;
@@ -117,6 +118,7 @@ namespace DyedWorld.Tests
         public void SavedLevelLoadsBackWithTheSameEntitiesAndSettings()
         {
             Game game = new Game();
+            Load("lamp", "C1 = \"CMPPosition\"\nC2 = \"CMPLight\"\n[lampCMPLight]\nEnabled = false\nPerPixel = false\nSpecularPower = 5\nLinear = 2\n");
             string file = Path.Combine(dir, "Saved.level");
             // bush1 latches on the player's touch; the latch is saved too.
             Game.Body("Player").Position = new Vector2(310, 5);
@@ -128,6 +130,10 @@ namespace DyedWorld.Tests
 
             Assert.Equal(saved, Snapshot());
             Assert.Contains("Level Saved loaded.", Game.Log("Loading.log"));
+            // The light is built with the settings, and they come back from the save.
+            IMaterialPointLight light = Game.Field<IMaterialPointLight>(Game.Comp<CMPLight>("lamp"), "light");
+            Assert.False(light.Enabled || Game.Comp<CMPLight>("lamp").PerPixelLighting);
+            Assert.Equal(new[] { 5f, 0f, 2f, 20f }, new[] { light.SpecularPowerScaler, light.ConstantAttenuation, light.LinearAttenuation, light.QuadraticAttenuation });
         }
 
         [Fact]
@@ -140,6 +146,32 @@ namespace DyedWorld.Tests
             Game.Comp<CMPPosition>("paintpot1").Position = new Vector3(5000, 2, 0);
             game.Step(1);
             Assert.Equal(counted - 1, OnScreen());
+        }
+
+        [Fact]
+        public void DrawingRules()
+        {
+            Game game = new Game();
+            // RotateZ is in degrees.
+            CMPModel post = (CMPModel)Load("post", "C1 = \"CMPPosition\"\nC2 = \"CMPModel\"\n[postCMPModel]\nRotateZ = 90\n").GetComponentByType(ComponentType.CMPModel);
+            game.Step(1);
+            Assert.Equal(0, post.GetWorldDraw().GetWorld().M11, 0.001);
+            // A model swapped for another is no longer drawn.
+            int counted = OnScreen();
+            post.ModelName = post.ModelName;
+            game.Step(1);
+            Assert.Equal(counted, OnScreen());
+
+            // The snapshot camera stands in front of a flat model at z = 0.
+            Xen.Camera.Camera3D ortho = (Xen.Camera.Camera3D)Game.Field<Xen.Graphics.DrawTargetTexture2D>(GraphicsSys.Instance(), "ortho").Camera;
+            Assert.Equal(1f, ortho.Position.Z);
+
+            // A sprite given its own size again keeps it.
+            CMPColouredSprite pit = Game.Comp<CMPColouredSprite>("backdrop pit1");
+            pit.Size = pit.Size;
+            Vector3 quad = Game.Field<Vector3>(Game.Field<Backdrop>(pit, "board"), "max");
+            Matrix scale = Game.Field<Matrix>(pit, "scale");
+            Assert.Equal(new Vector2(30, 20), new Vector2(quad.X * scale.M11, quad.Y * scale.M22));
         }
 
         [Fact]
