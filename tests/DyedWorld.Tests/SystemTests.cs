@@ -208,6 +208,9 @@ namespace DyedWorld.Tests
             // A level naming a type that doesn't exist fails the entity.
             Assert.Null(Load("bad", "C1 = \"CMPBogus\"\n"));
             Assert.Contains("Entity type Test not defined in master file or no entity file exists.", Game.Log("Errors.log"));
+            // The next one loads all the same; a name in use is refused.
+            Assert.NotNull(Load("good", "C1 = \"CMPPosition\"\n"));
+            Assert.Null(Load("good", "C1 = \"CMPPosition\"\n"));
         }
 
         [Fact]
@@ -220,6 +223,7 @@ namespace DyedWorld.Tests
             Assert.Equal("platform11", entities.GetEntityByID(entities.CreateEntity("Platform", "platform1")).GetEntityName());
             Assert.Equal(-1, entities.CreateEntity("Nothing"));
             Assert.Contains("Entity type Nothing not defined in master file or no entity file exists.", Game.Log("Errors.log"));
+            Assert.NotNull(entities.GetEntityByID(entities.CreateEntity("Platform")));
 
             Directory.SetCurrentDirectory(dir);
             entities.Init();

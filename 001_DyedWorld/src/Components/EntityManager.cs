@@ -208,16 +208,15 @@ namespace DyedWorld.Components
 public bool LoadEntity(string etype, string name, ConfigFile entityFile)
 {
 	// The entity is registered under the current id before loading. If loading throws, it stays in
-	// both lists, the counter does not advance, and the next create reuses that id and fails on
-	// Add.
+	// both lists under that id, and the counter still moves past it.
 	t_entity = new IEntity();
 
-	if(name == null) return false;
+	// Unlike CreateEntity, this method does not make the name unique: a name already taken is
+	// refused before anything is registered.
+	if(name == null || NameList.ContainsKey(name)) return false;
 
 	t_entity.Init(m_IDCounter, etype, name);
 	EntityList.Add(m_IDCounter, t_entity);
-	// A name that is already taken throws here. Unlike CreateEntity, this method does not make the
-	// name unique.
 	NameList.Add(name, t_entity);
 
 	try
@@ -228,6 +227,7 @@ public bool LoadEntity(string etype, string name, ConfigFile entityFile)
 	}
 	catch
 	{
+		m_IDCounter++;
 		string msg = string.Format("Entity type {0} not defined in master file or no entity file exists.", etype);
 		Logger.Instance().Log(ErrorLevel.Error, msg);
 		return false;
@@ -271,8 +271,8 @@ public int CreateEntity(string etype, string name)
 
 	t_entity.Init(m_IDCounter, etype, name);
 	EntityList.Add(m_IDCounter, t_entity);
-	// Registration happens before the template check. An unknown type returns -1 but leaves this
-	// entity in both lists with an id the counter will hand out again.
+	// Registration happens before the template check. An unknown type returns -1 and takes this
+	// entity out of both lists again.
 	NameList.Add(name, t_entity);
 
 	// Search the entity templates for the entity type the user wants to create.
@@ -285,8 +285,7 @@ public int CreateEntity(string etype, string name)
 			t_entity.Create(entityTemplate, m_IDCounter);
 
 			int rVal = m_IDCounter;
-			// The counter only advances on success, so ids stay unique only while creation
-			// succeeds.
+			// The counter advances past every entity left registered, so ids stay unique.
 			m_IDCounter++;
 
 			entitiesChanged = true;
@@ -295,6 +294,8 @@ public int CreateEntity(string etype, string name)
 		}
 		else
 		{
+			EntityList.Remove(m_IDCounter);
+			NameList.Remove(name);
 			string msg = string.Format("Entity type {0} not defined in master file or no entity file exists.", etype);
 			Logger.Instance().Log(ErrorLevel.Error, msg);
 			return -1;
@@ -302,6 +303,7 @@ public int CreateEntity(string etype, string name)
 	}
 	catch
 	{
+		m_IDCounter++;
 		string msg = string.Format("Entity {0} not found in Entity Master file.", etype);
 		Logger.Instance().Log(ErrorLevel.Error, msg);
 		return -1;
