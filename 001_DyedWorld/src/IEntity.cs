@@ -312,6 +312,7 @@ namespace DyedWorld
             ComponentManager.Instance().RemoveComponent(c_id);
 
             Components[it].CleanUp();
+            ComponentNames[(int)Components[it].GetComponentType()] = null;
             Components.RemoveAt(it);
 
             return true;
@@ -474,7 +475,7 @@ namespace DyedWorld
             int i = 1;
             foreach (IComponent t_comp in Components)
             {
-                if (t_comp.GetComponentType() != ComponentType.CMPBBoxDraw || t_comp.GetComponentType() == ComponentType.CMPPhysRender)
+                if (t_comp.GetComponentType() != ComponentType.CMPBBoxDraw && t_comp.GetComponentType() != ComponentType.CMPPhysRender)
                 {
                     base_sg.AddSetting("Component" + i, t_comp.GetComponentType().ToString());
 

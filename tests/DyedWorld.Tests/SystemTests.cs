@@ -211,6 +211,10 @@ namespace DyedWorld.Tests
             // The next one loads all the same; a name in use is refused.
             Assert.NotNull(Load("good", "C1 = \"CMPPosition\"\n"));
             Assert.Null(Load("good", "C1 = \"CMPPosition\"\n"));
+
+            // A component removed by its id is gone by type too.
+            Assert.True(odd.RemoveComponentByID(odd.GetComponentByType(ComponentType.CMPPosition).GetComponentID()));
+            Assert.Null(odd.GetComponentByType(ComponentType.CMPPosition));
         }
 
         [Fact]
