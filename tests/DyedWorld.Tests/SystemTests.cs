@@ -81,8 +81,9 @@ namespace DyedWorld.Tests
         [Fact]
         public void PixelImageGivesAPolygonShape()
         {
-            new Game();
-            CMPPhys phys = (CMPPhys)Load("ledge", "C1 = \"CMPPosition\"\nC2 = \"CMPPhys\"\n[ledgeCMPPhys]\nShape = \"ledge\"\nStaticBody = true\n").GetComponentByType(ComponentType.CMPPhys);
+            Game game = new Game();
+            CMPPhys phys = (CMPPhys)Load("ledge", "C1 = \"CMPPosition\"\nC2 = \"CMPPhys\"\n[ledgeCMPPhys]\nShape = \"ledge\"\nStaticBody = true\nRotation = 0.5\n").GetComponentByType(ComponentType.CMPPhys);
+            Assert.Equal(0.5f, phys.GetBody().Rotation);
 
             List<Geom> pieces = phys.GetGeom();
             Assert.True(pieces.Count > 1);
@@ -95,6 +96,15 @@ namespace DyedWorld.Tests
             Vertices outline = Assert.Single(PhysicsSys.Instance().GetVertsShape("ledge"));
             Assert.Equal(10, outline.Max(p => p.X) - outline.Min(p => p.X), 0.5);
             Assert.Equal(10, outline.Max(p => p.Y) - outline.Min(p => p.Y), 0.5);
+
+            // A shape given later goes on the simulated body with the category; a later scale keeps the tag.
+            CMPPhys rock = (CMPPhys)Load("rock", "C1 = \"CMPPosition\"\nC2 = \"CMPPhys\"\n[rockCMPPosition]\nPosition = -60, 30, 0\n[rockCMPPhys]\nCollisionCategory = \"CC_PhysObject\"\n").GetComponentByType(ComponentType.CMPPhys);
+            rock.ShapeName = "ledge";
+            game.Step(10);
+            Assert.True(rock.GetPosition().Y < 29);
+            Assert.All(rock.GetGeom(), g => Assert.Equal(FarseerGames.FarseerPhysics.CollisionCategory.Cat4, g.CollisionCategories));
+            rock.Scale = new Vector2(2, 2);
+            Assert.All(rock.GetGeom(), g => Assert.Equal(rock.GetComponentID(), g.Tag));
         }
 
         [Fact]

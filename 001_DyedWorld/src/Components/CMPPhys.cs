@@ -170,6 +170,7 @@ namespace DyedWorld.Components
             physBody.Enabled = enabled;
             physBody.IsStatic = staticBody;
             physBody.Position = pos;
+            physBody.Rotation = rotation;
             // Mass is set again here because ChangeBody may have replaced the body with a new one
             // that lacks the configured mass.
             physBody.Mass = mass;
@@ -254,14 +255,9 @@ namespace DyedWorld.Components
                 physGeoms = PhysicsSys.Instance().GetGeomShape(shapeName);
                 for (int i = 0; i < physGeoms.Count; i++)
                 {
+                    // Each new geom is built on physBody itself, so a body already in the simulator
+                    // keeps its place there and its settings.
                     physGeoms[i] = GeomFactory.Instance.CreateGeom(physBody, physGeoms[i]);
-
-                    // Each pass replaces physBody with a copy of the body the new geom uses, then
-                    // rebinds the geom to it. After the loop, physBody is the copy made for the
-                    // last geom.
-                    physBody = new Body(physGeoms[i].Body);
-
-                    physGeoms[i].SetBody(physBody);
                     
                     PhysicsSys.Instance().GetPhysicsSim().Add(physGeoms[i]);
                 }
@@ -303,8 +299,8 @@ namespace DyedWorld.Components
         /// <summary>
         /// This rebuilds every geom with its local vertices multiplied by newScale, relative to the
         /// current vertices. For example, a factor of (2, 2) applied twice makes a shape four times
-        /// as wide. New Geom objects lose category and handler settings, so those are reattached
-        /// afterwards.
+        /// as wide. New Geom objects lose their settings, category and handlers, so those are
+        /// reattached afterwards.
         /// </summary>
         protected virtual void Resize(Vector2 newScale)
         {
@@ -317,12 +313,13 @@ namespace DyedWorld.Components
                     vert.Scale(ref newScale);
                     physGeoms[i].SetVertices(vert);
                     // The rebuilt geom uses a collision-grid cell size of 0 and carries no
-                    // friction, restitution or tag. Callers set those again after Resize.
+                    // friction, restitution or tag; ResetGeomSettings below sets them again.
                     physGeoms[i] = new Geom(physBody, vert, 0.0f);
                     physGeoms[i].Matrix = physGeoms[i].Matrix;
                     PhysicsSys.Instance().GetPhysicsSim().Add(physGeoms[i]);
                 }
 
+                ResetGeomSettings();
                 SetCollisions(collcat);
                 // Handlers subscribed on the old geoms do not carry over to the new ones, so the
                 // stored delegates are subscribed again.
@@ -610,6 +607,8 @@ namespace DyedWorld.Components
             {
                 shapeName = value;
                 ChangeBody();
+                // The new geoms take the stored scale, categories, handlers and settings.
+                Resize(scale);
             }
         }
 
