@@ -55,6 +55,10 @@ namespace DyedWorld.Tests
             Assert.InRange(phys.GetPosition().Y, 1.4f, 2f);
             Assert.Equal(0, phys.GetVelocity().Length(), 0.1);
             Assert.True(feet.CanJump());
+
+            // With no player left the sensor goes on.
+            EntityManager.Instance().DestroyEntity(Game.Entity("Player").GetEntityID());
+            game.Step(1);
         }
 
         [Fact]

@@ -214,6 +214,11 @@ namespace DyedWorld.Components
             if (physBody != null)
             {
                 physBody.Enabled = false;
+                PhysicsSys.Instance().GetPhysicsSim().Remove(physBody);
+                foreach (Geom curGeom in physGeoms)
+                {
+                    PhysicsSys.Instance().GetPhysicsSim().Remove(curGeom);
+                }
             }
 
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, ComponentType.CMPJumpSensor);
@@ -241,10 +246,10 @@ namespace DyedWorld.Components
             if (sleepable && enabled)
             {
                 var em = EntityManager.Instance();
-                // Requires an entity named "Player"; if there is none, pl is null and the cast
-                // throws.
+                // Without an entity named "Player" there is no body to measure from, and the
+                // sensor stays as it is.
                 IEntity pl = em.GetEntityByName("Player");
-                CMPPhys body = (CMPPhys)pl.GetComponentByType(ComponentType.CMPPhys);
+                CMPPhys body = pl != null ? (CMPPhys)pl.GetComponentByType(ComponentType.CMPPhys) : null;
                 if (body != null)
                 {
                     Vector2 playpos = body.GetBody().Position;
@@ -288,9 +293,9 @@ namespace DyedWorld.Components
 
         public override bool IgnoreGravity
         {
-            // This getter and setter work on staticBody and IsStatic, the same as StaticBody.
-            get { return staticBody; }
-            set { staticBody = value; physBody.IsStatic = value; }
+            // Init makes the body ignore gravity without a setting, so the body holds the state.
+            get { return physBody.IgnoreGravity; }
+            set { physBody.IgnoreGravity = value; }
         }
 
         public override bool Rotates
