@@ -116,8 +116,8 @@ namespace DyedWorld.Components
 
             sleepable = false;
             physBody.Enabled = enabled;
-            // StaticBody is read into a local variable, so the staticBody field keeps its previous
-            // value. Serialize saves that field, not the configured one.
+            // StaticBody is read into a local variable and kept in the field Serialize saves.
+            staticBody = isStatic;
             physBody.IsStatic = isStatic;
             physBody.Position = pos;
             // The buffer never falls under gravity. Position is copied from the main body in
@@ -149,11 +149,16 @@ namespace DyedWorld.Components
 
         public override void CleanUp()
         {
-            // Only the body is disabled. The body and geoms are not removed from the simulator,
-            // unlike in the base class.
+            // The body is disabled and, as in the base class, taken out of the simulator with its
+            // geoms.
             if (physBody != null)
             {
                 physBody.Enabled = false;
+                PhysicsSys.Instance().GetPhysicsSim().Remove(physBody);
+                foreach (Geom curGeom in physGeoms)
+                {
+                    PhysicsSys.Instance().GetPhysicsSim().Remove(curGeom);
+                }
             }
 
             EntityManager.Instance().UnsubscribeEntity(m_ParentID, m_ComponentType);
