@@ -69,6 +69,13 @@ namespace DyedWorld.Tests
             Assert.True(Game.Body("flowerplatform1").Enabled);
             Assert.True(Game.Comp<CMPChildObject>("pickup1").IsShow());
             Assert.True(Game.Comp<CMPPaintTrigger>("background hills1").GetTriggered());
+
+            // Water landing square on the painted crate's middle pushes it neither way.
+            CMPWaterManager water = Game.Comp<CMPWaterManager>("Player");
+            water.m_Position = new Vector2(Game.Comp<CMPPosition>("crate1").Position.X, Game.Body("crate1").Position.Y);
+            water.SpawnParticles(1, Vector2.Zero, false);
+            game.Step(2);
+            Assert.False(float.IsNaN(Game.Body("crate1").Position.X));
         }
 
         [Fact]

@@ -152,9 +152,8 @@ namespace DyedWorld.Components
                         // still collide normally.
                         if (Math.Abs(diff) < 10)
                         {
-                            // Turns e.g. 4.2 into +1 and -3 into -1. When diff is exactly 0 this
-                            // divides 0 by 0 and gives NaN.
-                            diff /= Math.Abs(diff); // get it as +1 or -1
+                            // Turns e.g. 4.2 into +1, -3 into -1 and 0 into 0 (no push).
+                            diff = Math.Sign(diff); // get it as +1, -1 or 0
 
                             CMPPhys comPhys = parent.GetComponentByType(ComponentType.CMPPhys) as CMPPhys;
                             // Caps the push: the 500-unit sideways force is only added while speed
