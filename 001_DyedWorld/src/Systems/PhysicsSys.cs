@@ -286,8 +286,8 @@ namespace DyedWorld.Systems
             return maxHeight;
         }
         /// <summary>
-        /// Any exception thrown by the simulator step is swallowed here. While paused, the
-        /// simulator is stepped with 0 instead of being skipped.
+        /// Any exception thrown by the simulator step is logged here, and the game goes on. While
+        /// paused, the simulator is stepped with 0 instead of being skipped.
         /// </summary>
         public void Update(float dt)
         {
@@ -298,8 +298,9 @@ namespace DyedWorld.Systems
                 else
                     physicsSim.Update(0.0f);
             }
-            catch
+            catch (Exception e)
             {
+                Logger.Instance().Log(ErrorLevel.Error, "PhysicsSys::Update: " + e.Message);
             }
         }
         public void Pause()
