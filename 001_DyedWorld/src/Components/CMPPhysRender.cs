@@ -117,8 +117,8 @@ namespace DyedWorld.Components
                 state.PushWorldMatrixMultiply(ref worldMatrix);
                 state.PushRenderState();
                 FillSolidColour shader = state.GetShader<FillSolidColour>();
-                shader.Bind(state);
                 shader.FillColour = display.ToVector4();
+                shader.Bind(state);
                 // Depth test and write are off so the overlay shows over the scene and never hides
                 // it.
                 state.RenderState.DepthColourCull.DepthTestEnabled = false;
