@@ -56,6 +56,10 @@ namespace DyedWorld.Tests
             Assert.InRange(phys.GetPosition().Y, 1.4f, 2f);
             Assert.Equal(0, phys.GetVelocity().Length(), 0.1);
             Assert.True(feet.CanJump());
+
+            // With no player left the sensor goes on.
+            EntityManager.Instance().DestroyEntity(Game.Entity("Player").GetEntityID());
+            game.Step(1);
         }
 
         [Fact]
@@ -98,8 +102,9 @@ namespace DyedWorld.Tests
         [Fact]
         public void PixelImageGivesAPolygonShape()
         {
-            new Game();
-            CMPPhys phys = (CMPPhys)Load("ledge", "C1 = \"CMPPosition\"\nC2 = \"CMPPhys\"\n[ledgeCMPPhys]\nShape = \"ledge\"\nStaticBody = true\n").GetComponentByType(ComponentType.CMPPhys);
+            Game game = new Game();
+            CMPPhys phys = (CMPPhys)Load("ledge", "C1 = \"CMPPosition\"\nC2 = \"CMPPhys\"\n[ledgeCMPPhys]\nShape = \"ledge\"\nStaticBody = true\nRotation = 0.5\n").GetComponentByType(ComponentType.CMPPhys);
+            Assert.Equal(0.5f, phys.GetBody().Rotation);
 
             List<Geom> pieces = phys.GetGeom();
             Assert.True(pieces.Count > 1);
@@ -112,6 +117,15 @@ namespace DyedWorld.Tests
             Vertices outline = Assert.Single(PhysicsSys.Instance().GetVertsShape("ledge"));
             Assert.Equal(10, outline.Max(p => p.X) - outline.Min(p => p.X), 0.5);
             Assert.Equal(10, outline.Max(p => p.Y) - outline.Min(p => p.Y), 0.5);
+
+            // A shape given later goes on the simulated body with the category; a later scale keeps the tag.
+            CMPPhys rock = (CMPPhys)Load("rock", "C1 = \"CMPPosition\"\nC2 = \"CMPPhys\"\n[rockCMPPosition]\nPosition = -60, 30, 0\n[rockCMPPhys]\nCollisionCategory = \"CC_PhysObject\"\n").GetComponentByType(ComponentType.CMPPhys);
+            rock.ShapeName = "ledge";
+            game.Step(10);
+            Assert.True(rock.GetPosition().Y < 29);
+            Assert.All(rock.GetGeom(), g => Assert.Equal(FarseerGames.FarseerPhysics.CollisionCategory.Cat4, g.CollisionCategories));
+            rock.Scale = new Vector2(2, 2);
+            Assert.All(rock.GetGeom(), g => Assert.Equal(rock.GetComponentID(), g.Tag));
         }
 
         [Fact]
@@ -259,6 +273,13 @@ namespace DyedWorld.Tests
             // A level naming a type that doesn't exist fails the entity.
             Assert.Null(Load("bad", "C1 = \"CMPBogus\"\n"));
             Assert.Contains("Entity type Test not defined in master file or no entity file exists.", Game.Log("Errors.log"));
+            // The next one loads all the same; a name in use is refused.
+            Assert.NotNull(Load("good", "C1 = \"CMPPosition\"\n"));
+            Assert.Null(Load("good", "C1 = \"CMPPosition\"\n"));
+
+            // A component removed by its id is gone by type too.
+            Assert.True(odd.RemoveComponentByID(odd.GetComponentByType(ComponentType.CMPPosition).GetComponentID()));
+            Assert.Null(odd.GetComponentByType(ComponentType.CMPPosition));
         }
 
         [Fact]
@@ -271,6 +292,7 @@ namespace DyedWorld.Tests
             Assert.Equal("platform11", entities.GetEntityByID(entities.CreateEntity("Platform", "platform1")).GetEntityName());
             Assert.Equal(-1, entities.CreateEntity("Nothing"));
             Assert.Contains("Entity type Nothing not defined in master file or no entity file exists.", Game.Log("Errors.log"));
+            Assert.NotNull(entities.GetEntityByID(entities.CreateEntity("Platform")));
 
             Directory.SetCurrentDirectory(dir);
             entities.Init();
