@@ -44,7 +44,7 @@ namespace DyedWorld.Tests
         public void BodyFallsOntoTheGroundAndComesToRest()
         {
             Game game = new Game();
-            IEntity rock = Load("rock", "C1 = \"CMPPosition\"\nC2 = \"CMPPhys\"\nC3 = \"CMPJumpSensor\"\n[rockCMPPosition]\nPosition = -60, 30, 0\n[rockCMPPhys]\nCollisionCategory = \"CC_PhysObject\"\nScale = 4, 4\nRestitution = 0\n[rockCMPJumpSensor]\nScale = 3, 1\nOffset = 0, -3\n");
+            IEntity rock = Game.Load("rock", "C1 = \"CMPPosition\"\nC2 = \"CMPPhys\"\nC3 = \"CMPJumpSensor\"\n[rockCMPPosition]\nPosition = -60, 30, 0\n[rockCMPPhys]\nCollisionCategory = \"CC_PhysObject\"\nScale = 4, 4\nRestitution = 0\n[rockCMPJumpSensor]\nScale = 3, 1\nOffset = 0, -3\n");
             CMPPhys phys = (CMPPhys)rock.GetComponentByType(ComponentType.CMPPhys);
             CMPJumpSensor feet = (CMPJumpSensor)rock.GetComponentByType(ComponentType.CMPJumpSensor);
 
@@ -66,7 +66,7 @@ namespace DyedWorld.Tests
         public void WaterPoolKeepsToTheSizeItWasBuiltWith()
         {
             Game game = new Game();
-            CMPWaterManager water = (CMPWaterManager)Load("spring", "C1 = \"CMPPosition\"\nC2 = \"CMPWaterManager\"\n[springCMPWaterManager]\nParticleLimit = 300\n").GetComponentByType(ComponentType.CMPWaterManager);
+            CMPWaterManager water = (CMPWaterManager)Game.Load("spring", "C1 = \"CMPPosition\"\nC2 = \"CMPWaterManager\"\n[springCMPWaterManager]\nParticleLimit = 300\n").GetComponentByType(ComponentType.CMPWaterManager);
             water.SpawnParticles(300, Vector2.Zero, false);
             Assert.Equal(0, water.m_counter);
 
@@ -103,7 +103,7 @@ namespace DyedWorld.Tests
         public void PixelImageGivesAPolygonShape()
         {
             Game game = new Game();
-            CMPPhys phys = (CMPPhys)Load("ledge", "C1 = \"CMPPosition\"\nC2 = \"CMPPhys\"\n[ledgeCMPPhys]\nShape = \"ledge\"\nStaticBody = true\nRotation = 0.5\n").GetComponentByType(ComponentType.CMPPhys);
+            CMPPhys phys = (CMPPhys)Game.Load("ledge", "C1 = \"CMPPosition\"\nC2 = \"CMPPhys\"\n[ledgeCMPPhys]\nShape = \"ledge\"\nStaticBody = true\nRotation = 0.5\n").GetComponentByType(ComponentType.CMPPhys);
             Assert.Equal(0.5f, phys.GetBody().Rotation);
 
             List<Geom> pieces = phys.GetGeom();
@@ -119,7 +119,7 @@ namespace DyedWorld.Tests
             Assert.Equal(10, outline.Max(p => p.Y) - outline.Min(p => p.Y), 0.5);
 
             // A shape given later goes on the simulated body with the category; a later scale keeps the tag.
-            CMPPhys rock = (CMPPhys)Load("rock", "C1 = \"CMPPosition\"\nC2 = \"CMPPhys\"\n[rockCMPPosition]\nPosition = -60, 30, 0\n[rockCMPPhys]\nCollisionCategory = \"CC_PhysObject\"\n").GetComponentByType(ComponentType.CMPPhys);
+            CMPPhys rock = (CMPPhys)Game.Load("rock", "C1 = \"CMPPosition\"\nC2 = \"CMPPhys\"\n[rockCMPPosition]\nPosition = -60, 30, 0\n[rockCMPPhys]\nCollisionCategory = \"CC_PhysObject\"\n").GetComponentByType(ComponentType.CMPPhys);
             rock.ShapeName = "ledge";
             game.Step(10);
             Assert.True(rock.GetPosition().Y < 29);
@@ -132,7 +132,7 @@ namespace DyedWorld.Tests
         public void SavedLevelLoadsBackWithTheSameEntitiesAndSettings()
         {
             Game game = new Game();
-            Load("lamp", "C1 = \"CMPPosition\"\nC2 = \"CMPLight\"\n[lampCMPLight]\nEnabled = false\nPerPixel = false\nSpecularPower = 5\nLinear = 2\n");
+            Game.Load("lamp", "C1 = \"CMPPosition\"\nC2 = \"CMPLight\"\n[lampCMPLight]\nEnabled = false\nPerPixel = false\nSpecularPower = 5\nLinear = 2\n");
             string file = Path.Combine(dir, "Saved.level");
             // bush1 latches on the player's touch; the latch is saved too.
             Game.Body("Player").Position = new Vector2(310, 5);
@@ -167,7 +167,7 @@ namespace DyedWorld.Tests
         {
             Game game = new Game();
             // RotateZ is in degrees.
-            CMPModel post = (CMPModel)Load("post", "C1 = \"CMPPosition\"\nC2 = \"CMPModel\"\n[postCMPModel]\nRotateZ = 90\n").GetComponentByType(ComponentType.CMPModel);
+            CMPModel post = (CMPModel)Game.Load("post", "C1 = \"CMPPosition\"\nC2 = \"CMPModel\"\n[postCMPModel]\nRotateZ = 90\n").GetComponentByType(ComponentType.CMPModel);
             game.Step(1);
             Assert.Equal(0, post.GetWorldDraw().GetWorld().M11, 0.001);
             // A model swapped for another is no longer drawn.
@@ -259,7 +259,7 @@ namespace DyedWorld.Tests
         public void ComponentAndEntityRules()
         {
             new Game();
-            IEntity odd = Load("odd", "C1 = \"CMPPosition\"\nC2 = \"CMPScreenMainMenu\"\nC3 = \"CMPPhys\"\nC4 = \"CMPPosition\"\n[oddCMPPhys]\nCollisionCategory = \"CC_Nothing\"\n");
+            IEntity odd = Game.Load("odd", "C1 = \"CMPPosition\"\nC2 = \"CMPScreenMainMenu\"\nC3 = \"CMPPhys\"\nC4 = \"CMPPosition\"\n[oddCMPPhys]\nCollisionCategory = \"CC_Nothing\"\n");
 
             // An unregistered type becomes CMPNone; a second component of one type is refused.
             Assert.Equal(new[] { "CMPNone", "CMPPhys", "CMPPosition" }, Types(odd));
@@ -271,11 +271,11 @@ namespace DyedWorld.Tests
             Assert.Contains("StringToCMPType: string is not a component enum", Game.Log("Errors.log"));
 
             // A level naming a type that doesn't exist fails the entity.
-            Assert.Null(Load("bad", "C1 = \"CMPBogus\"\n"));
+            Assert.Null(Game.Load("bad", "C1 = \"CMPBogus\"\n"));
             Assert.Contains("Entity type Test not defined in master file or no entity file exists.", Game.Log("Errors.log"));
             // The next one loads all the same; a name in use is refused.
-            Assert.NotNull(Load("good", "C1 = \"CMPPosition\"\n"));
-            Assert.Null(Load("good", "C1 = \"CMPPosition\"\n"));
+            Assert.NotNull(Game.Load("good", "C1 = \"CMPPosition\"\n"));
+            Assert.Null(Game.Load("good", "C1 = \"CMPPosition\"\n"));
 
             // A component removed by its id is gone by type too.
             Assert.True(odd.RemoveComponentByID(odd.GetComponentByType(ComponentType.CMPPosition).GetComponentID()));
@@ -376,16 +376,6 @@ namespace DyedWorld.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, text);
             return path;
-        }
-
-        /// <summary>
-        /// Loads one entity of type Test into the running level from an ini holding its group
-        /// (the header is added) and its component groups.
-        /// </summary>
-        private IEntity Load(string name, string ini)
-        {
-            ConfigFile file = new ConfigFile(Write(Path.Combine(dir, name + ".ini"), "[" + name + "]\n" + ini));
-            return EntityManager.Instance().LoadEntity("Test", name, file) ? Game.Entity(name) : null;
         }
 
         private static Dictionary<string, string> Snapshot()
