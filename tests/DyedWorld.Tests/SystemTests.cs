@@ -328,6 +328,11 @@ namespace DyedWorld.Tests
             Assert.False(loader.IsLevelLoaded());
             Assert.NotNull(Game.Entity("a"));
             Assert.Null(Game.Entity("b"));
+
+            // A name listed twice loads once; the entity loaded before it keeps its own name.
+            Write(Path.Combine(dir, "Broken/LevelEntities.ini"), "[LevelEntities]\nE1 = \"a\"\nE2 = \"b\"\nE3 = \"a\"\n[a]\nType = \"Thing\"\n[b]\nType = \"Thing\"\n");
+            Assert.True(loader.LoadLevelFile(level));
+            Assert.Equal(new[] { "a", "b" }, EntityManager.Instance().EntityList.Values.Select(e => e.GetEntityName()));
         }
 
         [Fact]

@@ -200,9 +200,9 @@ namespace DyedWorld.Systems
                     return false;
                 }
 
-                em.LoadEntity(type.GetValueAsString(), eName, eFile);
-
-                em.EntityList[em.EntityList.Count].SetEntityname( eName );
+                // A name already in use is refused, and then no entity of this name was added.
+                if (em.LoadEntity(type.GetValueAsString(), eName, eFile))
+                    em.EntityList[em.EntityList.Count].SetEntityname( eName );
 
                 debugMessage = String.Format("Loading entity {0} into level {1}.", eName, lvl.m_LevelName);
                 Logger.Instance().Log(ErrorLevel.Loading, debugMessage);
