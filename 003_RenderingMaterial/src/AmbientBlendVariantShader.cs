@@ -4,7 +4,6 @@ using Xen.Graphics.ShaderSystem.Constants;
 using Microsoft.Xna.Framework.Graphics;
 using Xen.Graphics;
 using Xen.Graphics.State;
-using Xen.Graphics.Renderable.Sprite;
 using Xen.Camera;
 namespace Rendering.Material
 {
