@@ -290,63 +290,8 @@ namespace Xen.Ex.Geometry
     }
 }
 
-// Namespaces the game only imports: each holds a placeholder type so its using compiles.
+// A namespace the game only imports: it holds a placeholder type so its using compiles.
 namespace Xen.Ex.Camera
 {
     internal static class CameraStandIn { }
-}
-
-namespace Xen.Ex.Materials
-{
-    internal static class MaterialsStandIn { }
-}
-
-namespace Xen.Ex.Graphics2D.Display
-{
-    internal static class DisplayStandIn { }
-}
-
-namespace Xen.Ex.Graphics.Operator
-{
-    internal static class OperatorStandIn { }
-}
-
-namespace Xen.Ex.Graphics.Lighting
-{
-    internal static class LightingStandIn { }
-}
-
-namespace Xen.Ex.Graphics.Animation
-{
-    internal static class AnimationStandIn { }
-}
-
-namespace Xen.Ex.Geometric
-{
-    internal static class GeometricStandIn { }
-}
-
-namespace Xen.Ex.Logic
-{
-    internal static class LogicStandIn { }
-}
-
-namespace Xen.Ex.Logic.Data
-{
-    internal static class DataStandIn { }
-}
-
-namespace Xen.Ex.Input
-{
-    internal static class InputStandIn { }
-}
-
-namespace Xen.Ex.Components
-{
-    internal static class ComponentsStandIn { }
-}
-
-namespace Xen.Ex.Particles
-{
-    internal static class ParticlesStandIn { }
 }

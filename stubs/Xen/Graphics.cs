@@ -256,34 +256,3 @@ namespace Xen.Graphics.State
         internal DeviceRenderStateContainer Clone() => (DeviceRenderStateContainer)MemberwiseClone();
     }
 }
-
-// Namespaces the game only imports: each holds a placeholder type so its using compiles.
-namespace Xen.Graphics.Renderable.Sprite
-{
-    internal static class SpriteStandIn { }
-}
-
-namespace Xen.Graphics.Wrapping
-{
-    internal static class WrappingStandIn { }
-}
-
-namespace Xen.Graphics.View
-{
-    internal static class ViewStandIn { }
-}
-
-namespace Xen.Graphics.Stage
-{
-    internal static class StageStandIn { }
-}
-
-namespace Xen.Graphics.Group
-{
-    internal static class GroupStandIn { }
-}
-
-namespace Xen.Graphics.StreamFrequency
-{
-    internal static class StreamFrequencyStandIn { }
-}

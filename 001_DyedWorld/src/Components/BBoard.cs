@@ -3,7 +3,6 @@ using DyedWorld.Systems;
 using Xen;
 using Xen.Camera;
 using Xen.Graphics;
-using Xen.Graphics.StreamFrequency;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

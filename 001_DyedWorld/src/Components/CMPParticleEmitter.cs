@@ -3,7 +3,6 @@ using Xen;
 using Xen.Ex.Graphics;
 using Xen.Ex.Graphics2D;
 using Xen.Ex.Graphics.Display;
-using Xen.Ex.Graphics2D.Display;
 using FarseerGames.FarseerPhysics;
 
 namespace DyedWorld.Components

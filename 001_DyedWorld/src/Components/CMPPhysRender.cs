@@ -8,7 +8,6 @@ using Xen.Graphics;
 using Xen.Graphics.ShaderSystem;
 using Xen.Graphics.State;
 using Xen.Ex.Shaders;
-using Xen.Ex.Materials;
 using EasyConfig;
 using DyedWorld.Systems;
 

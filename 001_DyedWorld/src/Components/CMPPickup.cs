@@ -13,7 +13,6 @@ using FarseerGames.FarseerPhysics.Collisions;
 using FarseerGames.FarseerPhysics.Factories;
 using Xen;
 using Xen.Graphics;
-using Xen.Graphics.Stage;
 using Xen.Camera;
 using Xen.Graphics.ShaderSystem;
 using Xen.Ex.Graphics;

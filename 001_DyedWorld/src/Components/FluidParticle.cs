@@ -2,7 +2,6 @@ using System;
 using EasyConfig;
 using Xen;
 using Xen.Ex.Graphics;
-using Xen.Ex.Graphics.Operator;
 using Xen.Ex.Graphics.Display;
 using Xen.Ex.Graphics.Content;
 

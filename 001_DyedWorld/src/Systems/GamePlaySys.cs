@@ -11,10 +11,8 @@ using Xen.Ex.Graphics2D;
 using Xen.Ex.Graphics;
 using Xen.Ex.Graphics.Content;
 using Xen.Graphics;
-using Xen.Graphics.Group;
 using Xen.Graphics.State;
 using Xen.Graphics.ShaderSystem;
-using Xen.Graphics.View;
 using Xen.Camera;
 
 using DyedWorld.Components;

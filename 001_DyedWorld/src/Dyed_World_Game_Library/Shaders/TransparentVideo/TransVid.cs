@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Xen;
 using Xen.Graphics.State;
-using Xen.Graphics.Wrapping;
 
 namespace Dyed_World_Game_Library.Shaders.TransparentVideo
 {
