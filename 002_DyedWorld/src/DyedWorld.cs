@@ -27,7 +27,7 @@ namespace DyedWorld
         private SceneManager sceneMgr;
 
         /// <summary>
-        /// These counters are only incremented in the code shown.
+        /// Counts of the updates and draws run so far.
         /// </summary>
         private int updates;
         private int draws;
@@ -81,7 +81,7 @@ namespace DyedWorld
             // Init graphics.
             graphicsSys = GraphicsSys.Instance();
             // The graphics system holds this application so it can reach the Xen application.
-            graphicsSys.xenApp = (Xen.Application) this;
+            graphicsSys.xenApp = this;
             graphicsSys.Init();
             // This is read after graphicsSys.Init, so the device comes from the manager stored in
             // SetupGraphicsDeviceManager.
