@@ -28,7 +28,7 @@ namespace Dyed_World_Game_Library.Shaders.PaintEffect
         /// </summary>
         private int sc0;
         /// <summary>
-        /// Dirty mask for pixel shader samplers: bit 1 covers sampler 0 (texture and sampler state
+        /// Dirty mask for pixel shader samplers: bit 0 covers sampler 0 (texture and sampler state
         /// together). int.MaxValue marks every bit dirty, so the first Bind always sets the
         /// sampler.
         /// </summary>
@@ -73,10 +73,10 @@ namespace Dyed_World_Game_Library.Shaders.PaintEffect
         /// </summary>
         public override void Bind(IShaderSystem state)
         {
-            bool shaderChanged, samplersChanged;
-            // The two out flags report whether another shader or other samplers were bound since
-            // this instance last ran, so the state below can be re-sent only when needed.
-            int device = state.Begin(this, 0, 0, out shaderChanged, out samplersChanged);
+            bool shaderChanged, instanceChanged;
+            // The two out flags report whether another shader type or another instance was bound
+            // since this instance last ran, so the state below can be re-sent only when needed.
+            int device = state.Begin(this, 0, 0, out shaderChanged, out instanceChanged);
 
             //First, prepare for this device.
             if (device != gd)
@@ -84,7 +84,7 @@ namespace Dyed_World_Game_Library.Shaders.PaintEffect
                 // A new device makes the static shaders and IDs invalid, so everything is
                 // recreated and all state is treated as changed.
                 this.WarmShader(state);
-                samplersChanged = true;
+                instanceChanged = true;
                 shaderChanged = true;
             }
 
@@ -98,9 +98,9 @@ namespace Dyed_World_Game_Library.Shaders.PaintEffect
             state.SetViewProjectionMatrix(this.vreg.Matrix4Transpose(0), ref this.sc0);
 
             //Reset material constants.
-            if (samplersChanged)
+            if (instanceChanged)
             {
-                // Another shader may have replaced the sampler bindings, so every sampler bit is
+                // Another instance may have replaced the sampler bindings, so every sampler bit is
                 // marked dirty again.
                 this.psm = int.MaxValue;
             }
@@ -108,7 +108,7 @@ namespace Dyed_World_Game_Library.Shaders.PaintEffect
             //Set the texture sampler if changed.
             if (this.psm != 0)
             {
-                // Bit 1 is the only sampler this shader uses; after it is sent the whole mask is
+                // Sampler 0 is the only sampler this shader uses; after it is sent the whole mask is
                 // cleared.
                 if ((this.psm & 1) == 1)
                 {
@@ -120,9 +120,9 @@ namespace Dyed_World_Game_Library.Shaders.PaintEffect
 
             //Apply constants if things changed.
             Vector4[] v = null;
-            // Constants go out when the matrix changed, or when samplers changed, since another
+            // Constants go out when the matrix changed, or when the instance changed, since another
             // shader may have written the same registers.
-            if (vreg.change || samplersChanged)
+            if (vreg.change || instanceChanged)
             {
                 v = vreg.array;
                 vreg.change = false;
@@ -171,7 +171,7 @@ namespace Dyed_World_Game_Library.Shaders.PaintEffect
         /// </summary>
         protected override bool Changed()
         {
-            // Non-bitwise-short-circuit OR: reports a change if the matrix is stale or any sampler
+            // Non-short-circuit OR: reports a change if the matrix is stale or any sampler
             // bit is still set.
             return ((vreg.change | (!(this.psm == 0))));
         }
