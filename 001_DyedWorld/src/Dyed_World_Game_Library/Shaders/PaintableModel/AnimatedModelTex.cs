@@ -85,7 +85,7 @@ namespace Dyed_World_Game_Library.Shaders.PaintableModel
         if (psm != 0)
         {
             if ((psm & 1) == 1)
-                state.SetPixelShaderSampler(0, (Texture)tx0, ts0);
+                state.SetPixelShaderSampler(0, tx0, ts0);
             psm = 0;
         }
         Vector4[] vdata = null;
@@ -166,7 +166,7 @@ namespace Dyed_World_Game_Library.Shaders.PaintableModel
 		public Texture2D TextureMap
 		{
 			get { return this.tx0;}
-			set {  if( (object)this.tx0 != (object)value ){ psm |= 1; this.tx0 = value; } }
+			set {  if( this.tx0 != value ){ psm |= 1; this.tx0 = value; } }
 		}
 		#endregion
 		#region SetAttribute
