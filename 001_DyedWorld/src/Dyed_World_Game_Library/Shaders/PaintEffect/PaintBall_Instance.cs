@@ -192,8 +192,7 @@ namespace Dyed_World_Game_Library.Shaders.PaintEffect
         {
             if (ps)
             {
-                int[] v = new int[1];
-                return v;
+                return new int[1];
             }
 
             return new int[] {0, 262148, 250458472, 4};

@@ -117,9 +117,8 @@ namespace Dyed_World_Game_Library.Shaders.TransparentVideo
 		{
 			if (ps)
 			{
-				int[] ps2 = new int[1];
 				// *** Pixel Shader Constants ***
-				return ps2;
+				return new int[1];
 			}
 			// *** Vertex Shader Constants ***
 			return new int[4] { 0, 262148, -888819319, 4 };
