@@ -152,16 +152,16 @@ namespace Dyed_World_Game_Library.Shaders.PaintableModel {
         ///<para >Coloured Lit/Unlit Textured Animated Model</para>
         ///</summary>
         public override void Bind(IShaderSystem state) {
-            bool newDevice = false;
+            bool shaderChanged = false;
             bool setConstants = false;
-            int index = state.Begin(this, 0, 0, out newDevice, out setConstants);
+            int index = state.Begin(this, 0, 0, out shaderChanged, out setConstants);
             if ((index != gd)) {
                 // If graphics device changed, create new compiled HLSL shaders
                 this.WarmShader(state);
                 setConstants = true;
-                newDevice = true;
+                shaderChanged = true;
             }
-            if ((newDevice && owner)) {
+            if ((shaderChanged && owner)) {
                 // Set shaders to graphics device
                 state.SetShaders(vs, ps);
             }
@@ -268,7 +268,7 @@ namespace Dyed_World_Game_Library.Shaders.PaintableModel {
         }
         
         #endregion
-        #region >--- Other Shader Parameters ---
+        #region >--- Set Attributes by ID ---
         // >----------------------------------------
         
         protected override bool SetAttribute(IShaderSystem state, int id, float value) {
