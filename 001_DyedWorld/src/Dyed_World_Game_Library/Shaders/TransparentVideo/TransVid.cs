@@ -165,7 +165,7 @@ namespace Dyed_World_Game_Library.Shaders.TransparentVideo
 		#region Embedded Shader Data
 		
 		/// <summary>
-		 /// Describes input items of the vertex shader. [USAGE, STREAMINDEX, USAGEINDEX, SUPPLEMENT]
+		 /// Describes input items of the vertex shader: their usages, then their usage indices.
 		///</summary>
 		private static readonly int[] vin = new int[4] { 0, 5, 0, 0 };
 		
