@@ -1,5 +1,3 @@
-using Dyed_World_Game_Library.Shaders.BackdropShader;
-
 namespace Dyed_World_Game_Library.Shaders.BackdropShader {
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
