@@ -29,7 +29,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = Components.ComponentType.CMPAI;
-            loadOrder = 2;
+            loadOrder = (int)ComponentLoadOrder.CMPAI;
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
 		{
 			m_ComponentType = ComponentType.CMPAudio;
-            loadOrder = 2;
+            loadOrder = (int)ComponentLoadOrder.CMPAudio;
 		}
 
         /// <summary>

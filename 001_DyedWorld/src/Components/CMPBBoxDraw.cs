@@ -27,7 +27,7 @@ namespace DyedWorld.Components
             m_ComponentType = ComponentType.CMPBBoxDraw;
             // Load order 3 is set here so that Init runs after the parent's model, position and
             // physics components exist.
-            loadOrder = 3;
+            loadOrder = (int)ComponentLoadOrder.CMPBBoxDraw;
         }
 
         public override void Init()

@@ -18,7 +18,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPCheckpoint;
-            loadOrder = 3;
+            loadOrder = (int)ComponentLoadOrder.CMPCheckpoint;
         }
         public override void Init()
         {

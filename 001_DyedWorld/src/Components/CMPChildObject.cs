@@ -30,7 +30,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = DyedWorld.Components.ComponentType.CMPChildObject;
-            loadOrder = 4;
+            loadOrder = (int)ComponentLoadOrder.CMPChildObject;
         }
         public override void Init()
         {

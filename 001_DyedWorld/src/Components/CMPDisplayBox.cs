@@ -30,7 +30,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPDisplayBox;
-            loadOrder = 3;
+            loadOrder = (int)ComponentLoadOrder.CMPDisplayBox;
         }
 
         public override void Init()

@@ -21,7 +21,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id,cfg)
         {
             m_ComponentType = DyedWorld.Components.ComponentType.CMPDropShadow;
-            loadOrder = 3;
+            loadOrder = (int)ComponentLoadOrder.CMPDropShadow;
         }
         public override void Init()
         {

@@ -19,7 +19,7 @@ namespace DyedWorld.Components
 		{
 			// Subclasses overwrite the type after this constructor runs.
 			m_ComponentType = ComponentType.CMPEvent;
-            loadOrder = 4;
+            loadOrder = (int)ComponentLoadOrder.CMPEvent;
 		}
 
         // Initialise

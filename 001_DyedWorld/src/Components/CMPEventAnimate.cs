@@ -10,7 +10,7 @@ namespace DyedWorld.Components
         public CMPEventAnimate(int c_id, int p_id, EasyConfig.SettingsGroup cfg ): base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPEventAnimate;
-            loadOrder = 5;
+            loadOrder = (int)ComponentLoadOrder.CMPEventAnimate;
         }
 
         public override void Init()

@@ -12,7 +12,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
 		{
 			m_ComponentType = ComponentType.CMPEventCloud;
-            loadOrder = 7;
+            loadOrder = (int)ComponentLoadOrder.CMPEventCloud;
 		}
 
         #region Variables

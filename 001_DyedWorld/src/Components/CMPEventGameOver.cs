@@ -16,7 +16,7 @@ namespace DyedWorld.Components
         {
             m_ComponentType = ComponentType.CMPEventGameOver;
             // Load order 8. This component looks up the "Player" entity during Init.
-            loadOrder = 8;
+            loadOrder = (int)ComponentLoadOrder.CMPEventGameOver;
         }
 
         public override void Init()

@@ -33,7 +33,7 @@ namespace DyedWorld.Components
         {
             m_ComponentType = ComponentType.CMPEventGameWin;
             // loadOrder 9 places this after components with lower load orders.
-            loadOrder = 9;
+            loadOrder = (int)ComponentLoadOrder.CMPEventGameWin;
         }
 
         public override void Init()

@@ -20,7 +20,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPEventLevel1Bridge;
-            loadOrder = 10;
+            loadOrder = (int)ComponentLoadOrder.CMPEventLevel1Bridge;
         }
 
         public override void Init()

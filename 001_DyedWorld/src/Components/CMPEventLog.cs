@@ -41,7 +41,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPEventLog;
-            loadOrder = 11;
+            loadOrder = (int)ComponentLoadOrder.CMPEventLog;
         }
 
         #region IEntities Implementation

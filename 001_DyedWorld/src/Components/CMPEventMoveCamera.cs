@@ -20,7 +20,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPEventMoveCamera;
-            loadOrder = 12;
+            loadOrder = (int)ComponentLoadOrder.CMPEventMoveCamera;
         }
 
         public override void Init()

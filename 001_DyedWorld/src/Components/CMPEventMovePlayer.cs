@@ -21,7 +21,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPEventMovePlayer;
-            loadOrder = 13;
+            loadOrder = (int)ComponentLoadOrder.CMPEventMovePlayer;
         }
         /// <summary>
         /// Defaults are recurring and not triggered, and the settings "Recurring" and

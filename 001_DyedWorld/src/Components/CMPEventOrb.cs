@@ -22,7 +22,7 @@ namespace DyedWorld.Components
         public CMPEventOrb(int c_id, int p_id, SettingsGroup cfg) : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPEventOrb;
-            loadOrder = 14;
+            loadOrder = (int)ComponentLoadOrder.CMPEventOrb;
         }
 
         public override void Init()

@@ -19,7 +19,7 @@ namespace DyedWorld.Components
         public CMPEventPaintPot(int c_id, int p_id, SettingsGroup cfg) : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPEventPaintPot;
-            loadOrder = 15;
+            loadOrder = (int)ComponentLoadOrder.CMPEventPaintPot;
         }
 
         public override void Init()

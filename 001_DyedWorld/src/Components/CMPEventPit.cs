@@ -27,7 +27,7 @@ namespace DyedWorld.Components
         {
             m_ComponentType = ComponentType.CMPEventPit;
 
-            loadOrder = 16;
+            loadOrder = (int)ComponentLoadOrder.CMPEventPit;
         }
 
         public override void Init()

@@ -44,7 +44,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPEventTutDialogue;
-            loadOrder = 17;
+            loadOrder = (int)ComponentLoadOrder.CMPEventTutDialogue;
         }
 
         public override void Init()

@@ -27,7 +27,7 @@ namespace DyedWorld.Components
         {
             m_ComponentType = ComponentType.CMPEventWind;
 
-            loadOrder = 18;
+            loadOrder = (int)ComponentLoadOrder.CMPEventWind;
         }
 
         public override void Init()
