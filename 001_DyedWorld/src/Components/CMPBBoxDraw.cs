@@ -53,11 +53,10 @@ namespace DyedWorld.Components
             // resized, so later changes to the geometry are not shown.
             if(null != phys && null != pos)
             {
-                // Despite the names, Max starts at +infinity and collects the smallest corner, and
-                // Min starts at -infinity and collects the largest. With no geoms, both stay
-                // infinite.
-                Vector3 Max = new Vector3(float.PositiveInfinity);
-                Vector3 Min = new Vector3(float.NegativeInfinity);
+                // Min starts at +infinity and collects the smallest corner, and Max starts at
+                // -infinity and collects the largest. With no geoms, both stay infinite.
+                Vector3 Min = new Vector3(float.PositiveInfinity);
+                Vector3 Max = new Vector3(float.NegativeInfinity);
 
                 FarseerGames.FarseerPhysics.Dynamics.Body body = (phys as CMPPhys).GetBody();
                 List<Geom> geom = (phys as CMPPhys).GetGeom();
@@ -65,30 +64,30 @@ namespace DyedWorld.Components
                 foreach (Geom g in geom)
                 {
                     AABB boxOne = g.AABB;
-                    if (boxOne.Min.X < Max.X)
-                        Max.X = boxOne.Min.X;
+                    if (boxOne.Min.X < Min.X)
+                        Min.X = boxOne.Min.X;
 
-                    if (boxOne.Min.Y < Max.Y)
-                        Max.Y = boxOne.Min.Y;
+                    if (boxOne.Min.Y < Min.Y)
+                        Min.Y = boxOne.Min.Y;
 
-                    if (boxOne.Max.X > Min.X)
-                        Min.X = boxOne.Max.X;
+                    if (boxOne.Max.X > Max.X)
+                        Max.X = boxOne.Max.X;
 
-                    if (boxOne.Max.Y > Min.Y)
-                        Min.Y = boxOne.Max.Y;
+                    if (boxOne.Max.Y > Max.Y)
+                        Max.Y = boxOne.Max.Y;
                 }
 
                 // The physics shapes are 2D, so the box is given a fixed depth of 5 units, from
                 // -2.5 to 2.5, so that it shows up in the 3D view.
-                Max.Z = -2.5f;
-                Min.Z = 2.5f;
+                Min.Z = -2.5f;
+                Max.Z = 2.5f;
 
                 // The box is centred on the origin, for example X from 2 to 6 gives a mid of 4 and
                 // a local range of -2 to 2. Update then places it by translating it to the body
                 // position.
-                Vector3 mid = (Max + Min) * 0.5f;
+                Vector3 mid = (Min + Max) * 0.5f;
 
-                physBox = new BBox(Max - mid, Min - mid, Microsoft.Xna.Framework.Graphics.Color.Red);
+                physBox = new BBox(Min - mid, Max - mid, Microsoft.Xna.Framework.Graphics.Color.Red);
 
                 GraphicsSys.Instance().AddToDTarget(physBox);
             }
@@ -132,7 +131,7 @@ namespace DyedWorld.Components
             GraphicsSys.Instance().RemoveFromDTarget(AABBox);
 
             CMPModel cmpModel = (CMPModel)model;
-            Xen.Ex.Graphics.Content.GeometryBounds zeoBounds = cmpModel.GetBounds();
+            Xen.Ex.Graphics.Content.GeometryBounds geoBounds = cmpModel.GetBounds();
 
             CMPPosition cmpPos = (CMPPosition)pos;
             Microsoft.Xna.Framework.Matrix trans = cmpPos.GetTrans();
@@ -152,7 +151,7 @@ namespace DyedWorld.Components
             Microsoft.Xna.Framework.Matrix.Multiply(ref scale, ref mat, out mat);
             Microsoft.Xna.Framework.Matrix.Multiply(ref rotY, ref mat, out mat);
 
-            Microsoft.Xna.Framework.BoundingBox animBox = new Microsoft.Xna.Framework.BoundingBox(zeoBounds.Minimum, zeoBounds.Maximum);
+            Microsoft.Xna.Framework.BoundingBox animBox = new Microsoft.Xna.Framework.BoundingBox(geoBounds.Minimum, geoBounds.Maximum);
             Microsoft.Xna.Framework.Vector3[] animBoxCorners = animBox.GetCorners();
             Microsoft.Xna.Framework.Vector3[] transBoxCorners = new Vector3[animBoxCorners.Length];
 
