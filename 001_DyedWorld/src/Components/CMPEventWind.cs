@@ -93,11 +93,11 @@ namespace DyedWorld.Components
         {
             // Every branch ends up false, so this handler always tells the physics engine not to
             // produce a collision response and bodies pass through the zone.
-            bool l_colirner = true; 
+            bool collided = true; 
 
-            CollisionCategory colorCategory = g2.CollisionCategories;
+            CollisionCategory category = g2.CollisionCategories;
 
-            switch (colorCategory)
+            switch (category)
             {
                 case CollisionCategory.Cat2:
                     // Only the X component is clamped, so vertical motion inside the zone is
@@ -107,15 +107,15 @@ namespace DyedWorld.Components
                     if (g2.Body.LinearVelocity.X < -30.0f)
                         g2.Body.LinearVelocity.X = -30.0f;
 
-                    l_colirner = false;
+                    collided = false;
                     
                     break;
                 default:
-                    l_colirner = false;
+                    collided = false;
                     break;
             }
 
-            return l_colirner;
+            return collided;
         }
 
         #region Properties
