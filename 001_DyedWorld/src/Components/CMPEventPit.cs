@@ -39,21 +39,21 @@ namespace DyedWorld.Components
 
             if (Sets != null)
             {
-                foreach (Setting i in Sets.Settings.Values)
+                foreach (Setting s in Sets.Settings.Values)
                 {
-                    switch (i.Name)
+                    switch (s.Name)
                     {
                         case "Recurring":
-                            m_Recurring = i.GetValueAsBool();
+                            m_Recurring = s.GetValueAsBool();
                             break;
                         case "StartTriggered":
-                            m_Triggered = i.GetValueAsBool();
+                            m_Triggered = s.GetValueAsBool();
                             break;
                         // TargetPosition needs at least two floats; only the first two are read,
                         // as X then Y.
                         case "TargetPosition":
                             {
-                                float[] val = i.GetValueAsFloatArray();
+                                float[] val = s.GetValueAsFloatArray();
                                 m_TargetPos.X = val[0];
                                 m_TargetPos.Y = val[1];
                             }
@@ -65,9 +65,9 @@ namespace DyedWorld.Components
             // the trigger body's Enabled flag as it is.
             EntityManager.Instance().SubscribeEntity(m_ParentID, m_ComponentType);
             {
-                IEntity child = EntityManager.Instance().GetEntityByID(m_ParentID);
+                IEntity ent = EntityManager.Instance().GetEntityByID(m_ParentID);
                 {
-                    IComponent trig = child.GetComponentByType(ComponentType.CMPTrigger);
+                    IComponent trig = ent.GetComponentByType(ComponentType.CMPTrigger);
                     if (trig != null)
                     {
                         
@@ -90,8 +90,8 @@ namespace DyedWorld.Components
             {
                 m_TargetID=(EntityManager.Instance().GetEntityByName("Player").GetEntityID());
             }
-            IEntity child = EntityManager.Instance().GetEntityByID(m_ParentID);
-            IComponent trig = child.GetComponentByType(ComponentType.CMPTrigger);
+            IEntity ent = EntityManager.Instance().GetEntityByID(m_ParentID);
+            IComponent trig = ent.GetComponentByType(ComponentType.CMPTrigger);
             
             // Non-recurring pits poll the trigger only while not yet triggered; recurring ones
             // poll every update.

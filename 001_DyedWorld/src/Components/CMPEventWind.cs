@@ -37,21 +37,21 @@ namespace DyedWorld.Components
 
             if (Sets != null)
             {
-                foreach (Setting i in Sets.Settings.Values)
+                foreach (Setting s in Sets.Settings.Values)
                 {
-                    switch (i.Name)
+                    switch (s.Name)
                     {
                         case "Recurring":
-                            m_Recurring = i.GetValueAsBool();
+                            m_Recurring = s.GetValueAsBool();
                             break;
                         case "StartTriggered":
-                            m_Triggered = i.GetValueAsBool();
+                            m_Triggered = s.GetValueAsBool();
                             break;
                         // WindDir needs at least two floats; only the first two are read, as X
                         // then Y.
                         case "WindDir":
                             {
-                                float[] val = i.GetValueAsFloatArray();
+                                float[] val = s.GetValueAsFloatArray();
                                 m_WindDir.X = val[0];
                                 m_WindDir.Y = val[1];
                             }
@@ -63,9 +63,9 @@ namespace DyedWorld.Components
             {
                 // Assumes the parent entity exists; a missing parent throws here before the
                 // subscription below is made.
-                IEntity child = EntityManager.Instance().GetEntityByID(m_ParentID);
+                IEntity ent = EntityManager.Instance().GetEntityByID(m_ParentID);
                 {
-                    IComponent trig = child.GetComponentByType(ComponentType.CMPTrigger);
+                    IComponent trig = ent.GetComponentByType(ComponentType.CMPTrigger);
                     if (trig != null)
                     {
                         ((CMPTrigger)trig).GetBody().Enabled = true;
