@@ -77,10 +77,10 @@ namespace DyedWorld.Components
                             break;
                         case "TextureSize":
                             {
-                                float[] tool = setting.GetValueAsFloatArray();
+                                float[] size = setting.GetValueAsFloatArray();
                                 // TextureSize must hold at least two values or this throws.
-                                m_TexSize.X = tool[0];
-                                m_TexSize.Y = tool[1];
+                                m_TexSize.X = size[0];
+                                m_TexSize.Y = size[1];
                             }
                             break;                           
                         case "DisplayTime":
@@ -239,11 +239,11 @@ namespace DyedWorld.Components
             }
             set
             {
-                Texture2D tool = DyedWorld.Systems.ContentSys.Instance().GetTexture(value);
+                Texture2D tex = DyedWorld.Systems.ContentSys.Instance().GetTexture(value);
 
-                if (tool != null)
+                if (tex != null)
                 {
-                    m_texture = tool;
+                    m_texture = tex;
                     m_texname = value;
                 }
             }
