@@ -14,7 +14,7 @@ namespace DyedWorld.Components
         private Vector2 m_TargetPos;
         private float m_TargetZoom;
         private float m_PrevZoom; 
-        private bool m_cam;
+        private bool m_CamMoved;
 
         public CMPEventMoveCamera(int c_id, int p_id, SettingsGroup cfg)
             : base(c_id, p_id, cfg)
@@ -27,7 +27,7 @@ namespace DyedWorld.Components
         {
             m_Triggered = false;
             m_Recurring = false;
-            m_cam = false;
+            m_CamMoved = false;
             m_TargetPos = new Vector2(0.0f, 0.0f);
             // Zoom is the camera's Z; the zoom at Init is kept as the value to go back to.
             m_TargetZoom = GraphicsSys.Instance().GetCamera().Position.Z;
@@ -75,7 +75,7 @@ namespace DyedWorld.Components
                     // on each frame it reports.
                     if (((CMPTrigger)trig).GetTriggered())
                     {
-                        m_cam = true;
+                        m_CamMoved = true;
                         //deactivate player..
                         IEntity player = EntityManager.Instance().GetEntityByName("Player");
                         if (player != null)
@@ -93,7 +93,7 @@ namespace DyedWorld.Components
                         ((SideCamera)gsys.GetCamera()).SetCameraSpeed(0.02f);
                         ((CMPTrigger)trig).SetTriggered(false);
                     }
-                    else if(m_cam)
+                    else if(m_CamMoved)
                     {
                         IEntity player = EntityManager.Instance().GetEntityByName("Player");
                         CMPGameStatePlayer pMove = (CMPGameStatePlayer)player.GetComponentByType(ComponentType.CMPGameStatePlayer);
@@ -105,7 +105,7 @@ namespace DyedWorld.Components
                             ((SideCamera)GraphicsSys.Instance().GetCamera()).SetCameraSpeed(((SideCamera)GraphicsSys.Instance().GetCamera()).GetCameraSpeed() + 0.2f * state.DeltaTimeSeconds);
                         else
                         {
-                            m_cam = false;
+                            m_CamMoved = false;
                             // Handed back: a non-recurring event is done.
                             if (!m_Recurring)
                                 m_Triggered = true;
