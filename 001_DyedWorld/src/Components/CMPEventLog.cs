@@ -108,11 +108,11 @@ namespace DyedWorld.Components
             // Water arrives through the trigger body's collisions, not through the moving physics
             // body, so the handler is attached to the CMPTrigger.
             IEntity parent = EntityManager.Instance().GetEntityByID(m_ParentID);          
-            IComponent o = parent.GetComponentByType(ComponentType.CMPTrigger);
-            if (o != null)
+            IComponent trigger = parent.GetComponentByType(ComponentType.CMPTrigger);
+            if (trigger != null)
             {
-                ((CMPTrigger)o).GetBody().Enabled = true;
-                ((CMPTrigger)o).SetCollisionDelegate(new CollisionEventHandler(this.OnCollision));
+                ((CMPTrigger)trigger).GetBody().Enabled = true;
+                ((CMPTrigger)trigger).SetCollisionDelegate(new CollisionEventHandler(this.OnCollision));
             }
 
             EntityManager.Instance().SubscribeEntity(m_ParentID, m_ComponentType);
