@@ -56,7 +56,7 @@ namespace Rendering.Material {
             }
             if (psm != 0) {
                 if ((psm & 1) == 1) {
-                    state.SetPixelShaderSampler(0, (Texture)tx0, ts0);
+                    state.SetPixelShaderSampler(0, tx0, ts0);
                 }
                 psm = 0;
             }

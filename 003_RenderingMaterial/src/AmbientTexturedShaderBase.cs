@@ -65,7 +65,7 @@ namespace Rendering.Material
         {
             bool ss;
             bool dirty = false;
-            int gdl = state.Begin((IShader)this, 0, 0, out ss, out dirty);
+            int gdl = state.Begin(this, 0, 0, out ss, out dirty);
             if (gdl != LastDeviceIndex)
             {
                 WarmShader(state);

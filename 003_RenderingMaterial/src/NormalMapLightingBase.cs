@@ -67,10 +67,10 @@ namespace Rendering.Material {
             }
             if (psm != 0) {
                 if ((psm & 2) == 2) {
-                    state.SetPixelShaderSampler(1, (Texture)tx1, ts0);
+                    state.SetPixelShaderSampler(1, tx1, ts0);
                 }
                 if ((psm & 1) == 1) {
-                    state.SetPixelShaderSampler(0, (Texture)tx0, ts1);
+                    state.SetPixelShaderSampler(0, tx0, ts1);
                 }
                 psm = 0;
             }

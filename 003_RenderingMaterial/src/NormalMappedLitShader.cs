@@ -150,11 +150,11 @@ namespace Rendering.Material {
                             == 2)) {
                     // Slot 1 takes the normal map with ts0, and slot 0 takes the colour texture
                     // with ts1, so the fields are crossed with the slots.
-                    state.SetPixelShaderSampler(1, ((global::Microsoft.Xna.Framework.Graphics.Texture)(this.tx1)), this.ts0);
+                    state.SetPixelShaderSampler(1, this.tx1, this.ts0);
                 }
                 if (((this.psm & 1) 
                             == 1)) {
-                    state.SetPixelShaderSampler(0, ((global::Microsoft.Xna.Framework.Graphics.Texture)(this.tx0)), this.ts1);
+                    state.SetPixelShaderSampler(0, this.tx0, this.ts1);
                 }
                 this.psm = 0;
             }

@@ -81,7 +81,7 @@ namespace Rendering.Material
         {
             bool ss;
             bool dirty = false;
-            int gdl = state.Begin((IShader)this, 1, 0, out ss, out dirty);
+            int gdl = state.Begin(this, 1, 0, out ss, out dirty);
             if (gdl != LastDeviceIndex)
             {
                 WarmShader(state);
