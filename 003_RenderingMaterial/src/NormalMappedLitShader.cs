@@ -103,7 +103,7 @@ namespace Rendering.Material {
             // the blend matrices at 34.
             this.ca2 = new Vector4Array(this.vreg, 10, 4);
             this.ca3 = new Vector4Array(this.preg, 0, 16);
-            this.psm = 2147483647;
+            this.psm = int.MaxValue;
             this.ts0 = ((global::Xen.Graphics.State.TextureSamplerState)(13312));
             this.ts1 = ((global::Xen.Graphics.State.TextureSamplerState)(13312));
         }
@@ -143,7 +143,7 @@ namespace Rendering.Material {
             state.SetWorldMatrix(this.vreg.Matrix3Transpose(0), ref this.sc2);
             // Any reset of device state dirties both sampler slots.
             if (changed) {
-                this.psm = 2147483647;
+                this.psm = int.MaxValue;
             }
             if ((this.psm != 0)) {
                 if (((this.psm & 2) 

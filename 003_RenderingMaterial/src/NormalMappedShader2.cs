@@ -105,7 +105,7 @@ namespace Rendering.Material {
             this.ca1 = new Vector4Array(this.vreg, 34, 216);
             this.ca2 = new Vector4Array(this.preg, 0, 16);
             // All bits set, so both sampler slots are pushed on the first bind.
-            this.psm = 2147483647;
+            this.psm = int.MaxValue;
             this.ts0 = ((global::Xen.Graphics.State.TextureSamplerState)(13312));
             this.ts1 = ((global::Xen.Graphics.State.TextureSamplerState)(13312));
         }
@@ -148,7 +148,7 @@ namespace Rendering.Material {
             state.SetWorldMatrix(this.vreg.Matrix3Transpose(0), ref this.sc2);
             // Stale device state invalidates both sampler slots, so the full mask is restored.
             if (changed) {
-                this.psm = 2147483647;
+                this.psm = int.MaxValue;
             }
             if ((this.psm != 0)) {
                 if (((this.psm & 2) 
