@@ -91,18 +91,18 @@ namespace Rendering.Material {
         /// Xen shader system
         /// </param>
         public override void Bind(global::Xen.Graphics.ShaderSystem.IShaderSystem state) {
-            bool pass;
+            bool bindShaders;
             bool forceUpdate;
             // A device index mismatch means the shared shaders must be rebuilt and all state
             // pushed again.
-            int passCount = state.Begin(this, 1, 0, out pass, out forceUpdate);
-            if ((passCount != this.LastDeviceIndex)) {
+            int deviceIndex = state.Begin(this, 1, 0, out bindShaders, out forceUpdate);
+            if ((deviceIndex != this.LastDeviceIndex)) {
                 this.WarmShader(state);
                 forceUpdate = true;
-                pass = true;
+                bindShaders = true;
             }
             // Only the owner installs the shader pair.
-            if ((pass && this.owner)) {
+            if ((bindShaders && this.owner)) {
                 this.SetShaders(state);
             }
             state.SetViewPointVector4(this.vreg.Vector4(8), ref this.sc0);

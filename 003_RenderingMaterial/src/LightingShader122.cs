@@ -70,10 +70,10 @@ namespace Rendering.Material
 		public override void Bind(global::Xen.Graphics.ShaderSystem.IShaderSystem state)
 		{
 			bool apply, up;
-			// A hash other than gd marks a device change, forcing a rebuild and a resend of all
+			// An index other than gd marks a device change, forcing a rebuild and a resend of all
 			// state.
-			int hash = state.Begin(this, 1, 0, out apply, out up);
-			if (hash != gd)
+			int deviceIndex = state.Begin(this, 1, 0, out apply, out up);
+			if (deviceIndex != gd)
 			{
 				WarmShader(state);
 				up = true;

@@ -70,10 +70,10 @@ namespace Rendering.Material
 		public override void Bind(global::Xen.Graphics.ShaderSystem.IShaderSystem state)
 		{
 			bool apply, up;
-			// A returned hash that differs from gd means the device changed, so shaders are
+			// A returned index that differs from gd means the device changed, so shaders are
 			// rebuilt and everything is treated as both reapplied and updated.
-			int hash = state.Begin(this, 1, 0, out apply, out up);
-			if (hash != gd)
+			int deviceIndex = state.Begin(this, 1, 0, out apply, out up);
+			if (deviceIndex != gd)
 			{
 				WarmShader(state);
 				up = true;

@@ -71,10 +71,10 @@ namespace Rendering.Material
 		public override void Bind(global::Xen.Graphics.ShaderSystem.IShaderSystem state)
 		{
 			bool apply, up;
-			// A hash unlike gd means a new device, so shaders are rebuilt and every constant and
+			// An index unlike gd means a new device, so shaders are rebuilt and every constant and
 			// sampler is resent.
-			int hash = state.Begin(this, 1, 0, out apply, out up);
-			if (hash != gd)
+			int deviceIndex = state.Begin(this, 1, 0, out apply, out up);
+			if (deviceIndex != gd)
 			{
 				WarmShader(state);
 				up = true;

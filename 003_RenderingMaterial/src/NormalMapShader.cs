@@ -84,19 +84,19 @@ namespace Rendering.Material {
         /// Xen shader system
         /// </param>
         public override void Bind(global::Xen.Graphics.ShaderSystem.IShaderSystem state) {
-            bool pass;
+            bool bindShaders;
             bool forceUpdate;
             // A device index that differs from the one this shader was warmed on means the GPU
             // objects must be rebuilt and all state resent.
-            int passCount = state.Begin(this, 1, 0, out pass, out forceUpdate);
-            if ((passCount != this.LastDeviceIndex)) {
+            int deviceIndex = state.Begin(this, 1, 0, out bindShaders, out forceUpdate);
+            if ((deviceIndex != this.LastDeviceIndex)) {
                 this.WarmShader(state);
                 forceUpdate = true;
-                pass = true;
+                bindShaders = true;
             }
             // Only the owning shader sets the vertex and pixel shaders; a non-owner binding only
             // updates constants and samplers.
-            if ((pass && this.owner)) {
+            if ((bindShaders && this.owner)) {
                 this.SetShaders(state);
             }
             // Each call compares its change index with the shader system and writes into the

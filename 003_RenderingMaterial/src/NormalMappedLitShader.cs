@@ -121,21 +121,21 @@ namespace Rendering.Material {
         }
 
         public override void Bind(global::Xen.Graphics.ShaderSystem.IShaderSystem state) {
-            bool owner;
+            bool bindShaders;
             bool changed;
-            // The local gd hides the static field, so this comparison checks the returned device
-            // index against the cached one.
-            int gd = state.Begin(this, 1, 0, out owner, out changed);
+            // Begin returns the device index, which is checked against the one the shaders were
+            // built for.
+            int deviceIndex = state.Begin(this, 1, 0, out bindShaders, out changed);
             // A device change rebuilds the shaders and forces every constant and sampler to
             // upload.
-            if ((gd != this.CachedDeviceIndex)) {
+            if ((deviceIndex != this.CachedDeviceIndex)) {
                 this.WarmShader(state);
                 changed = true;
-                owner = true;
+                bindShaders = true;
             }
             // The shaders are set only when this instance owns the bind and the state reports it
             // must be set.
-            if ((owner && this.owner)) {
+            if ((bindShaders && this.owner)) {
                 this.SetShaders(state);
             }
             state.SetViewPointVector4(this.vreg.Vector4(8), ref this.sc0);

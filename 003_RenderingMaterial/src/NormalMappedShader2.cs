@@ -126,19 +126,19 @@ namespace Rendering.Material {
         }
 
         public override void Bind(global::Xen.Graphics.ShaderSystem.IShaderSystem state) {
-            bool owner;
+            bool bindShaders;
             bool changed;
-            // Begin reports whether this shader must be made current (owner) and whether the
+            // Begin reports whether this shader must be made current (bindShaders) and whether the
             // cached GPU state is stale (changed).
-            int gd = state.Begin(this, 1, 0, out owner, out changed);
+            int deviceIndex = state.Begin(this, 1, 0, out bindShaders, out changed);
             // On a new device the shaders are rebuilt, and everything is forced to upload, because
             // nothing cached is valid on that device.
-            if ((gd != this.CachedDeviceIndex)) {
+            if ((deviceIndex != this.CachedDeviceIndex)) {
                 this.WarmShader(state);
                 changed = true;
-                owner = true;
+                bindShaders = true;
             }
-            if ((owner && this.owner)) {
+            if ((bindShaders && this.owner)) {
                 this.SetShaders(state);
             }
             // The sc counters let the state skip rewriting values that have not changed since this

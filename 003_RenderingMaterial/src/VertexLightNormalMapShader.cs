@@ -91,19 +91,19 @@ namespace Rendering.Material {
         /// Xen shader system
         /// </param>
         public override void Bind(global::Xen.Graphics.ShaderSystem.IShaderSystem state) {
-            bool pass;
+            bool bindShaders;
             bool forceUpdate;
             // A device index different from the warmed one triggers a rebuild and forces every
             // constant and sampler to be resent.
-            int passCount = state.Begin(this, 1, 0, out pass, out forceUpdate);
-            if ((passCount != this.LastDeviceIndex)) {
+            int deviceIndex = state.Begin(this, 1, 0, out bindShaders, out forceUpdate);
+            if ((deviceIndex != this.LastDeviceIndex)) {
                 this.WarmShader(state);
                 forceUpdate = true;
-                pass = true;
+                bindShaders = true;
             }
             // Only the owner binds the shader pair; otherwise only constants and samplers are
             // refreshed.
-            if ((pass && this.owner)) {
+            if ((bindShaders && this.owner)) {
                 this.SetShaders(state);
             }
             state.SetViewPointVector4(this.vreg.Vector4(8), ref this.sc0);
