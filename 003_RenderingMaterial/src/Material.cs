@@ -324,7 +324,7 @@ namespace Rendering.Material
 	}
 	[GeneratedCode("Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
 	[DebuggerStepThrough]
-	internal sealed class AmbientShader2 : TexturedShaderBase
+	internal sealed class ColouredShader : TexturedShaderBase
 	{
 		private static int gd;
 

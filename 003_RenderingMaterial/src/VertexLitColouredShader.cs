@@ -3,7 +3,7 @@ namespace Rendering.Material {
     
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
     [global::System.Diagnostics.DebuggerStepThroughAttribute()]
-    internal sealed class BasicShader2 : VertexLitShaderBase {
+    internal sealed class VertexLitColouredShader : VertexLitShaderBase {
         
         private static int gd;
         

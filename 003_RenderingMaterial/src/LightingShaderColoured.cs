@@ -2,11 +2,11 @@ namespace Rendering.Material {
     
     
     /// <summary>
-    /// Compact variant of LightingShader. Its vertex input table uses 10 in place of 5 and its
-    /// shader pair differs; it takes 7 inputs.
+    /// Vertex-colour twin of LightingShaderTextured: its vertex input table uses 10 in place of
+    /// 5 and its shader pair differs; it takes 7 inputs.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
-    [global::System.Diagnostics.DebuggerStepThroughAttribute()] internal sealed class LightingShaderCompact : NormalMapLightingShader {
+    [global::System.Diagnostics.DebuggerStepThroughAttribute()] internal sealed class LightingShaderColoured : NormalMapLightingShader {
         
         private static int gd;
         
@@ -36,7 +36,7 @@ namespace Rendering.Material {
         
         protected override int LastDeviceIndex {
             get {
-                return Rendering.Material.LightingShaderCompact.gd;
+                return Rendering.Material.LightingShaderColoured.gd;
             }
         }
 
@@ -44,18 +44,18 @@ namespace Rendering.Material {
         /// The base warm-up runs before this variant's shaders are rebuilt for a new device.
         /// </summary>
         protected override void WarmShader(Xen.Graphics.ShaderSystem.IShaderSystem state) {
-            if ((Rendering.Material.LightingShaderCompact.gd == state.DeviceUniqueIndex)) {
+            if ((Rendering.Material.LightingShaderColoured.gd == state.DeviceUniqueIndex)) {
                 return;
             }
             base.WarmShader(state);
-            Rendering.Material.LightingShaderCompact.gd = state.DeviceUniqueIndex;
-            if ((Rendering.Material.LightingShaderCompact.vs != null)) {
-                Rendering.Material.LightingShaderCompact.vs.Dispose();
+            Rendering.Material.LightingShaderColoured.gd = state.DeviceUniqueIndex;
+            if ((Rendering.Material.LightingShaderColoured.vs != null)) {
+                Rendering.Material.LightingShaderColoured.vs.Dispose();
             }
-            if ((Rendering.Material.LightingShaderCompact.ps != null)) {
-                Rendering.Material.LightingShaderCompact.ps.Dispose();
+            if ((Rendering.Material.LightingShaderColoured.ps != null)) {
+                Rendering.Material.LightingShaderColoured.ps.Dispose();
             }
-            state.CreateShaders(out Rendering.Material.LightingShaderCompact.vs, out Rendering.Material.LightingShaderCompact.ps, Rendering.Material.LightingShaderCompact.vsb, Rendering.Material.LightingShaderCompact.psb, 37, 1, 0, 0);
+            state.CreateShaders(out Rendering.Material.LightingShaderColoured.vs, out Rendering.Material.LightingShaderColoured.ps, Rendering.Material.LightingShaderColoured.vsb, Rendering.Material.LightingShaderColoured.psb, 37, 1, 0, 0);
         }
 
         protected override int GetVertexInputCount() {
@@ -63,7 +63,7 @@ namespace Rendering.Material {
         }
 
         protected override void SetShaders(Xen.Graphics.ShaderSystem.IShaderSystem state) {
-            state.SetShaders(Rendering.Material.LightingShaderCompact.vs, Rendering.Material.LightingShaderCompact.ps);
+            state.SetShaders(Rendering.Material.LightingShaderColoured.vs, Rendering.Material.LightingShaderColoured.ps);
         }
     }
 }

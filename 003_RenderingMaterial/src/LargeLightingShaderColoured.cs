@@ -2,11 +2,11 @@ namespace Rendering.Material {
     
     
     /// <summary>
-    /// Compact variant of LargeLightingShader with its own shader pair and device index, taking 7
-    /// vertex inputs.
+    /// Vertex-colour variant of LargeNormalMapLightingShader with its own shader pair and device
+    /// index, taking 7 vertex inputs.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
-    [global::System.Diagnostics.DebuggerStepThroughAttribute()] internal sealed class LargeLightingShaderCompact : LargeNormalMapLightingShader {
+    [global::System.Diagnostics.DebuggerStepThroughAttribute()] internal sealed class LargeLightingShaderColoured : LargeNormalMapLightingShader {
         
         private static int gd;
         
@@ -36,7 +36,7 @@ namespace Rendering.Material {
         
         protected override int LastDeviceIndex {
             get {
-                return Rendering.Material.LargeLightingShaderCompact.gd;
+                return Rendering.Material.LargeLightingShaderColoured.gd;
             }
         }
 
@@ -45,18 +45,18 @@ namespace Rendering.Material {
         /// is disposed before recreation.
         /// </summary>
         protected override void WarmShader(Xen.Graphics.ShaderSystem.IShaderSystem state) {
-            if ((Rendering.Material.LargeLightingShaderCompact.gd == state.DeviceUniqueIndex)) {
+            if ((Rendering.Material.LargeLightingShaderColoured.gd == state.DeviceUniqueIndex)) {
                 return;
             }
             base.WarmShader(state);
-            Rendering.Material.LargeLightingShaderCompact.gd = state.DeviceUniqueIndex;
-            if ((Rendering.Material.LargeLightingShaderCompact.vs != null)) {
-                Rendering.Material.LargeLightingShaderCompact.vs.Dispose();
+            Rendering.Material.LargeLightingShaderColoured.gd = state.DeviceUniqueIndex;
+            if ((Rendering.Material.LargeLightingShaderColoured.vs != null)) {
+                Rendering.Material.LargeLightingShaderColoured.vs.Dispose();
             }
-            if ((Rendering.Material.LargeLightingShaderCompact.ps != null)) {
-                Rendering.Material.LargeLightingShaderCompact.ps.Dispose();
+            if ((Rendering.Material.LargeLightingShaderColoured.ps != null)) {
+                Rendering.Material.LargeLightingShaderColoured.ps.Dispose();
             }
-            state.CreateShaders(out Rendering.Material.LargeLightingShaderCompact.vs, out Rendering.Material.LargeLightingShaderCompact.ps, Rendering.Material.LargeLightingShaderCompact.vsb, Rendering.Material.LargeLightingShaderCompact.psb, 62, 1, 0, 0);
+            state.CreateShaders(out Rendering.Material.LargeLightingShaderColoured.vs, out Rendering.Material.LargeLightingShaderColoured.ps, Rendering.Material.LargeLightingShaderColoured.vsb, Rendering.Material.LargeLightingShaderColoured.psb, 62, 1, 0, 0);
         }
 
         protected override int GetVertexInputCount() {
@@ -64,7 +64,7 @@ namespace Rendering.Material {
         }
 
         protected override void SetShaders(Xen.Graphics.ShaderSystem.IShaderSystem state) {
-            state.SetShaders(Rendering.Material.LargeLightingShaderCompact.vs, Rendering.Material.LargeLightingShaderCompact.ps);
+            state.SetShaders(Rendering.Material.LargeLightingShaderColoured.vs, Rendering.Material.LargeLightingShaderColoured.ps);
         }
     }
 }

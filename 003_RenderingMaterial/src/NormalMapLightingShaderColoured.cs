@@ -2,11 +2,11 @@ namespace Rendering.Material {
     
     
     /// <summary>
-    /// Compact normal-map variant with its own shader pair and device index. It takes 7 vertex
-    /// inputs and reuses the base constants and samplers.
+    /// Vertex-colour normal-map variant with its own shader pair and device index. It takes 7
+    /// vertex inputs and reuses the base constants and samplers.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
-    [global::System.Diagnostics.DebuggerStepThroughAttribute()] internal sealed class NormalMapLightingShaderCompact : NormalMapLightingShader {
+    [global::System.Diagnostics.DebuggerStepThroughAttribute()] internal sealed class NormalMapLightingShaderColoured : NormalMapLightingShader {
         
         private static int gd;
         
@@ -36,7 +36,7 @@ namespace Rendering.Material {
         
         protected override int LastDeviceIndex {
             get {
-                return Rendering.Material.NormalMapLightingShaderCompact.gd;
+                return Rendering.Material.NormalMapLightingShaderColoured.gd;
             }
         }
 
@@ -45,18 +45,18 @@ namespace Rendering.Material {
         /// disposed and recreated for the device.
         /// </summary>
         protected override void WarmShader(Xen.Graphics.ShaderSystem.IShaderSystem state) {
-            if ((Rendering.Material.NormalMapLightingShaderCompact.gd == state.DeviceUniqueIndex)) {
+            if ((Rendering.Material.NormalMapLightingShaderColoured.gd == state.DeviceUniqueIndex)) {
                 return;
             }
             base.WarmShader(state);
-            Rendering.Material.NormalMapLightingShaderCompact.gd = state.DeviceUniqueIndex;
-            if ((Rendering.Material.NormalMapLightingShaderCompact.vs != null)) {
-                Rendering.Material.NormalMapLightingShaderCompact.vs.Dispose();
+            Rendering.Material.NormalMapLightingShaderColoured.gd = state.DeviceUniqueIndex;
+            if ((Rendering.Material.NormalMapLightingShaderColoured.vs != null)) {
+                Rendering.Material.NormalMapLightingShaderColoured.vs.Dispose();
             }
-            if ((Rendering.Material.NormalMapLightingShaderCompact.ps != null)) {
-                Rendering.Material.NormalMapLightingShaderCompact.ps.Dispose();
+            if ((Rendering.Material.NormalMapLightingShaderColoured.ps != null)) {
+                Rendering.Material.NormalMapLightingShaderColoured.ps.Dispose();
             }
-            state.CreateShaders(out Rendering.Material.NormalMapLightingShaderCompact.vs, out Rendering.Material.NormalMapLightingShaderCompact.ps, Rendering.Material.NormalMapLightingShaderCompact.vsb, Rendering.Material.NormalMapLightingShaderCompact.psb, 105, 1, 0, 0);
+            state.CreateShaders(out Rendering.Material.NormalMapLightingShaderColoured.vs, out Rendering.Material.NormalMapLightingShaderColoured.ps, Rendering.Material.NormalMapLightingShaderColoured.vsb, Rendering.Material.NormalMapLightingShaderColoured.psb, 105, 1, 0, 0);
         }
 
         protected override int GetVertexInputCount() {
@@ -64,7 +64,7 @@ namespace Rendering.Material {
         }
 
         protected override void SetShaders(Xen.Graphics.ShaderSystem.IShaderSystem state) {
-            state.SetShaders(Rendering.Material.NormalMapLightingShaderCompact.vs, Rendering.Material.NormalMapLightingShaderCompact.ps);
+            state.SetShaders(Rendering.Material.NormalMapLightingShaderColoured.vs, Rendering.Material.NormalMapLightingShaderColoured.ps);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace Rendering.Material
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute( "Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    internal sealed class AmbientBlendVariantShader : AmbientTexturedShaderBase {
+    internal sealed class AmbientColouredBlendShader : AmbientTexturedShaderBase {
         
         private static int gd;
         
