@@ -7,7 +7,7 @@ using Xen.Graphics.ShaderSystem.Constants;
 namespace Rendering.Material {
     [System.Diagnostics.DebuggerStepThrough]
     [System.CodeDom.Compiler.GeneratedCode("Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
-    internal sealed class NormalMapLightingShader2 : NormalMapLightingBase {
+    internal sealed class LightingShaderD : NormalMapLightingBase {
         private static int gd;
         private static VertexShader vs;
         private static PixelShader ps;
