@@ -20,7 +20,7 @@ namespace Rendering.Material
 
     /// <summary>
     /// Blank placeholders: no compiled shader bytecode exists for the unskinned shaders. Same indices as
-    /// MaterialPool, but different vertex programs (other inputs and instruction counts), so not merged.
+    /// MaterialPool, but different vertex programs (other inputs and instruction counts).
     /// </summary>
     internal static class poolFE4804FFB5D044CDA42AB0389711F0B4
     {
