@@ -8,7 +8,7 @@ using Xen.Camera;
 namespace Rendering.Material
 {
     /// <summary>
-    /// an effect that can render position, texture, normal and blended vertices.
+    /// an effect that can render position, texture, colour and blended vertices.
     /// </summary>
     [System.CodeDom.Compiler.GeneratedCodeAttribute( "Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -113,7 +113,6 @@ namespace Rendering.Material
                 gdInit(state);
             if (vs != null) vs.Dispose();
             if (ps != null) ps.Dispose();
-            // objects are null due to creation of new device.
             state.CreateShaders(out vs, out ps, vsb, psb, 38, 8, 0, 0);
         }
         
@@ -141,7 +140,7 @@ namespace Rendering.Material
             }
         }
         
-        // apply constants methods.
+        // sets the vertex and pixel shaders.
         protected virtual void SetShaders(IShaderSystem state)
         {
             state.SetShaders(vs, AmbientTexturedShaderBase.ps);
@@ -248,7 +247,7 @@ namespace Rendering.Material
             return false;
         }
         
-        // 1 vertex -> 1 pixel shader mappings.
+        // vertex input usages, then their usage indices.
         private static readonly int[] vin = {0, 1, 2, 5, 10, 0, 0, 0, 0, 0};
         
         // microsoft shader asm.

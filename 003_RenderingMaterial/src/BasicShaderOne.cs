@@ -59,7 +59,7 @@ namespace Rendering.Material {
         }
 
         protected override int GetVertexInputCount() {
-            // Five vertex inputs, which matches the five leading non-zero entries of vin.
+            // Five vertex inputs, the five usages at the start of vin.
             return 5;
         }
 

@@ -2,8 +2,8 @@ namespace Rendering.Material {
     
     
     /// <summary>
-    /// Textured variant of LargeLightingShader with its own compiled pair and device index, taking
-    /// 7 vertex inputs.
+    /// Textured variant of LargeNormalMapLightingShader with its own compiled pair and device
+    /// index, taking 7 vertex inputs.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
     [global::System.Diagnostics.DebuggerStepThroughAttribute()] internal sealed class LargeLightingShaderTextured : LargeNormalMapLightingShader {

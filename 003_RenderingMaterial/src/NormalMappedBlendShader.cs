@@ -45,7 +45,7 @@ namespace Rendering.Material
             return 4;
         }
         
-        // 1 vertex -> 1 pixel shader mappings.
+        // vertex input usages, then their usage indices.
         private static readonly int[] vin = { 0, 1, 2, 3, 0, 0, 0, 0 };
         
         // microsoft shader asm.

@@ -143,7 +143,6 @@ namespace Rendering.Material
                 gdInit(state);
             if (vs != null) vs.Dispose();
             if (ps != null) ps.Dispose();
-            // objects are null due to creation of new device.
             state.CreateShaders(out vs, out ps, vsb, psb, 72, 9, 0, 0);
         }
         
@@ -170,7 +169,7 @@ namespace Rendering.Material
             }
         }
         
-        // apply constants methods.
+        // sets the vertex and pixel shaders.
         protected virtual void SetShaders(IShaderSystem state)
         {
             state.SetShaders(vs, NormalMappedLightingShaderBase.ps);
@@ -349,7 +348,7 @@ namespace Rendering.Material
             return false;
         }
         
-        // 1 vertex -> 1 pixel shader mappings.
+        // vertex input usages, then their usage indices.
         private static readonly int[] vin = {0, 1, 2, 3, 5, 10, 0, 0, 0, 0, 0, 0};
         
         // microsoft shader asm.

@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework.Graphics;
 namespace Rendering.Material {
 
     /// <summary>
-    /// Like the unlit normal-mapped shader, but adds four vertex-light registers at 10-13 between
+    /// Like NormalMappedShader2, but adds four vertex-light registers at 10-13 between
     /// ambient and the blend matrices.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]

@@ -138,7 +138,6 @@ namespace Rendering.Material
                 gdInit(state);
             if (vs != null) vs.Dispose();
             if (ps != null) ps.Dispose();
-            // objects are null due to creation of new device.
             state.CreateShaders(out vs, out ps, vsb, psb, 47, 9, 0, 0);
         }
         
@@ -165,7 +164,7 @@ namespace Rendering.Material
             }
         }
         
-        // apply constants methods.
+        // sets the vertex and pixel shaders.
         protected virtual void SetShaders(IShaderSystem state)
         {
             state.SetShaders(vs, NormalMappedShaderBase.ps);
@@ -329,7 +328,7 @@ namespace Rendering.Material
             return false;
         }
         
-        // 1 vertex -> 1 pixel shader mappings.
+        // vertex input usages, then their usage indices.
         private static readonly int[] vin = {0, 1, 2, 3, 5, 10, 0, 0, 0, 0, 0, 0};
         
         // microsoft shader asm.
