@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework.Graphics;
 namespace Rendering.Material {
 
     /// <summary>
-    /// Like the unlit normal-mapped shader, but adds four vertex-light registers at 10-13 between
+    /// Like NormalMappedShader2, but adds four vertex-light registers at 10-13 between
     /// ambient and the blend matrices.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
@@ -103,7 +103,7 @@ namespace Rendering.Material {
             // the blend matrices at 34.
             this.ca2 = new Vector4Array(this.vreg, 10, 4);
             this.ca3 = new Vector4Array(this.preg, 0, 16);
-            this.psm = 2147483647;
+            this.psm = int.MaxValue;
             this.ts0 = ((global::Xen.Graphics.State.TextureSamplerState)(13312));
             this.ts1 = ((global::Xen.Graphics.State.TextureSamplerState)(13312));
         }
@@ -121,21 +121,21 @@ namespace Rendering.Material {
         }
 
         public override void Bind(global::Xen.Graphics.ShaderSystem.IShaderSystem state) {
-            bool owner;
+            bool bindShaders;
             bool changed;
-            // The local gd hides the static field, so this comparison checks the returned device
-            // index against the cached one.
-            int gd = state.Begin(this, 1, 0, out owner, out changed);
+            // Begin returns the device index, which is checked against the one the shaders were
+            // built for.
+            int deviceIndex = state.Begin(this, 1, 0, out bindShaders, out changed);
             // A device change rebuilds the shaders and forces every constant and sampler to
             // upload.
-            if ((gd != this.CachedDeviceIndex)) {
+            if ((deviceIndex != this.CachedDeviceIndex)) {
                 this.WarmShader(state);
                 changed = true;
-                owner = true;
+                bindShaders = true;
             }
             // The shaders are set only when this instance owns the bind and the state reports it
             // must be set.
-            if ((owner && this.owner)) {
+            if ((bindShaders && this.owner)) {
                 this.SetShaders(state);
             }
             state.SetViewPointVector4(this.vreg.Vector4(8), ref this.sc0);
@@ -143,18 +143,18 @@ namespace Rendering.Material {
             state.SetWorldMatrix(this.vreg.Matrix3Transpose(0), ref this.sc2);
             // Any reset of device state dirties both sampler slots.
             if (changed) {
-                this.psm = 2147483647;
+                this.psm = int.MaxValue;
             }
             if ((this.psm != 0)) {
                 if (((this.psm & 2) 
                             == 2)) {
                     // Slot 1 takes the normal map with ts0, and slot 0 takes the colour texture
                     // with ts1, so the fields are crossed with the slots.
-                    state.SetPixelShaderSampler(1, ((global::Microsoft.Xna.Framework.Graphics.Texture)(this.tx1)), this.ts0);
+                    state.SetPixelShaderSampler(1, this.tx1, this.ts0);
                 }
                 if (((this.psm & 1) 
                             == 1)) {
-                    state.SetPixelShaderSampler(0, ((global::Microsoft.Xna.Framework.Graphics.Texture)(this.tx0)), this.ts1);
+                    state.SetPixelShaderSampler(0, this.tx0, this.ts1);
                 }
                 this.psm = 0;
             }

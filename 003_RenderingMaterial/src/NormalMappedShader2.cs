@@ -105,7 +105,7 @@ namespace Rendering.Material {
             this.ca1 = new Vector4Array(this.vreg, 34, 216);
             this.ca2 = new Vector4Array(this.preg, 0, 16);
             // All bits set, so both sampler slots are pushed on the first bind.
-            this.psm = 2147483647;
+            this.psm = int.MaxValue;
             this.ts0 = ((global::Xen.Graphics.State.TextureSamplerState)(13312));
             this.ts1 = ((global::Xen.Graphics.State.TextureSamplerState)(13312));
         }
@@ -126,19 +126,19 @@ namespace Rendering.Material {
         }
 
         public override void Bind(global::Xen.Graphics.ShaderSystem.IShaderSystem state) {
-            bool owner;
+            bool bindShaders;
             bool changed;
-            // Begin reports whether this shader must be made current (owner) and whether the
+            // Begin reports whether this shader must be made current (bindShaders) and whether the
             // cached GPU state is stale (changed).
-            int gd = state.Begin(this, 1, 0, out owner, out changed);
+            int deviceIndex = state.Begin(this, 1, 0, out bindShaders, out changed);
             // On a new device the shaders are rebuilt, and everything is forced to upload, because
             // nothing cached is valid on that device.
-            if ((gd != this.CachedDeviceIndex)) {
+            if ((deviceIndex != this.CachedDeviceIndex)) {
                 this.WarmShader(state);
                 changed = true;
-                owner = true;
+                bindShaders = true;
             }
-            if ((owner && this.owner)) {
+            if ((bindShaders && this.owner)) {
                 this.SetShaders(state);
             }
             // The sc counters let the state skip rewriting values that have not changed since this
@@ -148,18 +148,18 @@ namespace Rendering.Material {
             state.SetWorldMatrix(this.vreg.Matrix3Transpose(0), ref this.sc2);
             // Stale device state invalidates both sampler slots, so the full mask is restored.
             if (changed) {
-                this.psm = 2147483647;
+                this.psm = int.MaxValue;
             }
             if ((this.psm != 0)) {
                 if (((this.psm & 2) 
                             == 2)) {
                     // Slot 1 pairs the normal map with ts0, the normal-map sampler. Slot 0 pairs
                     // the colour texture with ts1.
-                    state.SetPixelShaderSampler(1, ((global::Microsoft.Xna.Framework.Graphics.Texture)(this.tx1)), this.ts0);
+                    state.SetPixelShaderSampler(1, this.tx1, this.ts0);
                 }
                 if (((this.psm & 1) 
                             == 1)) {
-                    state.SetPixelShaderSampler(0, ((global::Microsoft.Xna.Framework.Graphics.Texture)(this.tx0)), this.ts1);
+                    state.SetPixelShaderSampler(0, this.tx0, this.ts1);
                 }
                 this.psm = 0;
             }

@@ -9,7 +9,7 @@ namespace Rendering.Material
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute( "Xen.Graphics.ShaderSystem.CustomTool.dll", "235bc968-8b6d-4f7e-8ee6-0cac65e111f1")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
-    internal sealed class AmbientBlendVariantShader : AmbientTexturedShaderBase {
+    internal sealed class AmbientColouredBlendShader : AmbientTexturedShaderBase {
         
         private static int gd;
         
@@ -45,7 +45,7 @@ namespace Rendering.Material
             return 4;
         }
         
-        // 1 vertex -> 1 pixel shader mappings.
+        // vertex input usages, then their usage indices.
         private static readonly int[] vin = { 0, 1, 2, 10, 0, 0, 0, 0 };
         
         // microsoft shader asm.
