@@ -51,7 +51,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPFluidManager;
-            loadOrder = 19;
+            loadOrder = (int)ComponentLoadOrder.CMPFluidManager;
         }
 
         public override void Init()

@@ -22,7 +22,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPGameMusic;
-            loadOrder = 4;
+            loadOrder = (int)ComponentLoadOrder.CMPGameMusic;
         }
 
         public override void Init()

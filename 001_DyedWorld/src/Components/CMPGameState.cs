@@ -36,7 +36,7 @@ namespace DyedWorld.Components
         {
             m_ComponentType = ComponentType.CMPGameState;
             // Loads after CMPPosition, which has a load order of 1.
-            loadOrder = 5;
+            loadOrder = (int)ComponentLoadOrder.CMPGameState;
         }
 
 

@@ -21,7 +21,7 @@ namespace DyedWorld.Components
         public CMPGameStateBGObject(int c_id, int p_id, SettingsGroup cfg) : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPGameStateBGObject;
-            loadOrder = 7;
+            loadOrder = (int)ComponentLoadOrder.CMPGameStateBGObject;
         }
 
         /// <summary>

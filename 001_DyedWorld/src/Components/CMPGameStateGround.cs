@@ -12,7 +12,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPGameStateGround;
-            loadOrder = 4;
+            loadOrder = (int)ComponentLoadOrder.CMPGameStateGround;
         }
 
         public override void Update(Xen.UpdateState state)

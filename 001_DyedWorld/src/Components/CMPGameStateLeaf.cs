@@ -34,7 +34,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPGameStateLeaf;
-            loadOrder = 5;
+            loadOrder = (int)ComponentLoadOrder.CMPGameStateLeaf;
         }
         #region IEntities Implementation
 

@@ -28,7 +28,7 @@ namespace DyedWorld.Components
         public CMPGameStateLinkedPlatform(int c_id, int p_id, SettingsGroup cfg) : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPGameStateLinkedPlatform;
-            loadOrder = 6;
+            loadOrder = (int)ComponentLoadOrder.CMPGameStateLinkedPlatform;
         }
 
         public override void Init()

@@ -32,7 +32,7 @@ namespace DyedWorld.Components
             // Init subscribes the parent under this type and also under CMPGameState, so both
             // lookups reach this component.
             m_ComponentType = ComponentType.CMPGameStatePhysObject;
-            loadOrder = 8;
+            loadOrder = (int)ComponentLoadOrder.CMPGameStatePhysObject;
         }
 
         /// <summary>

@@ -44,7 +44,7 @@ namespace DyedWorld.Components
         {
             m_ComponentType = ComponentType.CMPGameStatePlatform;
             // Loads before the CMPEventLog and puzzle state components, which use load order 11.
-            loadOrder = 9;
+            loadOrder = (int)ComponentLoadOrder.CMPGameStatePlatform;
         }
         #region IEntities Implementation
 

@@ -88,7 +88,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPGameStatePlayer;
-            loadOrder = 10;
+            loadOrder = (int)ComponentLoadOrder.CMPGameStatePlayer;
             m_AnimState = DyedWorld.Systems.AnimState.AS_None;
         }
         public override void Init()

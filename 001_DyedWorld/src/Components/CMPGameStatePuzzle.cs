@@ -36,7 +36,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPGameStatePuzzle;
-            loadOrder = 11;
+            loadOrder = (int)ComponentLoadOrder.CMPGameStatePuzzle;
         }
         #region IEntities Implementation
 

@@ -63,7 +63,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPGameStateWaterFlower;
-            loadOrder = 12;
+            loadOrder = (int)ComponentLoadOrder.CMPGameStateWaterFlower;
         }
 
         public override void Init()

@@ -26,7 +26,7 @@ namespace DyedWorld.Components
         {
             m_ComponentType = ComponentType.CMPInput;
             // Loaded after transforms and physics.
-            loadOrder = 13; // must be after transforms, physics
+            loadOrder = (int)ComponentLoadOrder.CMPInput; // must be after transforms, physics
         }
 
         public override void Init()
