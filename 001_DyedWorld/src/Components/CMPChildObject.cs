@@ -95,7 +95,7 @@ namespace DyedWorld.Components
                     CMPGameStatePlatform GamePlat = EntityManager.Instance().GetEntityByID(m_ParentEntityID).GetComponentByType(DyedWorld.Components.ComponentType.CMPGameStatePlatform) as CMPGameStatePlatform;
                     // Shows the entity when the platform is not in AS_Transition, or when it has
                     // no CMPGameStatePlatform. This makes sure painting has fully finished first.
-                    if (GamePlat != null && GamePlat.GetAnimStage() != DyedWorld.Systems.AnimState.AS_Transition || GamePlat == null)
+                    if (GamePlat != null && GamePlat.GetAnimState() != DyedWorld.Systems.AnimState.AS_Transition || GamePlat == null)
                     {
                         //GameStatePlatform has finished transition (transition doesn't mean paint occured, need to make sure it doesn't
                         //just finish painting, as well as successfully show this entity

@@ -163,7 +163,7 @@ namespace DyedWorld.Components
         }
 
 
-        public AnimState GetAnimStage()
+        public AnimState GetAnimState()
         {
             return m_AnimState;
         }
