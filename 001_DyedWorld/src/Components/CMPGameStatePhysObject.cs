@@ -21,8 +21,8 @@ namespace DyedWorld.Components
         /// <summary>
         /// Constructor DUH!
         /// </summary>
-        /// <param name="c_id">Component MyID</param>
-        /// <param name="p_id">Parent MyID</param>
+        /// <param name="c_id">Component ID</param>
+        /// <param name="p_id">Parent ID</param>
         /// <param name="cfg">Settings for XML serialization</param>
         ///
         
@@ -95,10 +95,10 @@ namespace DyedWorld.Components
 
                 // The parent must already own a CMPPhys when Init runs; without one this cast and
                 // GetBody throw.
-                IComponent udrEE = owner.GetComponentByType(ComponentType.CMPPhys);
-                ((CMPPhys)udrEE).GetBody().Enabled = false;
+                IComponent cmpPhys = owner.GetComponentByType(ComponentType.CMPPhys);
+                ((CMPPhys)cmpPhys).GetBody().Enabled = false;
                 // Read from the body right after disabling it, before any logic changes the mass.
-                m_DefaultMass = ((CMPPhys)udrEE).GetBody().Mass;
+                m_DefaultMass = ((CMPPhys)cmpPhys).GetBody().Mass;
                 }
             }
 
@@ -190,13 +190,13 @@ namespace DyedWorld.Components
             {
                 {
                     IEntity owner = EntityManager.Instance().GetEntityByID(m_ParentID);
-                    IComponent CMPPntrTrgr = owner.GetComponentByType(ComponentType.CMPPaintTrigger);
+                    IComponent cmpPaintTrig = owner.GetComponentByType(ComponentType.CMPPaintTrigger);
                     IComponent cmpPhys = owner.GetComponentByType(ComponentType.CMPPhys);
-                    IComponent CMPCmByVlcty = owner.GetComponentByType(ComponentType.CMPPhysBuffer);
+                    IComponent cmpPhysBuffer = owner.GetComponentByType(ComponentType.CMPPhysBuffer);
                     //grabs the paint trigger and physics components, just in case
 
-                    if ((CMPPntrTrgr != null))
-                        if (((CMPPaintTrigger)CMPPntrTrgr).GetTriggered() && !m_Transformed)
+                    if ((cmpPaintTrig != null))
+                        if (((CMPPaintTrigger)cmpPaintTrig).GetTriggered() && !m_Transformed)
                         {
                             // Set first so the enable and launch impulses run once, on the first
                             // frame the paint trigger reports true.
@@ -210,9 +210,9 @@ namespace DyedWorld.Components
                             }
                             // The buffer body is enabled alongside the main body so both start
                             // moving at the same moment.
-                            if (CMPCmByVlcty != null)
+                            if (cmpPhysBuffer != null)
                             {
-                                ((CMPPhysBuffer)CMPCmByVlcty).GetBody().Enabled = true;
+                                ((CMPPhysBuffer)cmpPhysBuffer).GetBody().Enabled = true;
                             }
                         }
 
