@@ -33,7 +33,7 @@ namespace DyedWorld.Components
         int m_Facing;
         Vector2 m_WandDir;
         int paintRecharge;
-        int m_PaintDropped;              
+        int m_MaxHealth;              
         int m_Health;
 
         bool m_Painting, m_Watering;             
@@ -101,7 +101,7 @@ namespace DyedWorld.Components
 
             m_PaintLimit = 500;
             paintRecharge = m_PaintLimit / 4;
-            m_PaintDropped = m_Health = 10;
+            m_MaxHealth = m_Health = 10;
             m_Painting = m_Watering = false;
 
             m_FluidTimer = m_FluidRate = 3;
@@ -124,10 +124,10 @@ namespace DyedWorld.Components
                     switch (s.Name)
                     {
                         case "CameraFollow": m_CamFollow = s.GetValueAsBool(); break;
-                        // Health sets both m_Health and m_PaintDropped. m_PaintDropped is the
+                        // Health sets both m_Health and m_MaxHealth. m_MaxHealth is the
                         // value the Health property returns and the threshold AddPaint refills
                         // m_Health up to.
-                        case "Health": m_Health = m_PaintDropped = s.GetValueAsInt(); break;
+                        case "Health": m_Health = m_MaxHealth = s.GetValueAsInt(); break;
                         case "LifeTimer": m_TimerLimit = s.GetValueAsInt(); break;
                         case "MaxPaint": m_PaintLimit = s.GetValueAsInt(); break;
                         // The countdown and its reload value are set together, so the first shot
@@ -399,15 +399,15 @@ namespace DyedWorld.Components
                     break;
                 case DyedWorld.Systems.PaintState.PS_InProgress:
                     // In PS_InProgress, incoming paint goes into m_Health instead of m_PaintLevel.
-                    // When m_Health reaches m_PaintDropped, the state returns to PS_Painted and
-                    // the surplus moves into m_PaintLevel. For example, with m_PaintDropped 10,
+                    // When m_Health reaches m_MaxHealth, the state returns to PS_Painted and
+                    // the surplus moves into m_PaintLevel. For example, with m_MaxHealth 10,
                     // m_Health 9 and add 3, m_Health ends at 10 and the level gains 2.
                     m_Health += add;
-                    if (m_Health >= m_PaintDropped)
+                    if (m_Health >= m_MaxHealth)
                     {
                         m_PaintState = DyedWorld.Systems.PaintState.PS_Painted;
-                        m_PaintLevel += m_Health - m_PaintDropped;
-                        m_Health = m_PaintDropped;
+                        m_PaintLevel += m_Health - m_MaxHealth;
+                        m_Health = m_MaxHealth;
                         // Stopping the paint timer here is what keeps TimeUp from declaring the
                         // game lost once enough paint has been collected.
                         m_PaintTimer.Stop();
@@ -975,18 +975,18 @@ namespace DyedWorld.Components
             }
         }
         /// <summary>
-        /// Health reads and writes m_PaintDropped, the full amount that m_Health is refilled to.
+        /// Health reads and writes m_MaxHealth, the full amount that m_Health is refilled to.
         /// Setting it also resets m_Health.
         /// </summary>
         public int Health
         {
             get
             {
-                return m_PaintDropped;
+                return m_MaxHealth;
             }
             set
             {
-                m_PaintDropped = value;
+                m_MaxHealth = value;
                 m_Health = value;
             }
         }
@@ -1048,7 +1048,7 @@ namespace DyedWorld.Components
         public override void Serialize(EasyConfig.SettingsGroup sets)
         {
             sets.AddSetting("CameraFollow", m_CamFollow);
-            sets.AddSetting("Health", m_PaintDropped);
+            sets.AddSetting("Health", m_MaxHealth);
             sets.AddSetting("LifeTimer", m_TimerLimit);
             sets.AddSetting("MaxPaint", m_PaintLimit);
             sets.AddSetting("StartingPaint", m_PaintLevel);
