@@ -482,7 +482,7 @@ namespace DyedWorld.Components
 
                     if (velLen > 20)
                     {
-                        float cosAngle = 0;
+                        float angle = 0;
 
                         velNorm.Y = velNorm.Y * -1;
                         if (velNorm.X != 0 || velNorm.X != 0 || velNorm.Y != 0 || velNorm.Y != 0)
@@ -490,13 +490,13 @@ namespace DyedWorld.Components
                             // The angle is measured from the up direction, with Y flipped first.
                             // The sign follows X so the billboard turns toward the direction of
                             // travel.
-                            cosAngle = (float)Math.Acos(velNorm.Y);
+                            angle = (float)Math.Acos(velNorm.Y);
                             if (velNorm.X < 0)
                             {
-                                cosAngle = -cosAngle;
+                                angle = -angle;
                             }
                         }
-                        Matrix.CreateRotationZ(cosAngle, out rot);
+                        Matrix.CreateRotationZ(angle, out rot);
                         // The stretch grows with speed squared. At speed 40 the factor is 1600 ×
                         // 0.001 = 1.6, giving a scale of (1/1.6 + 0.5, 1.6 + 0.5) ≈ (1.125, 2.1).
                         // Anything beyond 3 is clamped.
