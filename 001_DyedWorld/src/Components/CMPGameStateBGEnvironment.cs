@@ -169,7 +169,7 @@ namespace DyedWorld.Components
                                 // section loops instead of the opening part replaying.
                                 if( m_Anim.Time >  m_Anim.AnimationDuration - 0.1 )
                                 {
-                                    m_Anim.SeekAnimation((float)3.5f);
+                                    m_Anim.SeekAnimation(3.5f);
                                 }
 
                             }

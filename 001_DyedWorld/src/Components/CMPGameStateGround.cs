@@ -21,9 +21,9 @@ namespace DyedWorld.Components
 
             float Lerp = GamePlaySys.Instance().PercentColouredOnScreen();
 
-            float min = (float)(0 - 0);
+            float min = 0;
             // Ground counts as fully coloured once 90% of the screen is painted.
-            float max = (float)(0.9 - 0);
+            float max = 0.9f;
             if (Lerp < min)
             {
                 Lerp = min;

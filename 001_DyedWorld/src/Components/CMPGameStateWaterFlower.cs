@@ -163,7 +163,7 @@ namespace DyedWorld.Components
                 // when found.
                 if (growAnim > -1)
                 {
-                    currentAnim = ((CMPModel)(compRef)).GetWorldDraw().model.GetAnimationController().PlayAnimation(growAnim);
+                    currentAnim = ((CMPModel)compRef).GetWorldDraw().model.GetAnimationController().PlayAnimation(growAnim);
 
                     // Grow is held at its first frame until the paint trigger sets its speed.
                     currentAnim.PlaybackSpeed = 0.0f;
@@ -319,7 +319,7 @@ namespace DyedWorld.Components
 
                 // Painting enables the water trigger and the flower's physics body and lets Grow
                 // play at its configured speed.
-                if (compRef != null && ((CMPPaintTrigger)(compRef)).GetTriggered())
+                if (compRef != null && ((CMPPaintTrigger)compRef).GetTriggered())
                 {
                     m_Transformed = true;
                     if (pAnimControl != null && growAnim > -1)
@@ -381,9 +381,9 @@ namespace DyedWorld.Components
                                     //set anim 
                                     if (idleAnim > -1 && currentAnim.AnimationName != "Idle")
                                     {
-                                        lastAnim = (currentAnim);
+                                        lastAnim = currentAnim;
                                         lastAnim.StopAnimation();
-                                        currentAnim = (pAnimControl.PlayLoopingAnimation(idleAnim));
+                                        currentAnim = pAnimControl.PlayLoopingAnimation(idleAnim);
 
                                         currentAnim.PlaybackSpeed = idleAnimSpeed;
                                         currentAnim.LoopTransitionEnabled = false;
@@ -395,9 +395,9 @@ namespace DyedWorld.Components
                                     //set anim 
                                     if (growAnim > -1 && currentAnim.AnimationName != "Grow")
                                     {
-                                        lastAnim = (currentAnim);
+                                        lastAnim = currentAnim;
                                         lastAnim.StopAnimation();
-                                        currentAnim = (pAnimControl.PlayLoopingAnimation(growAnim));
+                                        currentAnim = pAnimControl.PlayLoopingAnimation(growAnim);
                                     }
                                     else if (growAnim > -1 && currentAnim.Time > currentAnim.AnimationDuration - (currentAnim.AnimationDuration * 0.1f))
                                     {
@@ -410,9 +410,9 @@ namespace DyedWorld.Components
                                     //get anim inflate and set time to appropriate time
                                     if (inflateAnim > -1 && currentAnim.AnimationName != "Inflate")
                                     {
-                                        lastAnim = (currentAnim);
+                                        lastAnim = currentAnim;
                                         lastAnim.StopAnimation();
-                                        currentAnim = (pAnimControl.PlayAnimation(inflateAnim));
+                                        currentAnim = pAnimControl.PlayAnimation(inflateAnim);
 
                                         currentAnim.PlaybackSpeed = 0.0f;
                                     }
@@ -432,9 +432,9 @@ namespace DyedWorld.Components
                                 {
                                     if (deflateAnim > -1 && currentAnim.AnimationName != "Deflate")
                                     {
-                                        lastAnim = (currentAnim);
+                                        lastAnim = currentAnim;
                                         lastAnim.StopAnimation();
-                                        currentAnim = (pAnimControl.PlayAnimation(deflateAnim));
+                                        currentAnim = pAnimControl.PlayAnimation(deflateAnim);
                                         // Starts the deflate clip further in the less water there
                                         // is: full water begins about 0.1s into the clip, empty
                                         // begins at its end.
