@@ -116,13 +116,13 @@ namespace DyedWorld.Components
                                 ((CMPPhys)phys).GetBody().Enabled = true;
                                 // The launch impulse has X in [-10, 10), Y in [4, 5) and spin in
                                 // [0, 10).
-                                Random j = new Random();
-                                float newX = (float)j.NextDouble();
+                                Random random = new Random();
+                                float newX = (float)random.NextDouble();
                                 newX *= 20;
                                 newX -= 10;
-                                float newY = (float)j.NextDouble();
+                                float newY = (float)random.NextDouble();
                                 newY += 4;
-                                float newAng = (float)j.NextDouble();
+                                float newAng = (float)random.NextDouble();
                                 newAng *= 10;
                                 ((CMPPhys)phys).GetBody().ApplyImpulse(new Vector2(newX,newY));
                                 ((CMPPhys)phys).GetBody().ApplyAngularImpulse(newAng);

@@ -86,12 +86,12 @@ namespace DyedWorld.Components
 
 
             IEntity parent = EntityManager.Instance().GetEntityByID(m_ParentID);
-            IComponent d = parent.GetComponentByType(ComponentType.CMPModel);
-            if (d != null)
+            IComponent cmpModel = parent.GetComponentByType(ComponentType.CMPModel);
+            if (cmpModel != null)
             {
                 if (m_Animated == true)
                 {
-                    CMPModel model = (CMPModel)d;
+                    CMPModel model = (CMPModel)cmpModel;
                     pAnimControl = model.GetWorldDraw().model.GetAnimationController();
                     idleAnim = pAnimControl.AnimationIndex("Idle");
                     growAnim = pAnimControl.AnimationIndex("Grow");
@@ -99,7 +99,7 @@ namespace DyedWorld.Components
                     // grow clip is started only if it exists.
                     if (growAnim > -1)
                     {
-                        currentAnim = ((CMPModel)d).GetWorldDraw().model.GetAnimationController().PlayAnimation(growAnim);
+                        currentAnim = ((CMPModel)cmpModel).GetWorldDraw().model.GetAnimationController().PlayAnimation(growAnim);
                         // The grow animation is started at speed 0 to hold the model on its first
                         // frame until painted.
                         currentAnim.PlaybackSpeed = 0.00f;
@@ -167,8 +167,8 @@ namespace DyedWorld.Components
                         // If Transformed and Animated, proceed with Transition and Idle Animations.
                         if (m_Transformed == true && m_Animated == true)
                         {
-                            IComponent d = parent.GetComponentByType(ComponentType.CMPModel);
-                            if (d != null)
+                            IComponent cmpModel = parent.GetComponentByType(ComponentType.CMPModel);
+                            if (cmpModel != null)
                             {
                                 switch (m_AnimState)
                                 {

@@ -174,11 +174,11 @@ namespace DyedWorld.Components
             IComponent trigger = parRef.GetComponentByType(ComponentType.CMPTrigger);
             if (trigger != null)
             {
-                CMPTrigger temp = trigger as CMPTrigger;
+                CMPTrigger cmpTrigger = trigger as CMPTrigger;
                 // The water trigger stays disabled until the flower is painted, so water cannot
                 // fill an unpainted flower.
-                temp.GetBody().Enabled = false;
-                temp.SetCollisionDelegate(new FarseerGames.FarseerPhysics.Collisions.CollisionEventHandler(OnCollision));
+                cmpTrigger.GetBody().Enabled = false;
+                cmpTrigger.SetCollisionDelegate(new FarseerGames.FarseerPhysics.Collisions.CollisionEventHandler(OnCollision));
             }
 
             EntityManager.Instance().SubscribeEntity(m_ParentID, m_ComponentType);
