@@ -36,7 +36,7 @@ namespace DyedWorld.Components
         {
             m_ComponentType = ComponentType.CMPGameState;
             // Loads after CMPPosition, which has a load order of 1.
-            loadOrder = 5;
+            loadOrder = (int)ComponentLoadOrder.CMPGameState;
         }
 
 
@@ -163,7 +163,7 @@ namespace DyedWorld.Components
         }
 
 
-        public AnimState GetAnimStage()
+        public AnimState GetAnimState()
         {
             return m_AnimState;
         }
