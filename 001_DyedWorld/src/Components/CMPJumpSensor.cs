@@ -31,7 +31,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPJumpSensor;
-            loadOrder = 14;
+            loadOrder = (int)ComponentLoadOrder.CMPJumpSensor;
         }
 
         public override void Init()

@@ -35,7 +35,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPLight;
-            loadOrder = 2;
+            loadOrder = (int)ComponentLoadOrder.CMPLight;
         }
 
         void SetupLight()

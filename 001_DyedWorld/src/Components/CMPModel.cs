@@ -32,7 +32,7 @@ namespace DyedWorld.Components
             m_ComponentType = ComponentType.CMPModel;
             // Loads at order 2. LoadModel looks up the parent entity by ID, so that entity must
             // already exist.
-            loadOrder = 2;
+            loadOrder = (int)ComponentLoadOrder.CMPModel;
 		}
 
         public override void Init()

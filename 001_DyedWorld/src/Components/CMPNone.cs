@@ -24,7 +24,7 @@ namespace DyedWorld.Components
 
 			//loadorder is very important, components are intialized from lowest to
 			// highest
-			loadOrder = 3;
+			loadOrder = (int)ComponentLoadOrder.CMPNone;
 		}
 
 		//INIT

@@ -27,7 +27,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPPaintManager;
-            loadOrder = 4;
+            loadOrder = (int)ComponentLoadOrder.CMPPaintManager;
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace DyedWorld.Components
 			: base(c_id, p_id, cfg)
 		{
 			m_ComponentType = ComponentType.CMPPaintTrigger;
-			loadOrder = 3;
+			loadOrder = (int)ComponentLoadOrder.CMPPaintTrigger;
 		}
 
 		public override void Init()

@@ -23,7 +23,7 @@ namespace DyedWorld.Components
             : base( c_id, p_id, cfg )
         {
             m_ComponentType = ComponentType.CMPParticleEmitter;
-            loadOrder = 3; //after everything
+            loadOrder = (int)ComponentLoadOrder.CMPParticleEmitter; //after everything
         }
 
         public override void Init()

@@ -45,7 +45,7 @@ namespace DyedWorld.Components
 			: base(c_id, p_id, cfg) 
 			{ 
 				m_ComponentType = ComponentType.CMPPhys;
-                loadOrder = 2;
+                loadOrder = (int)ComponentLoadOrder.CMPPhys;
 			}
 
 		public override void Init()

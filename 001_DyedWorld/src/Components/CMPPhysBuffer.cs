@@ -24,7 +24,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         { 
             m_ComponentType = ComponentType.CMPPhysBuffer;
-            loadOrder = 3;
+            loadOrder = (int)ComponentLoadOrder.CMPPhysBuffer;
         }
 
         public override void Init()

@@ -161,7 +161,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPPhysRender;
-            loadOrder = 4;
+            loadOrder = (int)ComponentLoadOrder.CMPPhysRender;
         }
         public override void Init()
         {

@@ -37,7 +37,7 @@ namespace DyedWorld.Components
 			: base(c_id, p_id, cfg)
 		{
 			m_ComponentType = ComponentType.CMPPickup;
-			loadOrder = 4;
+			loadOrder = (int)ComponentLoadOrder.CMPPickup;
 		}
 
 		public override void Init()

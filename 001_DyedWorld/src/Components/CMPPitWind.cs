@@ -14,7 +14,7 @@ namespace DyedWorld.Components
         public CMPPitWind(int c_id, int p_id, SettingsGroup cfg) : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPPitWind;
-            loadOrder = 4;
+            loadOrder = (int)ComponentLoadOrder.CMPPitWind;
         }
 
         public override void Init()

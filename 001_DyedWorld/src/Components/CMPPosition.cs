@@ -34,7 +34,7 @@ namespace DyedWorld.Components
         {
             m_ComponentType = ComponentType.CMPPosition;
             // A low load order, since other parts rely on the position being set up.
-            loadOrder = 1;
+            loadOrder = (int)ComponentLoadOrder.CMPPosition;
         }
 
 

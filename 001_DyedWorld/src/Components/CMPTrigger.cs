@@ -44,7 +44,7 @@ namespace DyedWorld.Components
         public CMPTrigger( int c_id, int p_id, EasyConfig.SettingsGroup cfg ) : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPTrigger;
-            loadOrder = 3;
+            loadOrder = (int)ComponentLoadOrder.CMPTrigger;
         }
 
         public override void Init()

@@ -23,7 +23,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPVideoDisp;
-            loadOrder = 3;
+            loadOrder = (int)ComponentLoadOrder.CMPVideoDisp;
         }
         public override void Init()
         {

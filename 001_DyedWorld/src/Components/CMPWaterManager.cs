@@ -35,7 +35,7 @@ namespace DyedWorld.Components
             : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPWaterManager;
-            loadOrder = 4;
+            loadOrder = (int)ComponentLoadOrder.CMPWaterManager;
         }
         #region IEntities Implementation
         override public void Init()

@@ -111,7 +111,7 @@ namespace DyedWorld.Components
         public CMPBackdrop(int c_id, int p_id, EasyConfig.SettingsGroup cfg) : base(c_id, p_id, cfg)
         {
             m_ComponentType = ComponentType.CMPBackdrop;
-            loadOrder = 3;
+            loadOrder = (int)ComponentLoadOrder.CMPBackdrop;
         }
 
         public override void Init()
