@@ -670,7 +670,7 @@ namespace DyedWorld.Components
 			get
 			{
 				// The body stores position multiplied by scaleFactor, so reads divide it back out.
-				return (Vector2)physBody.Position / scaleFactor;
+				return physBody.Position / scaleFactor;
 			}
 			set
 			{
