@@ -115,7 +115,7 @@ namespace DyedWorld.Components
             // the slot is reused.
             Prin7.defaultCCat = (CollisionCategory)847; // too many  641 fixed 703 behind platform 847 paint
             Prin7.m_Geom.CollidesWith = Prin7.defaultCCat;
-            Prin7.m_Geom.CollisionCategories = (CollisionCategory)128;
+            Prin7.m_Geom.CollisionCategories = CollisionCategory.Cat8;
             Prin7.m_Geom.FrictionCoefficient = 0.0f;
             Prin7.m_Geom.RestitutionCoefficient = 0.3f; //default 
 
