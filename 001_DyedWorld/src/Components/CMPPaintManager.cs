@@ -103,30 +103,30 @@ namespace DyedWorld.Components
         public override void CreateParticle()
         {
             //the basic paintt, creates new particles and stores them in the particle list
-            FluidParticle Prin7 = new FluidParticle();
-            Prin7.m_Active = false;
-            Prin7.m_Timer = 0;
+            FluidParticle particle = new FluidParticle();
+            particle.m_Active = false;
+            particle.m_Timer = 0;
             // The mass is scaled by ForceModifier, just like the spawn impulse.
-            Prin7.m_Body = BodyFactory.Instance.CreateCircleBody(0.4f, 0.1f * m_ForceModifier);
-            Prin7.m_Body.Enabled = false;
-            Prin7.m_Geom = GeomFactory.Instance.CreateCircleGeom(Prin7.m_Body, 0.4f, 4, m_Position, 0f, 0.1f);
+            particle.m_Body = BodyFactory.Instance.CreateCircleBody(0.4f, 0.1f * m_ForceModifier);
+            particle.m_Body.Enabled = false;
+            particle.m_Geom = GeomFactory.Instance.CreateCircleGeom(particle.m_Body, 0.4f, 4, m_Position, 0f, 0.1f);
 
             // defaultCCat is stored so EnableParticle can restore this collision mask every time
             // the slot is reused.
-            Prin7.defaultCCat = (CollisionCategory)847; // too many  641 fixed 703 behind platform 847 paint
-            Prin7.m_Geom.CollidesWith = Prin7.defaultCCat;
-            Prin7.m_Geom.CollisionCategories = CollisionCategory.Cat8;
-            Prin7.m_Geom.FrictionCoefficient = 0.0f;
-            Prin7.m_Geom.RestitutionCoefficient = 0.3f; //default 
+            particle.defaultCCat = (CollisionCategory)847; // too many  641 fixed 703 behind platform 847 paint
+            particle.m_Geom.CollidesWith = particle.defaultCCat;
+            particle.m_Geom.CollisionCategories = CollisionCategory.Cat8;
+            particle.m_Geom.FrictionCoefficient = 0.0f;
+            particle.m_Geom.RestitutionCoefficient = 0.3f; //default 
 
             float tempRand = rnd.Next(1, 1000) / 1000.0f;
             float tempRand2 = rnd.Next(1, 1000) / 1000.0f;
             float tempRand3 = rnd.Next(1, 1000) / 1000.0f;
-            Prin7.color = new Vector3(tempRand, tempRand2, tempRand3);
+            particle.color = new Vector3(tempRand, tempRand2, tempRand3);
 
-            PhysicsSys.Instance().GetPhysicsSim().Add(Prin7.m_Body);
-            PhysicsSys.Instance().GetPhysicsSim().Add(Prin7.m_Geom);
-            m_Particles.Add(Prin7);
+            PhysicsSys.Instance().GetPhysicsSim().Add(particle.m_Body);
+            PhysicsSys.Instance().GetPhysicsSim().Add(particle.m_Geom);
+            m_Particles.Add(particle);
         }
 
         #region Io defaults
