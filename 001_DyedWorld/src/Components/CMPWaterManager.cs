@@ -107,24 +107,24 @@ namespace DyedWorld.Components
         /// </summary>
         public override void CreateParticle()
         {
-           FluidParticle attr = new FluidParticle();
-            attr.m_Active = false;
-            attr.m_Timer = 0;
-            attr.m_Body = BodyFactory.Instance.CreateCircleBody(0.4f, 0.1f * m_ForceModifier);
-            attr.m_Body.Enabled = false;
-            attr.m_Geom = GeomFactory.Instance.CreateCircleGeom(attr.m_Body, 0.4f, 4, m_Position, 0, 0.1f);
-            attr.defaultCCat = CollisionCategory.Cat1 | CollisionCategory.Cat3 | CollisionCategory.Cat4 | CollisionCategory.Cat5 | CollisionCategory.Cat8 | CollisionCategory.Cat9 | CollisionCategory.Cat10;
-            attr.m_Geom.CollidesWith = attr.defaultCCat;
+           FluidParticle particle = new FluidParticle();
+            particle.m_Active = false;
+            particle.m_Timer = 0;
+            particle.m_Body = BodyFactory.Instance.CreateCircleBody(0.4f, 0.1f * m_ForceModifier);
+            particle.m_Body.Enabled = false;
+            particle.m_Geom = GeomFactory.Instance.CreateCircleGeom(particle.m_Body, 0.4f, 4, m_Position, 0, 0.1f);
+            particle.defaultCCat = CollisionCategory.Cat1 | CollisionCategory.Cat3 | CollisionCategory.Cat4 | CollisionCategory.Cat5 | CollisionCategory.Cat8 | CollisionCategory.Cat9 | CollisionCategory.Cat10;
+            particle.m_Geom.CollidesWith = particle.defaultCCat;
             // Particles are in Cat9, the category other components check to recognise water.
-            attr.m_Geom.CollisionCategories = CollisionCategory.Cat9;
-            attr.m_Geom.FrictionCoefficient = 0.0f;
-            attr.m_Geom.OnCollision += OnCollision;
-            attr.lastGeom = 0;
-            attr.m_Geom.RestitutionCoefficient = 0.3f;
-            attr.color = Color.SkyBlue.ToVector3();
-            PhysicsSys.Instance().GetPhysicsSim().Add(attr.m_Body);
-            PhysicsSys.Instance().GetPhysicsSim().Add(attr.m_Geom);
-            m_Particles.Add(attr);
+            particle.m_Geom.CollisionCategories = CollisionCategory.Cat9;
+            particle.m_Geom.FrictionCoefficient = 0.0f;
+            particle.m_Geom.OnCollision += OnCollision;
+            particle.lastGeom = 0;
+            particle.m_Geom.RestitutionCoefficient = 0.3f;
+            particle.color = Color.SkyBlue.ToVector3();
+            PhysicsSys.Instance().GetPhysicsSim().Add(particle.m_Body);
+            PhysicsSys.Instance().GetPhysicsSim().Add(particle.m_Geom);
+            m_Particles.Add(particle);
         }
 
         public override string ParticleModel
