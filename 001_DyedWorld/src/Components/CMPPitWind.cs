@@ -35,24 +35,24 @@ namespace DyedWorld.Components
 
             // The window is measured on X only, so the player is lifted at any height inside it.
             // Example: at X = 100 the window is the open range 80 to 120.
-            float top = position.X - 20;
-            float bottom = position.X + 20;
+            float left = position.X - 20;
+            float right = position.X + 20;
 
             // Find the player and check if they are above us (within certain bounds)
-            IEntity pgm = EntityManager.Instance().GetEntityByName("Player");
+            IEntity player = EntityManager.Instance().GetEntityByName("Player");
 
-            if (pgm != null)
+            if (player != null)
             {
-                CMPPosition positionPGM = pgm.GetComponentByType(ComponentType.CMPPosition) as CMPPosition;
-                Vector3 positionpgm = positionPGM.GetPosition();
+                CMPPosition playerPositionComponent = player.GetComponentByType(ComponentType.CMPPosition) as CMPPosition;
+                Vector3 playerPosition = playerPositionComponent.GetPosition();
 
-                if (positionpgm.X < bottom && positionpgm.X > top)
+                if (playerPosition.X < right && playerPosition.X > left)
                 {
                     //The player is within our bounds.
-                    CMPPhys damp = pgm.GetComponentByType(ComponentType.CMPPhys) as CMPPhys;
+                    CMPPhys playerPhys = player.GetComponentByType(ComponentType.CMPPhys) as CMPPhys;
                     // Negative Y is the upward direction here. The force is scaled by frame time,
                     // so at 60 fps each frame applies about -833.
-                    damp.GetBody().ApplyForce(new Vector2(0, -50000f * state.DeltaTimeSeconds));
+                    playerPhys.GetBody().ApplyForce(new Vector2(0, -50000f * state.DeltaTimeSeconds));
                 }
             }
         }
