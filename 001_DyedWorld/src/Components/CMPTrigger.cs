@@ -72,7 +72,7 @@ namespace DyedWorld.Components
                 }
             }
 
-            bool movable = true;
+            bool isStatic = true;
 
             physBody = null;
             physGeoms = null;
@@ -108,7 +108,7 @@ namespace DyedWorld.Components
                             scale = new Vector2( sc[ 0 ], sc[ 1 ] );
                             break;
                         case "StaticBody":
-                            movable = set.GetValueAsBool();
+                            isStatic = set.GetValueAsBool();
                             break;
                         case "Enabled":
                             enabled = set.GetValueAsBool();
@@ -143,7 +143,7 @@ namespace DyedWorld.Components
 
             sleepable = false;
             physBody.Enabled = enabled;
-            physBody.IsStatic = movable;
+            physBody.IsStatic = isStatic;
             physBody.Position = pos;
 
             physBody.Mass = 1f;
