@@ -122,8 +122,8 @@ namespace DyedWorld.Components
                     Microsoft.Xna.Framework.Matrix completeMat = cmpPos.GetTrans();
                     Microsoft.Xna.Framework.Matrix physRot = cmpPos.GetPhysRot();
                     Matrix new_m = completeMat;
-                    float yDegree = MathHelper.ToRadians(cmpPos.Rotation);
-                    Matrix rotateY = Matrix.CreateRotationY(yDegree);
+                    float yRadians = MathHelper.ToRadians(cmpPos.Rotation);
+                    Matrix rotateY = Matrix.CreateRotationY(yRadians);
                     this.rotateMatrixZ = Matrix.CreateRotationZ(MathHelper.ToRadians(this.rotationZ));
                     this.scaleMatrix = Matrix.CreateScale(this.scaleOffset);
                     if (scalable)
