@@ -395,16 +395,16 @@ namespace DyedWorld.Components
                     float maxScale = MathHelper.Max(mScale.X, MathHelper.Max(mScale.Y, mScale.Z));
 
 
-                    float moF = modelBounds.Radius * maxScale;
+                    float worldRadius = modelBounds.Radius * maxScale;
 
 
-                    if (moF > 12)
+                    if (worldRadius > 12)
                     {
-                        partTrigger.FireTrigger(ref modelPos, moF);
+                        partTrigger.FireTrigger(ref modelPos, worldRadius);
                     }
                     else
                     {
-                        partTriggerSmall.FireTrigger(ref modelPos, moF);
+                        partTriggerSmall.FireTrigger(ref modelPos, worldRadius);
                     }
                   
                 }
