@@ -22,7 +22,7 @@ namespace DyedWorld.Components
 		protected List<Geom> physGeoms;
 		protected bool enabled;
         protected bool staticBody;
-        protected bool gravity;
+        protected bool ignoreGravity;
         protected bool rotates;
         protected bool sleepable;
         public string shapeName;
@@ -109,9 +109,7 @@ namespace DyedWorld.Components
                             friction = curSet.GetValueAsFloat();
                             break;
                         case "IgnoreGravity":
-                            // The "IgnoreGravity" setting is stored in the field named gravity, so
-                            // true here means the body ignores gravity.
-                            gravity = curSet.GetValueAsBool();
+                            ignoreGravity = curSet.GetValueAsBool();
                             break;
                         case "Mass":
                             mass = curSet.GetValueAsFloat();
@@ -174,7 +172,7 @@ namespace DyedWorld.Components
             // Mass is set again here because ChangeBody may have replaced the body with a new one
             // that lacks the configured mass.
             physBody.Mass = mass;
-            physBody.IgnoreGravity = gravity;
+            physBody.IgnoreGravity = ignoreGravity;
             physBody.LinearDragCoefficient = lineardrag;
             physBody.RotationalDragCoefficient = rotationaldrag;
             // Resize runs after the body is positioned, so the rebuilt geoms are attached to this
@@ -526,8 +524,8 @@ namespace DyedWorld.Components
 
         public virtual bool IgnoreGravity
         {
-           get { return gravity; }
-           set { gravity = value; physBody.IgnoreGravity = value; }
+           get { return ignoreGravity; }
+           set { ignoreGravity = value; physBody.IgnoreGravity = value; }
         }
 
         public virtual bool Rotates
@@ -659,7 +657,7 @@ namespace DyedWorld.Components
             sets.AddSetting("CollisionCategory", collcat.ToString());
             sets.AddSetting("Rotates", rotates);
             sets.AddSetting("StaticBody", staticBody);
-            sets.AddSetting("IgnoreGravity", gravity);
+            sets.AddSetting("IgnoreGravity", ignoreGravity);
             sets.AddSetting("Sleepable", sleepable);
             // Rotation is saved in radians, and Init reads it back into the same field without
             // conversion.
