@@ -68,21 +68,21 @@ namespace DyedWorld.Components
 
                 
                 #region Hand Pos
-                int tmpInt;
+                int firstChild;
 
                 // Walks first children from the spin bone down to the bone named "L_pinky_1",
                 // resetting each one on the way; it throws if the chain has no such bone or a bone
                 // has no children.
-                tmpInt = modelData.Skeleton.BoneData[spinBoneIndex].Children[0];
+                firstChild = modelData.Skeleton.BoneData[spinBoneIndex].Children[0];
                 
-                BoneData temp=modelData.Skeleton.BoneData[tmpInt];
-                while(temp.Name!="L_pinky_1")
+                BoneData bone=modelData.Skeleton.BoneData[firstChild];
+                while(bone.Name!="L_pinky_1")
                 {
-                    boneSpaceTransforms[temp.Index] = Transform.Identity;
-                    temp = modelData.Skeleton.BoneData[temp.Children[0]];
+                    boneSpaceTransforms[bone.Index] = Transform.Identity;
+                    bone = modelData.Skeleton.BoneData[bone.Children[0]];
                 }
                 // The hand pose is applied to the parent of "L_pinky_1".
-                BoneData bd = modelData.Skeleton.BoneData[temp.Parent];
+                BoneData bd = modelData.Skeleton.BoneData[bone.Parent];
 
                 t = Transform.Identity;
 
