@@ -40,7 +40,7 @@ namespace DyedWorld.Components
 
             // Stays { 1, 1 } unless a Scale setting replaces it; it is only read back through the
             // zero guards below.
-            float[] scaleX = new float[] { 1.0f, 1.0f };
+            float[] scales = new float[] { 1.0f, 1.0f };
 
             //get starting position
             Vector2 pos = Vector2.Zero;
@@ -83,8 +83,8 @@ namespace DyedWorld.Components
                             pos.Y = posArr[1];
                             break;
                         case "Scale":
-                            scaleX = i.GetValueAsFloatArray();
-                            scale = new Vector2(scaleX[0], scaleX[1]);
+                            scales = i.GetValueAsFloatArray();
+                            scale = new Vector2(scales[0], scales[1]);
                             break;
                         case "Enabled":
                             enabled = i.GetValueAsBool();
@@ -98,8 +98,8 @@ namespace DyedWorld.Components
                 }
             }
 
-            if (scaleX[0] == 0.0f) { scaleX[0] = 1.0f; }
-            if (scaleX[1] == 0.0f) { scaleX[1] = 1.0f; }
+            if (scales[0] == 0.0f) { scales[0] = 1.0f; }
+            if (scales[1] == 0.0f) { scales[1] = 1.0f; }
 
             if (this.mass == 0) { this.mass = 1.0f; }
 
