@@ -42,7 +42,7 @@ namespace DyedWorld.Components
 			: base(c_id, p_id, cfg)
 		{
 			m_ComponentType = ComponentType.CMPPaintTrigger;
-			loadOrder = 3;
+			loadOrder = (int)ComponentLoadOrder.CMPPaintTrigger;
 		}
 
 		public override void Init()
@@ -395,16 +395,16 @@ namespace DyedWorld.Components
                     float maxScale = MathHelper.Max(mScale.X, MathHelper.Max(mScale.Y, mScale.Z));
 
 
-                    float moF = modelBounds.Radius * maxScale;
+                    float worldRadius = modelBounds.Radius * maxScale;
 
 
-                    if (moF > 12)
+                    if (worldRadius > 12)
                     {
-                        partTrigger.FireTrigger(ref modelPos, moF);
+                        partTrigger.FireTrigger(ref modelPos, worldRadius);
                     }
                     else
                     {
-                        partTriggerSmall.FireTrigger(ref modelPos, moF);
+                        partTriggerSmall.FireTrigger(ref modelPos, worldRadius);
                     }
                   
                 }
@@ -670,7 +670,7 @@ namespace DyedWorld.Components
 			get
 			{
 				// The body stores position multiplied by scaleFactor, so reads divide it back out.
-				return (Vector2)physBody.Position / scaleFactor;
+				return physBody.Position / scaleFactor;
 			}
 			set
 			{
