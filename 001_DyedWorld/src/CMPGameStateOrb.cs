@@ -23,7 +23,7 @@ namespace  DyedWorld
                 : base(c_id, p_id, cfg)
             {
                 m_ComponentType = ComponentType.CMPGameStateOrb;
-                loadOrder = 7;
+                loadOrder = (int)ComponentLoadOrder.CMPGameStateOrb;
             }
 
             public override void Init()

@@ -30,7 +30,7 @@ namespace DyedWorld
                 : base(c_id, p_id, cfg)
             {
                 m_ComponentType = ComponentType.CMPPaintMeter;
-                loadOrder = 4;
+                loadOrder = (int)ComponentLoadOrder.CMPPaintMeter;
             }
 
             public override void Init()

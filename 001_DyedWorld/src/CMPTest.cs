@@ -13,7 +13,7 @@ namespace DyedWorld
                 : base(c_id, p_id, cfg)
             {
                 m_ComponentType = ComponentType.CMPTest;
-                loadOrder = 3;
+                loadOrder = (int)ComponentLoadOrder.CMPTest;
             }
 
             /// <summary>
