@@ -92,15 +92,15 @@ namespace DyedWorld
                 int pickupsNum = GamePlaySys.Instance().PickupsPickuped();
                 // Only the last two digits are shown, e.g. 137 gives a tens digit of 3 and a units
                 // digit of (137 - 30) % 10 = 7, which displays "37".
-                int pickupsDisplay = (pickupsNum / 10) % 10;
-                int pickupsExtra = pickupsNum - (pickupsDisplay * 10);
-                pickupsExtra = pickupsExtra % 10;
-                pickupNoB.Texture = numbers[pickupsExtra];
+                int tensDigit = (pickupsNum / 10) % 10;
+                int unitsDigit = pickupsNum - (tensDigit * 10);
+                unitsDigit = unitsDigit % 10;
+                pickupNoB.Texture = numbers[unitsDigit];
                 // Size is reset every frame from the chosen digit's own texture, so digits of
                 // different widths draw at their own proportions.
-                pickupNoB.Size = new Vector2(numbers[pickupsExtra].Width * scaler * 0.45f, numbers[pickupsExtra].Height * scaler * 0.45f);
-                pickupNoA.Texture = numbers[pickupsDisplay];
-                pickupNoA.Size = new Vector2(numbers[pickupsDisplay].Width * scaler * 0.45f, numbers[pickupsDisplay].Height * scaler * 0.45f);
+                pickupNoB.Size = new Vector2(numbers[unitsDigit].Width * scaler * 0.45f, numbers[unitsDigit].Height * scaler * 0.45f);
+                pickupNoA.Texture = numbers[tensDigit];
+                pickupNoA.Size = new Vector2(numbers[tensDigit].Width * scaler * 0.45f, numbers[tensDigit].Height * scaler * 0.45f);
             }
 
             public override void CleanUp()
