@@ -130,8 +130,8 @@ namespace  DyedWorld
                     if (m_Animated)
                     {
                         float animPos;
-                        IComponent animController_object = parent_ent.GetComponentByType(ComponentType.CMPModel);
-                        if (animController_object != null)
+                        IComponent parent_model_object = parent_ent.GetComponentByType(ComponentType.CMPModel);
+                        if (parent_model_object != null)
                         {
                             switch (m_AnimState)
                             {
