@@ -19,7 +19,7 @@ namespace DyedWorld
         /// <summary>
         /// Indexed by (int)ComponentType, so every type value must be below 62.
         /// </summary>
-        public IComponent[] ComponentNames = new IComponent[62]; // quicker comp access
+        public IComponent[] ComponentsByType = new IComponent[62]; // quicker comp access
 
         int m_EntityID;
         string m_EntityName;
@@ -231,7 +231,7 @@ namespace DyedWorld
         public IComponent GetComponentByType(ComponentType c_type)
         {
             // Gives null when no component of that type is present.
-            return ComponentNames[(int)c_type];
+            return ComponentsByType[(int)c_type];
         }
 
         public IComponent GetComponentByID(int c_id)
@@ -253,7 +253,7 @@ namespace DyedWorld
             if (HasComponentType(icmp.GetComponentType()) < 0)
             {
                 Components.Add(icmp);
-                ComponentNames[(int)icmp.GetComponentType()] = icmp;
+                ComponentsByType[(int)icmp.GetComponentType()] = icmp;
                 return true;
             }
             // already the same type
@@ -281,7 +281,7 @@ namespace DyedWorld
         public bool RemoveComponentByType(ComponentType ctype)
         {
             // check to see if it's in there already
-            IComponent comp = ComponentNames[(int)ctype];
+            IComponent comp = ComponentsByType[(int)ctype];
             if (comp == null)
             {
                 return false;
@@ -296,7 +296,7 @@ namespace DyedWorld
 
             Components[lastIt].CleanUp();
             Components.RemoveAt(lastIt);
-            ComponentNames[(int)ctype] = null;
+            ComponentsByType[(int)ctype] = null;
 
             return true;
         }
@@ -312,7 +312,7 @@ namespace DyedWorld
             ComponentManager.Instance().RemoveComponent(c_id);
 
             Components[it].CleanUp();
-            ComponentNames[(int)Components[it].GetComponentType()] = null;
+            ComponentsByType[(int)Components[it].GetComponentType()] = null;
             Components.RemoveAt(it);
 
             return true;
@@ -330,7 +330,7 @@ namespace DyedWorld
 
             for (int i = 0; i < 62; ++i)
             {
-                ComponentNames[i] = null;
+                ComponentsByType[i] = null;
             }
             return true;
         #endregion
@@ -344,7 +344,7 @@ namespace DyedWorld
         /// </summary>
         public int HasComponentType(ComponentType ctype)
         {
-            IComponent comp = ComponentNames[(int)ctype];
+            IComponent comp = ComponentsByType[(int)ctype];
             if (comp == null)
             {
                 return -1;
