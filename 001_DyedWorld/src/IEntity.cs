@@ -236,10 +236,10 @@ namespace DyedWorld
 
         public IComponent GetComponentByID(int c_id)
         {
-            int test = HasComponentID(c_id);
-            if (test > -1)
+            int index = HasComponentID(c_id);
+            if (index > -1)
             {
-                return Components[test];
+                return Components[index];
             }
             return null;
         }
@@ -372,10 +372,10 @@ namespace DyedWorld
             bool ret = false;
 
             // cfg.Name selects the target component by its type name, ignoring case.
-            int test = HasComponentType(StringToCMPType(cfg.Name));
-            if (test > -1)
+            int index = HasComponentType(StringToCMPType(cfg.Name));
+            if (index > -1)
             {
-                Components[test].SetData(cfg);
+                Components[index].SetData(cfg);
                 ret = true;
             }
 
