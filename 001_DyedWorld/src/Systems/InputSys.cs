@@ -156,8 +156,7 @@ namespace DyedWorld.Systems
             {
                 if (side == PadSide.Left)
                 {
-                    GamePadThumbSticks thumbs = GamePads[devicenum - 1].padstate.ThumbSticks;
-                    vec = thumbs.Left;
+                    vec = GamePads[devicenum - 1].padstate.ThumbSticks.Left;
                 }
                 else
                 {
@@ -214,8 +213,7 @@ namespace DyedWorld.Systems
             {
                 if (side == PadSide.Left)
                 {
-                    GamePadTriggers thumbs = GamePads[devicenum - 1].padstate.Triggers;
-                    trigVal = thumbs.Left;
+                    trigVal = GamePads[devicenum - 1].padstate.Triggers.Left;
                 }
                 else
                 {
