@@ -51,8 +51,7 @@ namespace DyedWorld.Systems
                 l.m_LevelDataFile = new EasyConfig.ConfigFile(String.Format("LevelData/{0}/LevelData.ini", l.m_LevelName));
                 LevelList.Add(l.m_LevelName, l);
 
-                string tempString = String.Format("Level {0} data files loaded.", l.m_LevelName);
-                Logger.Instance().Log(ErrorLevel.Loading, tempString);
+                Logger.Instance().Log(ErrorLevel.Loading, String.Format("Level {0} data files loaded.", l.m_LevelName));
             }
 
             LevelLoaded = false;
