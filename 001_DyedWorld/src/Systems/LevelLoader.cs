@@ -113,17 +113,17 @@ namespace DyedWorld.Systems
                 return false;
             }
 
-            // For example, /ab/Pit.level gives slashpos 4 and lastDot 3, so the level name is
+            // For example, /ab/Pit.level gives slashpos 4 and nameLength 3, so the level name is
             // "Pit". Its data files are read from /ab/Pit/.
             int slashpos = fileName.LastIndexOf("/")+1;
-            int lastDot = fileName.LastIndexOf(".") - slashpos;
-            if( slashpos == -1 || lastDot == -1)
+            int nameLength = fileName.LastIndexOf(".") - slashpos;
+            if( slashpos == -1 || nameLength == -1)
             {
                 l.Log(ErrorLevel.Error, "Could not parse filename to retrieve level name");
                 return false;
             }
 
-            String levelName = fileName.Substring(slashpos, lastDot );
+            String levelName = fileName.Substring(slashpos, nameLength );
 
 
             String justPath = fileName.Substring(0, fileName.LastIndexOf("."))+"/" ;
@@ -222,14 +222,14 @@ namespace DyedWorld.Systems
             // Same name parsing as LoadLevelFile: the data folder sits beside the .level marker
             // and shares its name.
             int slashpos = fileName.LastIndexOf("/") + 1;
-            int lastDot = fileName.LastIndexOf(".") - slashpos;
-            if (slashpos == -1 || lastDot == -1)
+            int nameLength = fileName.LastIndexOf(".") - slashpos;
+            if (slashpos == -1 || nameLength == -1)
             {
                 l.Log(ErrorLevel.Error, "Could not parse filename to retrieve level name");
                 return false;
             }
 
-            String levelName = fileName.Substring(slashpos, lastDot);
+            String levelName = fileName.Substring(slashpos, nameLength);
 
 
             String justPath = fileName.Substring(0, fileName.LastIndexOf(".")) + "/";
