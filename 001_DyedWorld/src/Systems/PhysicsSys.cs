@@ -227,8 +227,7 @@ namespace DyedWorld.Systems
                 return new Body(bitShapes[fileName].body);
 
             //if can't get shape return default box
-            Body b = new Body(bitShapes["#DEFAULTBOX"].body);
-            return b;
+            return new Body(bitShapes["#DEFAULTBOX"].body);
         }
         public List<Geom> GetGeomShape(string fileName)
         {
@@ -240,8 +239,7 @@ namespace DyedWorld.Systems
 
                 // A new list is returned, but the Geom objects inside it are the same cached
                 // instances.
-                List<Geom> geoms = new List<Geom>(bGeom.geometry);
-                return geoms;
+                return new List<Geom>(bGeom.geometry);
             }
             
             bGeom = bitShapes["#DEFAULTBOX"];
