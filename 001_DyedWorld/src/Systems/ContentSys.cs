@@ -49,12 +49,11 @@ namespace DyedWorld.Systems
                 return modelData[name];
             }
 
-            var att = content.RootDirectory + "/" + name + ".xnb";
-            var att1 = File.Exists(att);
+            var modelFile = content.RootDirectory + "/" + name + ".xnb";
 
             // A missing model file falls back to the "evil_mushroom" placeholder instead of
             // throwing.
-            if (att1)
+            if (File.Exists(modelFile))
             {
                 return content.Load<ModelData>(name);
             }
