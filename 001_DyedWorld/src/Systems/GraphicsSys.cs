@@ -472,7 +472,7 @@ namespace DyedWorld.Systems
             // black behind the scene.
             var fill = state.GetShader<FillSolidColour>();
             fill.FillColour = Color.Black.ToVector4();
-            var linery = new ShaderElement(fill, Vector2.One, true);
+            var blackFill = new ShaderElement(fill, Vector2.One, true);
 
 
             depthTex.Draw(state);
@@ -488,18 +488,18 @@ namespace DyedWorld.Systems
             colourOut.ClearBuffer.ClearColourEnabled = false;
             colourOut.ClearBuffer.ClearDepthEnabled = false;
             colourOut.ClearBuffer.ClearStencilEnabled = false;
-            linery.DrawAtMaxZDepth = true;
+            blackFill.DrawAtMaxZDepth = true;
             // Added and removed around the draw so the per-frame element never builds up in
             // colourOut.
-            colourOut.Add(linery);
+            colourOut.Add(blackFill);
             colourOut.Draw(state);
-            colourOut.Remove(linery);
+            colourOut.Remove(blackFill);
 
 
 
             // The compositor reads both targets, so it must be built after the passes above have
             // written them.
-            var myElement = new ShaderElement(new Dyed_World_Game_Library.Shaders.OutlineCompositor.Outline()
+            var outlineElement = new ShaderElement(new Dyed_World_Game_Library.Shaders.OutlineCompositor.Outline()
             {
                 ColourMap = colourOut.GetTexture(),
                 NormalDepthMap = depthTex.GetTexture()
@@ -511,7 +511,7 @@ namespace DyedWorld.Systems
             // same flag value.
             if (DrawOutlines)
             {
-                this.mainScreen.Add(myElement);
+                this.mainScreen.Add(outlineElement);
             }
             else
             {
@@ -539,7 +539,7 @@ namespace DyedWorld.Systems
             this.mainScreen.Remove(transparentGeometry);
             if (DrawOutlines)
             {
-                this.mainScreen.Remove(myElement);
+                this.mainScreen.Remove(outlineElement);
             }
             else
             {
