@@ -57,10 +57,10 @@ namespace DyedWorld.Systems
         /// </summary>
         public void Add(IDraw drawItem, DrawOrders order)
         {
-            DrawItem temp = new DrawItem();
-            temp.drawableItem = drawItem;
-            temp.order = order;
-            drawLists[(int)order].Add(temp);
+            DrawItem item = new DrawItem();
+            item.drawableItem = drawItem;
+            item.order = order;
+            drawLists[(int)order].Add(item);
         }
         /// <summary>
         /// Removes the last matching entry only; a duplicate entry stays. Removing an absent item
