@@ -23,7 +23,7 @@ namespace  DyedWorld
                 : base(c_id, p_id, cfg)
             {
                 m_ComponentType = ComponentType.CMPGameStateOrb;
-                loadOrder = 7;
+                loadOrder = (int)ComponentLoadOrder.CMPGameStateOrb;
             }
 
             public override void Init()
@@ -130,8 +130,8 @@ namespace  DyedWorld
                     if (m_Animated)
                     {
                         float animPos;
-                        IComponent animController_object = parent_ent.GetComponentByType(ComponentType.CMPModel);
-                        if (animController_object != null)
+                        IComponent parent_model_object = parent_ent.GetComponentByType(ComponentType.CMPModel);
+                        if (parent_model_object != null)
                         {
                             switch (m_AnimState)
                             {
