@@ -207,7 +207,7 @@ namespace DyedWorld.Components
             particle.m_Body.Enabled = false;
             particle.m_Geom = GeomFactory.Instance.CreateCircleGeom(particle.m_Body, 0.4f, 4, m_Position, 0f, 0.1f);
             particle.m_Geom.CollidesWith = (CollisionCategory)927;
-            particle.m_Geom.CollisionCategories = (CollisionCategory)64;
+            particle.m_Geom.CollisionCategories = CollisionCategory.Cat7;
             particle.m_Geom.FrictionCoefficient = 0.0f;
             particle.m_Geom.RestitutionCoefficient = 0.3f; //default
 
