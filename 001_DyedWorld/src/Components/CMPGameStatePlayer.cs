@@ -353,14 +353,14 @@ namespace DyedWorld.Components
             float xDev, yDev;
             IEntity e = EntityManager.Instance().GetEntityByID(m_ParentID);
             IComponent component = e.GetComponentByType(ComponentType.CMPPaintManager);
-            IComponent component2 = e.GetComponentByType(ComponentType.CMPPosition);
+            IComponent cmpPosition = e.GetComponentByType(ComponentType.CMPPosition);
             if (component != null)
             {
-                CMPPaintManager pCMPPaintManager1 = (CMPPaintManager)component;
+                CMPPaintManager cmpPaintManager = (CMPPaintManager)component;
                 // The paint manager's spawn point is moved to the player first, because
                 // SpawnParticles emits from m_Position.
-                pCMPPaintManager1.m_Position.X = ((CMPPosition)component2).Position.X;
-                pCMPPaintManager1.m_Position.Y = ((CMPPosition)component2).Position.Y;
+                cmpPaintManager.m_Position.X = ((CMPPosition)cmpPosition).Position.X;
+                cmpPaintManager.m_Position.Y = ((CMPPosition)cmpPosition).Position.Y;
                 for (int i = 0; i < num; i++)
                 {
                     // Each particle gets an X spread in [-3, 3) and an upward Y in [4, 5), so
@@ -370,8 +370,8 @@ namespace DyedWorld.Components
                     xDev -= 3.0f;
                     yDev = (float)random.NextDouble();
                     yDev += 4.0f;
-                    if (pCMPPaintManager1 != null)
-                        pCMPPaintManager1.SpawnParticles(1, new Vector2(xDev, yDev), new Vector2(0, 9), false);
+                    if (cmpPaintManager != null)
+                        cmpPaintManager.SpawnParticles(1, new Vector2(xDev, yDev), new Vector2(0, 9), false);
                 }
             }
         }

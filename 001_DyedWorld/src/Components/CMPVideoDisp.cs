@@ -45,14 +45,14 @@ namespace DyedWorld.Components
                         case "Position":
                             // Position and Size are read as two floats, X then Y; a shorter array
                             // throws here.
-                            float[] poss = x.GetValueAsFloatArray();
-                            pos.X = poss[0];
-                            pos.Y = poss[1];
+                            float[] posValues = x.GetValueAsFloatArray();
+                            pos.X = posValues[0];
+                            pos.Y = posValues[1];
                             break;
                         case "Size":
-                            float[] sizz = x.GetValueAsFloatArray();
-                            size.X = sizz[0];
-                            size.Y = sizz[1];
+                            float[] sizeValues = x.GetValueAsFloatArray();
+                            size.X = sizeValues[0];
+                            size.Y = sizeValues[1];
                             break;
                     }
                 }

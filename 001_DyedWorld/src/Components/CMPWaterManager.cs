@@ -222,9 +222,9 @@ namespace DyedWorld.Components
             if (geomTag != p.lastGeom)
             {
 
-            	Vector3 spos = new Vector3(list[0].Position.X, list[0].Position.Y, 0);
-            	Vector3 spos2 = new Vector3(1, 1, 0);
-                splashTrigger.FireTrigger(ref spos, 1, ref spos2, 0);
+            	Vector3 splashPos = new Vector3(list[0].Position.X, list[0].Position.Y, 0);
+            	Vector3 splashVelocity = new Vector3(1, 1, 0);
+                splashTrigger.FireTrigger(ref splashPos, 1, ref splashVelocity, 0);
             	p.lastGeom = geomTag;
             	p.lastSpray = now;
             }
